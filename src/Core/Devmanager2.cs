@@ -1,5 +1,5 @@
 using Tiger.bas.Manager;
-using Tiger.bas.Core.Protocal;
+using static Tiger.bas.Core.Protocal;
 using System.Threading;
 using System.Net;
 using System.Windows.Threading;

@@ -1,4 +1,3 @@
-using Tiger.bas.Core.Config;
 
 namespace VelteTor.Core
 {

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using Tiger.bas.Configuration;
+
+namespace Tiger.bas.DspParams
+{
+    /// <summary>
+    /// The DSP blocks a device holds: each module key with its parameter class and how many
+    /// channels of it a ModuleInfo gives. The device and the program build the same layout from it.
+    /// </summary>
+    public static class ParamModules
+    {
+        private static readonly List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, BaseParam>>> Modules = new List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, BaseParam>>>();
+
+        static ParamModules()
+        {
+        }
+
+        private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, BaseParam> create)
+        {
+            Modules.Add(Tuple.Create(key, count, create));
+        }
+
+        /// <summary>Every input channel: analog and digital.</summary>
+        public static int Inputs(ModuleInfo m)
+        {
+            return (int)(m.InChnnNum + m.InDigitChnNum);
+        }
+
+        /// <summary>Every output channel: analog and digital.</summary>
+        public static int Outputs(ModuleInfo m)
+        {
+            return (int)(m.OutChnnNum + m.OutDigitChnNum);
+        }
+
+        /// <summary>The parameters of a device: module key to one parameter per channel, at their defaults.</summary>
+        public static Dictionary<string, List<BaseParam>> Create(ModuleInfo moduleInfo)
+        {
+            Dictionary<string, List<BaseParam>> dic = new Dictionary<string, List<BaseParam>>();
+            foreach (var module in Modules)
+            {
+                List<BaseParam> list = new List<BaseParam>();
+                int count = module.Item2(moduleInfo);
+                for (int i = 0; i < count; i++)
+                {
+                    BaseParam param = module.Item3(moduleInfo);
+                    param.ModuleKey = module.Item1;
+                    param.Channel = i;
+                    list.Add(param);
+                }
+                dic[module.Item1] = list;
+            }
+            return dic;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Threading;
+using Tiger.bas.Core;
+
+namespace DeviceStandIn
+{
+    /// <summary>
+    /// dotnet run --project stubs/DeviceStandIn -- [device count, default 1] [UDP port, default Protocal.DevicePort]
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            int count = args.Length > 0 ? int.Parse(args[0]) : 1;
+            int port = args.Length > 1 ? int.Parse(args[1]) : Protocal.DevicePort;
+            using (StandIn standIn = new StandIn(count, port))
+            {
+                foreach (StandInDevice device in standIn.Devices)
+                    Console.WriteLine("Device stand-in " + device.Name + " at " + device.Ip + ":" + port);
+                Console.WriteLine("Searches to 127.0.0.1:" + port + " are answered. Ctrl+C ends.");
+                Thread.Sleep(Timeout.Infinite);
+            }
+        }
+    }
+}

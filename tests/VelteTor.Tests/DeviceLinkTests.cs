@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using System.Net;
+using DeviceStandIn;
+using Tiger.bas.Manager;
+using Xunit;
+
+namespace VelteTor.Tests
+{
+    public class DeviceLinkTests
+    {
+        [Fact]
+        public void SearchListsEveryDeviceWithItsOwnAddressAndName()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn(2))
+            {
+                DevManager.SearchDevice();
+                DeviceLink.Pump(() => false, 500);
+                DevManager.Refresh(0);
+                Assert.Equal(new[] { "127.0.0.2 DSP-1", "127.0.0.3 DSP-2" }, DevManager.AvableDevices.Select(d => d.Ip + " " + d.DeviceName).OrderBy(s => s));
+            }
+        }
+
+        [Fact]
+        public void LoginSucceedsOnlyWithTheRightPasswordAndTimesOutWithoutADevice()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                LogicDevice dev = DeviceLink.Login(standIn);
+                Assert.Same(dev, DevManager.CurrentDevice);
+                Assert.True(dev.IsConnect);
+                Assert.NotNull(DevManager.CurrentVertex);
+
+                StrCode result = StrCode.TIGER_OK;
+                EventHandler<NetEventArgs> logining = (s, e) => result = e.Result;
+                DevManager.DeviceLogining += logining;
+                DevManager.LoginOn(dev, "admin", "wrong");
+                Assert.True(DeviceLink.Pump(() => result != StrCode.TIGER_OK));
+                DevManager.DeviceLogining -= logining;
+                Assert.Equal(StrCode.SIGNAL_INVALID_USERORPWD, result);
+
+                StrCode listed = StrCode.TIGER_OK;
+                EventHandler<NetEventArgs> getListed = (s, e) => listed = e.Result;
+                DevManager.GetDeviceListed += getListed;
+                DevManager.GetSpecialDevInfo(IPAddress.Parse("127.0.0.99"));
+                Assert.True(DeviceLink.Pump(() => listed != StrCode.TIGER_OK, 6000));
+                DevManager.GetDeviceListed -= getListed;
+                Assert.Equal(StrCode.ERROR_CONNECT_WRITE_FAILURE, listed);
+            }
+        }
+
+        [Fact]
+        public void StoppingTheDeviceLogsOffAfterTheKeepAliveTime()
+        {
+            StandIn standIn = DeviceLink.StartStandIn();
+            LogicDevice dev = DeviceLink.Login(standIn);
+            bool logoff = false;
+            EventHandler<NetEventArgs> handler = (s, e) => logoff = true;
+            DevManager.DeviceLogoff += handler;
+            int keepAlive = SubDevice.MAX_KEEP_ALIVE_TIME;
+            SubDevice.MAX_KEEP_ALIVE_TIME = 2;
+            try
+            {
+                Assert.False(DeviceLink.Pump(() => logoff, 3000));
+                standIn.Dispose();
+                Assert.True(DeviceLink.Pump(() => logoff, 5000));
+                Assert.False(dev.IsConnect);
+                Assert.Null(DevManager.CurrentDevice);
+            }
+            finally
+            {
+                SubDevice.MAX_KEEP_ALIVE_TIME = keepAlive;
+                DevManager.DeviceLogoff -= handler;
+            }
+        }
+    }
+}
