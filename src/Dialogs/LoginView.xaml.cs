@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Tiger.bas.Configuration;
-using Tiger.bas.Core.Protocal;
+using static Tiger.bas.Core.Protocal;
 using Tiger.bas.Core.SubDevice;
 using Tiger.bas.Helper;
 using Tiger.bas.Manager;
@@ -81,7 +81,7 @@ namespace VelteTor.Dialogs
                 return;
             if (string.IsNullOrEmpty(txt_password.Password))
             {
-                DialogHelper.MsgBoxHelper(Language.StrLogin[Language.Code], Language.StrUserNameorPassWordIsNull[Language.Code]);
+                DialogHelper.MsgBoxHelper(LanguageString.Language.StrLogin[LanguageString.Language.Code], LanguageString.Language.StrUserNameorPassWordIsNull[LanguageString.Language.Code]);
                 return;
             }
             this._isLogining = true;
@@ -90,7 +90,7 @@ namespace VelteTor.Dialogs
         }
         private void SavePwd()
         {
-            LoginUserInfo remUser = new LoginUserInfo(eUserType.USERTYPE_ADMIN, com_user.Text, DEScrypt.Encrypt(txt_password.Password.ToString(), "YOUR_KEY"), true);
+            LoginUserInfo remUser = new LoginUserInfo(eUserType.Admin, com_user.Text, DEScrypt.Encrypt(txt_password.Password.ToString(), "YOUR_KEY"), true);
             List<LoginUserInfo> li = new List<LoginUserInfo>();
             if (DeviceConfig.RememberPwd != null)
             {
@@ -170,19 +170,19 @@ namespace VelteTor.Dialogs
                             break;
                         }
                     case StrCode.SIGNAL_INVALID_USERORPWD:
-                        strResult = Language.StrLoginFailed[Language.Code];
+                        strResult = LanguageString.Language.StrLoginFailed[LanguageString.Language.Code];
                         break;
                     case StrCode.SIGNAL_USERLOGINED:
-                        strResult = Language.StrLoginOtherUserOnLine[Language.Code];
+                        strResult = LanguageString.Language.StrLoginOtherUserOnLine[LanguageString.Language.Code];
                         break;
                     case StrCode.ERROR_DEVICE_LOGIN_FAILED:
-                        strResult = Language.StrLoginFailed[Language.Code];
+                        strResult = LanguageString.Language.StrLoginFailed[LanguageString.Language.Code];
                         break;
                     case StrCode.ERROR_CONNECT_WRITE_FAILURE:
                         if (e.Ip != null)
-                            strResult = Language.StrLogin[Language.Code] + e.Ip + Language.StrLoginTimeout[Language.Code];
+                            strResult = LanguageString.Language.StrLogin[LanguageString.Language.Code] + e.Ip + LanguageString.Language.StrLoginTimeout[LanguageString.Language.Code];
                         else
-                            strResult = Language.StrLogin[Language.Code] + Language.StrLoginTimeout[Language.Code];
+                            strResult = LanguageString.Language.StrLogin[LanguageString.Language.Code] + LanguageString.Language.StrLoginTimeout[LanguageString.Language.Code];
                         break;
                     case StrCode.ERROR_CONNECT_READ_FAILURE:
                         break;
@@ -192,7 +192,7 @@ namespace VelteTor.Dialogs
                         break;
                 }
                 if (!string.IsNullOrEmpty(strResult))
-                    DialogHelper.MsgBoxHelper(Language.StrTip[Language.Code], strResult);
+                    DialogHelper.MsgBoxHelper(LanguageString.Language.StrTip[LanguageString.Language.Code], strResult);
             }
         }
         private void DevManager_GetDeviceListed(object sender, NetEventArgs e)
@@ -201,7 +201,7 @@ namespace VelteTor.Dialogs
             {
                 if (e.Result == StrCode.ERROR_CONNECT_WRITE_FAILURE)
                 {
-                    DialogHelper.MsgBoxHelper(Language.StrLogin[Language.Code], Language.StrConnectTimeOut[Language.Code]);
+                    DialogHelper.MsgBoxHelper(LanguageString.Language.StrLogin[LanguageString.Language.Code], LanguageString.Language.StrConnectTimeOut[LanguageString.Language.Code]);
                     return;
                 }
                 DevManager.Refresh(BasicConfig.ModuleInfo.TopoKey);
@@ -291,12 +291,12 @@ namespace VelteTor.Dialogs
         }
         public void LanguageChanged()
         {
-            lbl_ipAddress.Content = Language.StrIpAddress[Language.Code];
-            lbl_tip.Content = Language.StrUserLogin[Language.Code];
-            lbl_user.Content = Language.StrUserName[Language.Code];
-            lbl_password.Content = Language.StrPwd[Language.Code];
-            checkBox1.Content = Language.StrRememberPwd[Language.Code];
-            btn_login.Content = Language.StrLogin[Language.Code];
+            lbl_ipAddress.Content = LanguageString.Language.StrIpAddress[LanguageString.Language.Code];
+            lbl_tip.Content = LanguageString.Language.StrUserLogin[LanguageString.Language.Code];
+            lbl_user.Content = LanguageString.Language.StrUserName[LanguageString.Language.Code];
+            lbl_password.Content = LanguageString.Language.StrPwd[LanguageString.Language.Code];
+            checkBox1.Content = LanguageString.Language.StrRememberPwd[LanguageString.Language.Code];
+            btn_login.Content = LanguageString.Language.StrLogin[LanguageString.Language.Code];
         }
         #endregion
     }

@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Timers;
 using VelteTor.CustomControl;
-using Ixdenex.bas.Manager;
-using Ixdenex.bas.Core;
-using Ixdenex.bas.Configuration;
+using Tiger.bas.Manager;
+using Tiger.bas.Core;
+using Tiger.bas.Configuration;
 using VelteTor.LanguageString;
 
 namespace VelteTor.View
