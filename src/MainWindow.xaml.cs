@@ -1,9 +1,11 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using Tiger.bas.Manager;
 using VelteTor.Configuration;
 using VelteTor.Core;
+using VelteTor.Dialogs;
 
 namespace VelteTor
 {
@@ -24,11 +26,16 @@ namespace VelteTor
         /// <summary>Raised on the Right and Up arrow keys.</summary>
         public static event EventHandler KeyRightUpEvent;
 
+        /// <summary>The password the content is locked with; null while it is not locked.</summary>
+        private string _lockPwd;
+
         public MainWindow()
         {
             IsAlldBuFormat = DeviceConfig.SysConfig.LeveldBu == "1";
             LanguageString.Language.Code = Math.Max(0, Array.IndexOf(LanguageString.Language.Cultures, DeviceConfig.SysConfig.Language));
             InitializeComponent();
+            InitLanguageSwitch();
+            LanguageChanged();
             PreviewKeyDown += MainWindow_PreviewKeyDown;
             Devmanager2.Start(Dispatcher);
         }
@@ -38,6 +45,50 @@ namespace VelteTor
             Devmanager2._threadEnd = true;
             DevManager.Instance.Stop();
             base.OnClosed(e);
+        }
+
+        /// <summary>
+        /// Shows the texts in the current language; each hosted part adds its LanguageChanged call.
+        /// </summary>
+        public void LanguageChanged()
+        {
+            btn_lock.Content = (_lockPwd == null ? LanguageString.Language.StrSetPwd : LanguageString.Language.StrUnlocked)[LanguageString.Language.Code];
+        }
+
+        /// <summary>
+        /// Fills the language switch (only the current language when SignleLanguage), shown when IsShowLanguage.
+        /// </summary>
+        private void InitLanguageSwitch()
+        {
+            com_language.Visibility = DeviceConfig.SysConfig.IsShowLanguage ? Visibility.Visible : Visibility.Collapsed;
+            foreach (string culture in LanguageString.Language.Cultures)
+            {
+                if (!DeviceConfig.SysConfig.SignleLanguage || culture == LanguageString.Language.Cultures[LanguageString.Language.Code])
+                    com_language.Items.Add(culture);
+            }
+            com_language.SelectedItem = LanguageString.Language.Cultures[LanguageString.Language.Code];
+            com_language.SelectionChanged += Com_language_SelectionChanged;
+        }
+
+        private void Com_language_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            DeviceConfig.SysConfig.Language = (string)com_language.SelectedItem;
+            LanguageString.Language.Code = Array.IndexOf(LanguageString.Language.Cultures, DeviceConfig.SysConfig.Language);
+            DeviceConfig.SaveSysConfig();
+            LanguageChanged();
+        }
+
+        /// <summary>
+        /// Unlocked: sets a password and locks the content. Locked: unlocks it with the right password.
+        /// </summary>
+        private void Btn_lock_Click(object sender, RoutedEventArgs e)
+        {
+            LockOnOff lockOnOff = new LockOnOff(_lockPwd == null, _lockPwd);
+            if (!DialogHelper.ShowDialog(lockOnOff))
+                return;
+            _lockPwd = _lockPwd == null ? lockOnOff.CurrPwd : null;
+            grid_main.IsEnabled = _lockPwd == null;
+            LanguageChanged();
         }
 
         private void MainWindow_PreviewKeyDown(object sender, KeyEventArgs e)

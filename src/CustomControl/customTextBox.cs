@@ -230,7 +230,7 @@ namespace VelteTor.CustomControl
                 if (IsNumberText)
                 {
                     string tempStr = Text;
-                    bool IsDecimal = e.Key == Key.Decimal || e.Key == Key.Subtract;
+                    bool IsDecimal = e.Key == Key.Decimal || e.Key == Key.OemPeriod;
                     bool IsMinus = e.Key == Key.Subtract || e.Key == Key.OemMinus;
                     bool IsSelectedAll = (SelectionLength == Text.Length) && (SelectionStart == 0);
 

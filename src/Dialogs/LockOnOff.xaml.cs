@@ -23,19 +23,19 @@ namespace VelteTor.Dialogs
             txt_pwd.PasswordChanged += new RoutedEventHandler(Txt_pwd_PasswordChanged);
 
             lbl_pwd_wrong.Visibility = Visibility.Hidden;
-            lbl_pwd_wrong.Content = Language.StrPwdError[Language.Code];
-            btn_cancel.Content = Language.StrCancel[Language.Code];
+            lbl_pwd_wrong.Content = LanguageString.Language.StrPwdError[LanguageString.Language.Code];
+            btn_cancel.Content = LanguageString.Language.StrCancel[LanguageString.Language.Code];
             if (isLocked)
             {
-                btn_apply.Content = Language.StrApply[Language.Code];
-                lbl_pwd.Content = Language.StrSetPwd[Language.Code];
-                lbl_tip.Content = Language.StrSetPwd[Language.Code];
+                btn_apply.Content = LanguageString.Language.StrApply[LanguageString.Language.Code];
+                lbl_pwd.Content = LanguageString.Language.StrSetPwd[LanguageString.Language.Code];
+                lbl_tip.Content = LanguageString.Language.StrSetPwd[LanguageString.Language.Code];
             }
             else
             {
-                btn_apply.Content = Language.StrUnlocked[Language.Code];
-                lbl_pwd.Content = Language.StrPwd2[Language.Code];
-                lbl_tip.Content = Language.StrID[Language.Code];
+                btn_apply.Content = LanguageString.Language.StrUnlocked[LanguageString.Language.Code];
+                lbl_pwd.Content = LanguageString.Language.StrPwd2[LanguageString.Language.Code];
+                lbl_tip.Content = LanguageString.Language.StrID[LanguageString.Language.Code];
             }
         }
         #endregion

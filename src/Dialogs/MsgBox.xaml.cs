@@ -21,8 +21,8 @@ namespace VelteTor.Dialogs
             this.btn_cancel.Click += new RoutedEventHandler(Btn_Click);
             this.btn_ok.Click += new RoutedEventHandler(Btn_Click);
             this.btnClose.Click += new RoutedEventHandler(Btn_Click);
-            btn_ok.Content = Language.StrOK[Language.Code];
-            btn_cancel.Content = Language.StrCancel[Language.Code];
+            btn_ok.Content = LanguageString.Language.StrOK[LanguageString.Language.Code];
+            btn_cancel.Content = LanguageString.Language.StrCancel[LanguageString.Language.Code];
         }
 
         private void Btn_Click(object sender, RoutedEventArgs e)

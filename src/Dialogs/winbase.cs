@@ -70,11 +70,11 @@ namespace VelteTor.Dialogs
 
         private void Winbase_Loaded(object sender, RoutedEventArgs e)
         {
-            // FindName resolves against this window as the templated parent, so the window must
-            // use CustomWindowTemplate. All eight rectangles must exist, or the code below throws
-            // NullReferenceException.
+            // FindName resolves against this window as the templated parent, so only a window that
+            // uses CustomWindowTemplate gets the resize edges. All eight rectangles must exist, or
+            // the code below throws NullReferenceException.
             ControlTemplate template = Application.Current.Resources["CustomWindowTemplate"] as ControlTemplate;
-            if (template != null)
+            if (template != null && Template == template)
             {
                 Rectangle top_left = template.FindName("ResizeTopLeft", this) as Rectangle;
                 Rectangle top = template.FindName("ResizeTop", this) as Rectangle;

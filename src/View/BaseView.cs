@@ -9,7 +9,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using VelteTor;
 using VelteTor.CustomControl;
-using VelteTor.Configuration.DeviceConfig;
+using static VelteTor.Configuration.DeviceConfig;
 using System.Windows.Input;
 using VelteTor.Core;
 
