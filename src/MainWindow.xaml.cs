@@ -2,10 +2,12 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Tiger.bas.Core.SubDevice;
 using Tiger.bas.Manager;
 using VelteTor.Configuration;
 using VelteTor.Core;
 using VelteTor.Dialogs;
+using VelteTor.View;
 
 namespace VelteTor
 {
@@ -37,7 +39,38 @@ namespace VelteTor
             InitLanguageSwitch();
             LanguageChanged();
             PreviewKeyDown += MainWindow_PreviewKeyDown;
+            devListView.LoginEvent += DevListView_LoginEvent;
+            DevManager.DeviceLogining += DevManager_DeviceLogining;
+            DevManager.DeviceLogined += DevManager_DeviceLogined;
             Devmanager2.Start(Dispatcher);
+        }
+
+        /// <summary>A device tile was double-clicked: log in to it.</summary>
+        private void DevListView_LoginEvent(object sender, EventArgs e)
+        {
+            LoginView loginView = new LoginView();
+            loginView.UpdateDevList();
+            loginView.ShowIp(sender as LogicDevice);
+            loginView.LoginDevice += (s, args) =>
+            {
+                bar_login.MyText = LanguageString.Language.StrLogin[LanguageString.Language.Code];
+                bar_login.IsLogined = false;
+                bar_login.Visibility = Visibility.Visible;
+            };
+            DialogHelper.ShowDialog(loginView);
+        }
+
+        private void DevManager_DeviceLogining(object sender, NetEventArgs e)
+        {
+            if (e.Result != StrCode.SIGNAL_DEVICE_SUCCESS)
+                bar_login.Visibility = Visibility.Collapsed;
+        }
+
+        private void DevManager_DeviceLogined(object sender, NetEventArgs e)
+        {
+            bar_login.IsLogined = true;
+            bar_login.Visibility = Visibility.Collapsed;
+            BaseView.IsAdminUserType = DevManager.CurrentUser.UserType == eUserType.Admin;
         }
 
         protected override void OnClosed(EventArgs e)
@@ -53,6 +86,7 @@ namespace VelteTor
         public void LanguageChanged()
         {
             btn_lock.Content = (_lockPwd == null ? LanguageString.Language.StrSetPwd : LanguageString.Language.StrUnlocked)[LanguageString.Language.Code];
+            devListView.LanguageChanged();
         }
 
         /// <summary>
