@@ -14,6 +14,18 @@ namespace Tiger.bas.DspParams
 
         static ParamModules()
         {
+            Add("Expander", Inputs, m => new Expander());
+            Add("InPEQ", Inputs, m => new Equalizer_P(5));
+            Add("Compress", Inputs, m => new Compress());
+            Add("AGC", Inputs, m => new AGC());
+            Add("OutPEQ", Outputs, m => new Equalizer_P(10));
+            Add("GEQ", Outputs, m => new Equalizer_G());
+            Add("Limiter", Outputs, m => new Limiter());
+            Add("Xover", Outputs, m => new Xover());
+            Add("Delay", Outputs, m => new Delay());
+            Add("DCA", m => 16, m => new DCAer());
+            Add("AutoMixer", m => 1, m => new AutoMixer());
+            Add("Ducker", m => 1, m => new Ducker());
         }
 
         private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, BaseParam> create)

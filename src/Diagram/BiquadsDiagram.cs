@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Input;
 using Tiger.bas.DspParams;
-using Tiger.lib;
 using System.Linq;
 
 namespace VelteTor.Diagram

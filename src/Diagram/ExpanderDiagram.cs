@@ -5,7 +5,7 @@ using System.Windows.Media;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Tiger.bas;
+using DspParams = Tiger.bas.DspParams;
 using VelteTor.View;
 
 namespace VelteTor.Diagram

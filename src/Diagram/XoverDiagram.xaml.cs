@@ -24,10 +24,6 @@ using bqPrame = VelteTor.View.ViewData.Filters2.DigitalBiQuadFilterParam;
 using TBQType = VelteTor.View.ViewData.Filters2.TBQType;
 using System.Windows.Media.Animation;
 using System.Runtime.InteropServices.ComTypes;
-using static VelteTor.View.ViewUtilies;
-using static VelteTor.GISArith.HRTF;
-
-using ViewBase = VelteTor.View.ViewBase;
 
 
 namespace VelteTor.Diagram
@@ -726,14 +722,14 @@ namespace VelteTor.Diagram
         private int bessels(int n, int fc, int fs, int type, float[,] sos, float g)
         {
             // The section count is ceil(n/2), and for odd n the first section is first order.
-            // Every Q entry is filled with the single pole at index (n-1)*n/2, which for n = 3 is
-            // index 3.
+            // Q takes the n poles of the order, whose block starts at index (n-1)*n/2 (index 3
+            // for n = 3).
             int section = (n + 1) / 2;
             float wd = (float)Math.Tan((pi * fc / fs));
             complex_float[] Q = new complex_float[n];
             for (int i = 0; i < Q.Length; i++)
             {
-                Q[i] = poles[(n - 1) * n / 2];//以阶数计算
+                Q[i] = poles[(n - 1) * n / 2 + i];//以阶数计算
             }
             complex_float ffs, scs;
             int i1 = 0;

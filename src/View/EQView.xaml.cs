@@ -68,7 +68,7 @@ namespace VelteTor.View
 
             // This order must match the item order in each type box (see LanguageChanged) and the
             // index checks in SetValueChanged: 3 and 4 are LPF and HPF, and 0 is EQ.
-            TBQ_Types = new List<TBQ_Type>() { TBQ_Type.EQ, TBQ_Type.LS, TBQ_Type.HS, TBQ_Type.LPF, TBQ_Type.HPF };
+            TBQ_Types = new List<TBQ_Type>() { TBQ_Type.TBQtPeaking, TBQ_Type.TBQtLowshelf, TBQ_Type.TBQtHighshelf, TBQ_Type.TBQtLowpass, TBQ_Type.TBQtHighpass };
 
             // The loop runs over five bands, the number of boxes in the XAML. SetValueChanged and
             // UpdataParamer loop over EQFilter.Count, which must not go above five.

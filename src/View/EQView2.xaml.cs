@@ -67,7 +67,7 @@ namespace VelteTor.View
 
             TBQ_Types = new List<TBQ_Type>()
             {
-                TBQ_Type.Eq, TBQ_Type.LowShelf, TBQ_Type.HighShelf, TBQ_Type.LowPass, TBQ_Type.HighPass
+                TBQ_Type.TBQtPeaking, TBQ_Type.TBQtLowshelf, TBQ_Type.TBQtHighshelf, TBQ_Type.TBQtLowpass, TBQ_Type.TBQtHighpass
             };
 
             // All eight per-band lists must hold ten controls in the same band order; the loop

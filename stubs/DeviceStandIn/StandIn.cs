@@ -8,7 +8,8 @@
 //   module: 8 analog inputs, 8 analog outputs, no digital channels, AFC, AEC, ANS, auto mixer,
 //           ducker and USB present, topology key 0x1001
 //   users: one admin user, "admin" with password "admin"
-//   parameters: the library's defaults for that module; meters report the floor (no audio input)
+//   parameters: the library's defaults for that module; meters report their resting value (no
+//               audio input: the level floor, no gain reduction)
 using System;
 using System.Collections.Generic;
 using System.Net;

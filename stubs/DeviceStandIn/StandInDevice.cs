@@ -144,7 +144,7 @@ namespace DeviceStandIn
                         for (int i = 0; i < param.Values.Count; i++)
                         {
                             if (param.IsMeter(i))
-                                meters.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Min)));
+                                meters.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Default)));
                         }
                     }
                     Reply(from, EInfoType.InfoDSP, (byte)EInfoDSP.MeterValues, 0, StrCode.TIGER_OK, PackValues(meters));

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using DeviceStandIn;
+using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
 using Xunit;
 
@@ -46,6 +47,23 @@ namespace VelteTor.Tests
                 Assert.True(DeviceLink.Pump(() => listed != StrCode.TIGER_OK, 6000));
                 DevManager.GetDeviceListed -= getListed;
                 Assert.Equal(StrCode.ERROR_CONNECT_WRITE_FAILURE, listed);
+            }
+        }
+
+        [Fact]
+        public void AParameterSetAfterLoginReachesTheDeviceAndLoadsAtTheNextLogin()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                DeviceLink.Login(standIn);
+                AGC agc = (AGC)DevManager.CurrentVertex.DspParamDic["AGC"][2];
+                agc.Threshold.Value = -1234;
+                int index = agc.Values.IndexOf(agc.Threshold);
+                Assert.True(DeviceLink.Pump(() => Equals(standIn.Devices[0].Value("AGC", 2, index), -1234)));
+
+                DeviceLink.Login(standIn);
+                Assert.NotSame(agc, DevManager.CurrentVertex.DspParamDic["AGC"][2]);
+                Assert.Equal(-1234, ((AGC)DevManager.CurrentVertex.DspParamDic["AGC"][2]).Threshold.Value);
             }
         }
 

@@ -5,10 +5,9 @@ using VelteTor.View.ViewData;
 namespace VelteTor.View.ViewData
 {
     /// <summary>
-    /// Mixer settings for one channel; the generic argument names AgcViewData rather than this
-    /// class.
+    /// Mixer settings for one channel.
     /// </summary>
-    public class AnsViewData : ChanViewData<AgcViewData>
+    public class AnsViewData : ChanViewData<AnsViewData>
     {
         public Mixer MixParam = new Mixer();
        

@@ -22,11 +22,11 @@ namespace VelteTor.View.ViewData
 
 
         /// <summary>
-        /// Accepts a different view data type than this class and pastes nothing.
+        /// Accepts another DanteChnViewData; the paste itself copies nothing.
         /// </summary>
         public override bool CanPaste(IViewData viewData)
         {
-            var Src = viewData as AllMixerViewData;
+            var Src = viewData as DanteChnViewData;
             return Src != null;
 
         }
@@ -36,11 +36,11 @@ namespace VelteTor.View.ViewData
 
         }
         /// <summary>
-        /// Returns an AllMixerViewData instance rather than a copy of this class.
+        /// Returns an empty instance whose arrays are not created.
         /// </summary>
         public override object Clone()
         {
-            AllMixerViewData clone = new AllMixerViewData();
+            DanteChnViewData clone = new DanteChnViewData();
             return clone;
         }
     }
