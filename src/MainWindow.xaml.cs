@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -37,6 +38,8 @@ namespace VelteTor
             LanguageString.Language.Code = Math.Max(0, Array.IndexOf(LanguageString.Language.Cultures, DeviceConfig.SysConfig.Language));
             InitializeComponent();
             InitLanguageSwitch();
+            btn_help.Visibility = DeviceConfig.SysConfig.IsShowHelp ? Visibility.Visible : Visibility.Collapsed;
+            btn_about.Visibility = DeviceConfig.SysConfig.IsShowAbout ? Visibility.Visible : Visibility.Collapsed;
             LanguageChanged();
             PreviewKeyDown += MainWindow_PreviewKeyDown;
             devListView.LoginEvent += DevListView_LoginEvent;
@@ -86,6 +89,10 @@ namespace VelteTor
         public void LanguageChanged()
         {
             btn_lock.Content = (_lockPwd == null ? LanguageString.Language.StrSetPwd : LanguageString.Language.StrUnlocked)[LanguageString.Language.Code];
+            btn_help.Content = LanguageString.Language.StrHelp[LanguageString.Language.Code];
+            btn_about.Content = LanguageString.Language.StrAbout[LanguageString.Language.Code];
+            if (DeviceConfig.CompanyInfo != null)
+                Title = DeviceConfig.CompanyInfo.SoftwareName;
             devListView.LanguageChanged();
         }
 
@@ -123,6 +130,28 @@ namespace VelteTor
             _lockPwd = _lockPwd == null ? lockOnOff.CurrPwd : null;
             grid_main.IsEnabled = _lockPwd == null;
             LanguageChanged();
+        }
+
+        /// <summary>Opens the help file of the current language, if there is one.</summary>
+        private void Btn_help_Click(object sender, RoutedEventArgs e)
+        {
+            string path = DeviceConfig.HelpFilePath;
+            if (!string.IsNullOrEmpty(path))
+                Process.Start(path);
+        }
+
+        /// <summary>Shows the software name and version (unless hidden), the company, its web site and the copyright.</summary>
+        private void Btn_about_Click(object sender, RoutedEventArgs e)
+        {
+            CompanyInfo company = DeviceConfig.CompanyInfo;
+            string text = string.Empty;
+            if (!DeviceConfig.SysConfig.IsHideSoftwareName && company != null)
+                text += company.SoftwareName + Environment.NewLine;
+            if (!DeviceConfig.SysConfig.IsHideSoftwareVer)
+                text += "V" + DeviceConfig.SysConfig.DevMainVersion + Environment.NewLine;
+            if (company != null)
+                text += company.CompanyName + Environment.NewLine + company.WebSites + Environment.NewLine;
+            DialogHelper.MsgBoxHelper(LanguageString.Language.StrAbout[LanguageString.Language.Code], text + DeviceConfig.SysConfig.CopyRight);
         }
 
         private void MainWindow_PreviewKeyDown(object sender, KeyEventArgs e)

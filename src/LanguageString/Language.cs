@@ -56,6 +56,10 @@ namespace VelteTor.LanguageString
         public static readonly string[] StrUnlocked = { "解锁", "Unlock" };
         public static readonly string[] StrID = { "身份验证", "Verify Identity" };
 
+        // Main window
+        public static readonly string[] StrHelp = { "帮助", "Help" };
+        public static readonly string[] StrAbout = { "关于", "About" };
+
         // Main view: DSP block names
         public static readonly string[] StrInput = { "输入", "Input" };
         public static readonly string[] StrOutput = { "输出", "Output" };
