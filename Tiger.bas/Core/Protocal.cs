@@ -37,6 +37,23 @@ namespace Tiger.bas.Core
             InfoSystemReset = 5,
             /// <summary>Network settings of the device whose MAC a ModNetConf names.</summary>
             INFO_OCX_NETCFG = 6,
+            InfoGetUser = 20,
+            InfoSetUser = 21,
+            InfoGetNetCfg = 22,
+            InfoSetNetCfg = 23,
+            InfoSetAlias = 24,
+            InfoGetSerial = 25,
+            InfoSetSerial = 26,
+            InfoSerialCmd = 27,
+            InfoGetVoiceTrace = 28,
+            InfoSetVoiceTrace = 29,
+            InfoPtzCmd = 30,
+            InfoGetGpio = 31,
+            InfoSetGpio = 32,
+            InfoGetGpioLevel = 33,
+            InfoGetHotStandby = 34,
+            InfoSetHotStandby = 35,
+            InfoGetHotStandbyStatus = 36,
             /// <summary>Not sent: the library's own clock, queued to time out requests on the receiving thread.</summary>
             InfoTick = 255,
         }
@@ -120,6 +137,12 @@ namespace Tiger.bas.Core
             {
                 get { return password == null ? null : Text(password); }
                 set { password = Fixed(Encoding.UTF8.GetBytes(value ?? string.Empty), 16); }
+            }
+
+            /// <summary>The name as Name, null in a default (not found) value.</summary>
+            public string UserName
+            {
+                get { return Name; }
             }
         }
 

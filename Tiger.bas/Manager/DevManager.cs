@@ -193,6 +193,20 @@ namespace Tiger.bas.Manager
                 case EInfoType.InfoDSP:
                     OnDsp(pack);
                     break;
+                case EInfoType.InfoGetUser:
+                case EInfoType.InfoSetUser:
+                case EInfoType.InfoGetNetCfg:
+                case EInfoType.InfoSetNetCfg:
+                case EInfoType.InfoSetAlias:
+                case EInfoType.InfoGetSerial:
+                case EInfoType.InfoGetVoiceTrace:
+                case EInfoType.InfoSetVoiceTrace:
+                case EInfoType.InfoGetGpio:
+                case EInfoType.InfoGetGpioLevel:
+                case EInfoType.InfoGetHotStandby:
+                case EInfoType.InfoGetHotStandbyStatus:
+                    OnDeviceSetting(pack);
+                    break;
             }
         }
 

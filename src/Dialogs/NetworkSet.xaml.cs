@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Tiger.bas;
 using Tiger.bas.Core;
-using Tiger.bas.Core.Protocal;
+using static Tiger.bas.Core.Protocal;
 using Tiger.bas.Core.SubDevice;
 using Tiger.bas.Helper;
 using Tiger.bas.Manager;
@@ -75,21 +75,21 @@ namespace VelteTor.Dialogs
             var err = NetHelper.IsValidIp(txt_ip.Text, txt_mask.Text, txt_gateway.Text);
             var msg = new[]
                           {
-                              Language.NetCfgErrorMsg1[Language.Code],
-                              Language.NetCfgErrorMsg2[Language.Code],
-                              Language.NetCfgErrorMsg3[Language.Code],
-                              Language.NetCfgErrorMsg4[Language.Code],
-                              Language.NetCfgErrorMsg5[Language.Code],
-                              Language.NetCfgErrorMsg6[Language.Code],
-                              Language.NetCfgErrorMsg7[Language.Code],
-                              Language.NetCfgErrorMsg8[Language.Code]
+                              LanguageString.Language.NetCfgErrorMsg1[LanguageString.Language.Code],
+                              LanguageString.Language.NetCfgErrorMsg2[LanguageString.Language.Code],
+                              LanguageString.Language.NetCfgErrorMsg3[LanguageString.Language.Code],
+                              LanguageString.Language.NetCfgErrorMsg4[LanguageString.Language.Code],
+                              LanguageString.Language.NetCfgErrorMsg5[LanguageString.Language.Code],
+                              LanguageString.Language.NetCfgErrorMsg6[LanguageString.Language.Code],
+                              LanguageString.Language.NetCfgErrorMsg7[LanguageString.Language.Code],
+                              LanguageString.Language.NetCfgErrorMsg8[LanguageString.Language.Code]
                           };
             if (err != 0)
             {
                 // A nonzero code always aborts the apply, but only codes 1 to 8 have a message;
                 // any higher code returns without showing one.
                 if(err <= 8)
-                    DialogHelper.MsgBoxHelper(Language.StrNetCfg[Language.Code], msg[err-1]);
+                    DialogHelper.MsgBoxHelper(LanguageString.Language.StrNetCfg[LanguageString.Language.Code], msg[err-1]);
                 return;
             }
             var ip = Encoding.ASCII.GetBytes(txt_ip.Text);
@@ -99,7 +99,7 @@ namespace VelteTor.Dialogs
             // This copies all 8 stored bytes, so net.ncMac must be at least 8 bytes long.
             Array.Copy(_macAddr, net.ncMac, _macAddr.Length);
             // The credentials are always sent as an admin user, whatever name is typed.
-            var modNetInfo = new UserInfo_t(eUserType.USER_TYPE_ADMIN, txt_user.Text, txt_pwd.Password);
+            var modNetInfo = new UserInfo_t(eUserType.Admin, txt_user.Text, txt_pwd.Password);
             var modNetConf = new ModNetConf(net,modNetInfo);
             DevManager.ModNetConfig(EInfoType.INFO_OCX_NETCFG, DataPack.ToBytes(modNetConf));
             // The dialog closes as soon as the packet is handed to DevManager, without waiting for
@@ -119,13 +119,13 @@ namespace VelteTor.Dialogs
 
         public void LanguageChanged()
         {
-            lbl_netModify.Content = Language.StrNetCfg[Language.Code];
-            lbl_gateway.Content = Language.StrGateway[Language.Code];
-            lbl_ipadd.Content = Language.StrIpAddress[Language.Code];
-            lbl_pwd.Content = Language.StrPwd[Language.Code];
-            lbl_subnet.Content = Language.StrSubnet[Language.Code];
-            lbl_username.Content = Language.StrUserName[Language.Code];
-            btn_apply.Content = Language.StrApply[Language.Code];
+            lbl_netModify.Content = LanguageString.Language.StrNetCfg[LanguageString.Language.Code];
+            lbl_gateway.Content = LanguageString.Language.StrGateway[LanguageString.Language.Code];
+            lbl_ipadd.Content = LanguageString.Language.StrIpAddress[LanguageString.Language.Code];
+            lbl_pwd.Content = LanguageString.Language.StrPwd[LanguageString.Language.Code];
+            lbl_subnet.Content = LanguageString.Language.StrSubnet[LanguageString.Language.Code];
+            lbl_username.Content = LanguageString.Language.StrUserName[LanguageString.Language.Code];
+            btn_apply.Content = LanguageString.Language.StrApply[LanguageString.Language.Code];
         }
     }
 }

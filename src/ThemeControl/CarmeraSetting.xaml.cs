@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Runtime.InteropServices;
 using VelteTor.Dialogs;
 using Tiger.bas.Manager;
-using Tiger.bas.Core.Protocal;
+using static Tiger.bas.Core.Protocal;
 using VelteTor.LanguageString;
 using Tiger.bas.Configuration;
 
@@ -82,7 +82,7 @@ namespace VelteTor.ThemeControl
         {
             // The selected channel's trace settings are read again each time the panel becomes
             // visible. The result is shown by the GetAutoTraced handler.
-            if (this.Visibility == Visibility.Visible && DevManager.CurrentDevice != null && com_MicNO.Items.Count > 0 && com_MicNO.SelectedIndex >= 0)
+            if (this.IsVisible && DevManager.CurrentDevice != null && com_MicNO.Items.Count > 0 && com_MicNO.SelectedIndex >= 0)
             {
                 //刷新 声控，自动跟踪设备信息
             	  DevManager.VoiceParam.GetVoiceTraceInfo(com_MicNO.SelectedIndex);
@@ -275,7 +275,7 @@ namespace VelteTor.ThemeControl
             {
                 if (!IsHex(txt_CustomCmd.Text))
                 {
-                    DialogHelper.MsgBoxHelper(Language.StrVoiceTrack[Language.Code], Language.StrSetVoiceTrackFail[Language.Code]);
+                    DialogHelper.MsgBoxHelper(LanguageString.Language.StrVoiceTrack[LanguageString.Language.Code], LanguageString.Language.StrSetVoiceTrackFail[LanguageString.Language.Code]);
                 }
                 else
                 {
@@ -477,9 +477,9 @@ namespace VelteTor.ThemeControl
         void VoiceManager_SetAutoTraced(object sender, Tiger.bas.Manager.NetEventArgs e)
         {
             // Only failures are reported, and a successful set shows nothing.
-            if (e.Result == StrCode.FAIL)
+            if (e.Result == StrCode.Failed)
             {
-                DialogHelper.MsgBoxHelper(Language.StrVoiceTrack[Language.Code], Language.StrSetVoiceTrackFail[Language.Code]);
+                DialogHelper.MsgBoxHelper(LanguageString.Language.StrVoiceTrack[LanguageString.Language.Code], LanguageString.Language.StrSetVoiceTrackFail[LanguageString.Language.Code]);
             }
         }
         /// <summary>
@@ -633,7 +633,7 @@ namespace VelteTor.ThemeControl
                     // either.
                     if (!IsHex(txt_CustomCmd.Text))
                     {
-                        DialogHelper.MsgBoxHelper(Language.StrCameraSet[Language.Code], Language.StrTxtCmd[Language.Code]);
+                        DialogHelper.MsgBoxHelper(LanguageString.Language.StrCameraSet[LanguageString.Language.Code], LanguageString.Language.StrTxtCmd[LanguageString.Language.Code]);
                         return;
                     }
                     else
@@ -691,50 +691,50 @@ namespace VelteTor.ThemeControl
         /// </summary>
         public void LanguageChanged()
         {
-            btn_Clear.Content = Language.StrClear[Language.Code];
-            btn_Save.Content = Language.StrSave[Language.Code];
-            btn_Call.Content = Language.StrInvoke[Language.Code];
-            btn_apply.Content = Language.StrApply[Language.Code];
-            button_PTZ_APER_BIG.Content = Language.StrBig[Language.Code];
+            btn_Clear.Content = LanguageString.Language.StrClear[LanguageString.Language.Code];
+            btn_Save.Content = LanguageString.Language.StrSave[LanguageString.Language.Code];
+            btn_Call.Content = LanguageString.Language.StrInvoke[LanguageString.Language.Code];
+            btn_apply.Content = LanguageString.Language.StrApply[LanguageString.Language.Code];
+            button_PTZ_APER_BIG.Content = LanguageString.Language.StrBig[LanguageString.Language.Code];
 
-            button_PTZ_FOCUS_FAR.Content = Language.StrFar[Language.Code];
-            button_PTZ_FOCUS_NEAR.Content = Language.StrNear[Language.Code];
-            btn_send.Content = Language.StrSend[Language.Code];
-            button_PTZ_APER_SMALL.Content = Language.StrSmall[Language.Code];
-            button_PTZ_ZOOM_IN.Content = Language.StrZoomIn[Language.Code];
+            button_PTZ_FOCUS_FAR.Content = LanguageString.Language.StrFar[LanguageString.Language.Code];
+            button_PTZ_FOCUS_NEAR.Content = LanguageString.Language.StrNear[LanguageString.Language.Code];
+            btn_send.Content = LanguageString.Language.StrSend[LanguageString.Language.Code];
+            button_PTZ_APER_SMALL.Content = LanguageString.Language.StrSmall[LanguageString.Language.Code];
+            button_PTZ_ZOOM_IN.Content = LanguageString.Language.StrZoomIn[LanguageString.Language.Code];
 
-            button_PTZ_ZOOM_OUT.Content = Language.StrZoomOut[Language.Code];
-            lbl_cameraAddr.Content = Language.StrCamaraAddr[Language.Code];
-            lbl_cameraAddr2.Content = Language.StrCamaraAddr[Language.Code];
-            lbl_camera_set.Text = Language.StrCamaraSet[Language.Code];
-            lbl_camera_track.Content = Language.StrCamaraTrack[Language.Code];
+            button_PTZ_ZOOM_OUT.Content = LanguageString.Language.StrZoomOut[LanguageString.Language.Code];
+            lbl_cameraAddr.Content = LanguageString.Language.StrCamaraAddr[LanguageString.Language.Code];
+            lbl_cameraAddr2.Content = LanguageString.Language.StrCamaraAddr[LanguageString.Language.Code];
+            lbl_camera_set.Text = LanguageString.Language.StrCamaraSet[LanguageString.Language.Code];
+            lbl_camera_track.Content = LanguageString.Language.StrCamaraTrack[LanguageString.Language.Code];
 
-            lbl_custom.Content = Language.StrCustomCmd[Language.Code];
-            lbl_defaultMic.Content = Language.StrDefaultMic[Language.Code];
+            lbl_custom.Content = LanguageString.Language.StrCustomCmd[LanguageString.Language.Code];
+            lbl_defaultMic.Content = LanguageString.Language.StrDefaultMic[LanguageString.Language.Code];
             // This can run again after a language change, and the unit suffixes are rebuilt each
             // time.
-            lbl_duration.Content = Language.StrCycle[Language.Code] + "(s)";
-            lbl_mic_num.Content = Language.StrMicNum[Language.Code];
-            lbl_mic_set.Content = Language.StrMicSet[Language.Code];
+            lbl_duration.Content = LanguageString.Language.StrCycle[LanguageString.Language.Code] + "(s)";
+            lbl_mic_num.Content = LanguageString.Language.StrMicNum[LanguageString.Language.Code];
+            lbl_mic_set.Content = LanguageString.Language.StrMicSet[LanguageString.Language.Code];
 
-            lbl_preset.Content = Language.StrPosition[Language.Code];
-            lbl_preset2.Content = Language.StrPosition[Language.Code];
-            lbl_preset_control.Content = Language.StrPosControl[Language.Code];
-            lbl_Priority.Content = Language.StrPriority[Language.Code];
-            lbl_protocol1.Content = Language.StrProtocol[Language.Code];
-            lbl_protocol2.Content = Language.StrProtocol[Language.Code];
-            lbl_speechSpace.Content = Language.StrVoiceGap[Language.Code] + "(s)";
-            lbl_speed.Content = Language.StrSpeed[Language.Code];
-            lbl_swichTime.Content = Language.StrSwichTime[Language.Code] + "(s)";
+            lbl_preset.Content = LanguageString.Language.StrPosition[LanguageString.Language.Code];
+            lbl_preset2.Content = LanguageString.Language.StrPosition[LanguageString.Language.Code];
+            lbl_preset_control.Content = LanguageString.Language.StrPosControl[LanguageString.Language.Code];
+            lbl_Priority.Content = LanguageString.Language.StrPriority[LanguageString.Language.Code];
+            lbl_protocol1.Content = LanguageString.Language.StrProtocol[LanguageString.Language.Code];
+            lbl_protocol2.Content = LanguageString.Language.StrProtocol[LanguageString.Language.Code];
+            lbl_speechSpace.Content = LanguageString.Language.StrVoiceGap[LanguageString.Language.Code] + "(s)";
+            lbl_speed.Content = LanguageString.Language.StrSpeed[LanguageString.Language.Code];
+            lbl_swichTime.Content = LanguageString.Language.StrSwichTime[LanguageString.Language.Code] + "(s)";
 
-            lbl_threshold.Content = Language.StrThreshodlTrack[Language.Code] + "(dBFS)";
-            lbl_track.Text = Language.StrVoiceTrack[Language.Code];
-            lbl_track_type.Content = Language.StrTrackType[Language.Code];
-            chk_active.Content = Language.StrAction[Language.Code];
-            chk_active2.Content = Language.StrAction[Language.Code];
-            chk_track_camera.Content = Language.StrCamaraTrack[Language.Code];
-            chk_track_custom.Content = Language.StrCustomCmd[Language.Code];
-            lbl_Serial.Content = lbl_Serial2.Content = lbl_Serial3.Content = Language.StrSerial[Language.Code];
+            lbl_threshold.Content = LanguageString.Language.StrThreshodlTrack[LanguageString.Language.Code] + "(dBFS)";
+            lbl_track.Text = LanguageString.Language.StrVoiceTrack[LanguageString.Language.Code];
+            lbl_track_type.Content = LanguageString.Language.StrTrackType[LanguageString.Language.Code];
+            chk_active.Content = LanguageString.Language.StrAction[LanguageString.Language.Code];
+            chk_active2.Content = LanguageString.Language.StrAction[LanguageString.Language.Code];
+            chk_track_camera.Content = LanguageString.Language.StrCamaraTrack[LanguageString.Language.Code];
+            chk_track_custom.Content = LanguageString.Language.StrCustomCmd[LanguageString.Language.Code];
+            lbl_Serial.Content = lbl_Serial2.Content = lbl_Serial3.Content = LanguageString.Language.StrSerial[LanguageString.Language.Code];
         }
     }
 }

@@ -1,11 +1,11 @@
-using Tiger.bas.Core.Protocal;
+using Tiger.bas.Core;
+using static Tiger.bas.Core.Protocal;
 using Tiger.bas.Helper;
 using Tiger.bas.Manager;
 using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using VelteTor.UserGuide;
 using VelteTor.Dialogs;
 using VelteTor.LanguageString;
 
@@ -120,8 +120,8 @@ namespace VelteTor.ThemeControl
                     return;
                 }
 
-                // Apply stays disabled until SetAliased_Handle runs.
-                btn_apply.IsEnabled = false;
+                // A rename disables Apply until SetAliased_Handle runs.
+                btn_apply.IsEnabled = _oldName.Equals(devName);
                 if (!_oldName.Equals(devName))
                     Protocal.ModifyDevName(DevManager.CurrentDevice.Ip, devName);
             }

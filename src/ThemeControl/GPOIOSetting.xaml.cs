@@ -5,14 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-using Tiger.bas.DSPObject;
-using Tiger.bas.FrameProtocol;
-using Tiger.bas.Core.Convert;
-using Tiger.log;
 using Tiger.bas.Configuration;
 using Tiger.bas.Manager;
-using Tiger.bas.Device;
-using Tiger.bas.FrameProtocol.Device;
 using Tiger.bas.Core;
 using VelteTor.CustomControl;
 using VelteTor.LanguageString;
@@ -109,14 +103,14 @@ namespace VelteTor.ThemeControl
 
             sceneName = new List<string>()
             {
-                Language.StrScene1[Language.Code],    
-                Language.StrScene2[Language.Code],    
-                Language.StrScene3[Language.Code],    
-                Language.StrScene4[Language.Code],    
-                Language.StrScene5[Language.Code],    
-                Language.StrScene6[Language.Code],    
-                Language.StrScene7[Language.Code],    
-                Language.StrScene8[Language.Code],
+                LanguageString.Language.StrScene1[LanguageString.Language.Code],    
+                LanguageString.Language.StrScene2[LanguageString.Language.Code],    
+                LanguageString.Language.StrScene3[LanguageString.Language.Code],    
+                LanguageString.Language.StrScene4[LanguageString.Language.Code],    
+                LanguageString.Language.StrScene5[LanguageString.Language.Code],    
+                LanguageString.Language.StrScene6[LanguageString.Language.Code],    
+                LanguageString.Language.StrScene7[LanguageString.Language.Code],    
+                LanguageString.Language.StrScene8[LanguageString.Language.Code],
             };
 
             // Exactly eight scene entries; stored scene numbers are 1-based, so combo index 0 is
@@ -134,13 +128,13 @@ namespace VelteTor.ThemeControl
             // 0-based combo index.
             for (int i = 0; i < BasicConfig.ModuleInfo.InChnnNum; i++)//初始化声道选择
             {
-                coboxEx_Inchn.Items.Add(Language.StrInput[Language.Code] + (i + 1).ToString());
-                inputChnn.Add(Language.StrInput[Language.Code] + (i + 1).ToString());
+                coboxEx_Inchn.Items.Add(LanguageString.Language.StrInput[LanguageString.Language.Code] + (i + 1).ToString());
+                inputChnn.Add(LanguageString.Language.StrInput[LanguageString.Language.Code] + (i + 1).ToString());
             }
             for (int i = 0; i < BasicConfig.ModuleInfo.OutChnnNum; i++)
             {
-                coboxEx_Outchn.Items.Add(Language.StrOutput[Language.Code] + (i + 1).ToString());
-                outputChnn.Add(Language.StrOutput[Language.Code] + (i + 1).ToString());
+                coboxEx_Outchn.Items.Add(LanguageString.Language.StrOutput[LanguageString.Language.Code] + (i + 1).ToString());
+                outputChnn.Add(LanguageString.Language.StrOutput[LanguageString.Language.Code] + (i + 1).ToString());
             }
 
             btn_apply.Click += Btn_apply_Click;
@@ -311,7 +305,7 @@ namespace VelteTor.ThemeControl
                 if (IsHex(this.txtSetCmd.Text))
                     UItoStruct();
                 else
-                    DialogHelper.MsgBoxHelper(Language.StrGPIOSet[Language.Code], Language.StrTxtCmd[Language.Code]);
+                    DialogHelper.MsgBoxHelper(LanguageString.Language.StrGPIOSet[LanguageString.Language.Code], LanguageString.Language.StrTxtCmd[LanguageString.Language.Code]);
             }
 
 
@@ -1199,24 +1193,24 @@ namespace VelteTor.ThemeControl
             RadioButton radio = (RadioButton)sender;
 
             coboxEx_CtrlType.Items.Clear();
-            lbl_control_display.Content = radioButtonEx_Out.IsChecked == true ? Language.StrDisplayType[Language.Code] : Language.StrControlType[Language.Code];
+            lbl_control_display.Content = radioButtonEx_Out.IsChecked == true ? LanguageString.Language.StrDisplayType[LanguageString.Language.Code] : LanguageString.Language.StrControlType[LanguageString.Language.Code];
             if (radio.Equals(radioButtonEx_Out))
             {
-                coboxEx_CtrlType.Items.Add(Language.StrSceneDisplay[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrLevelDisplay[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrChnnMuteDisplay[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrSysMuteDisplay[Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrSceneDisplay[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrLevelDisplay[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrChnnMuteDisplay[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrSysMuteDisplay[LanguageString.Language.Code]);
             }
             else
             {
 
 
-                coboxEx_CtrlType.Items.Add(Language.StrSceneSet[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrMixerSet[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrVolumeSet[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrChnnMuteSet[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrSysMuteSet[Language.Code]);
-                coboxEx_CtrlType.Items.Add(Language.StrCmdSet[Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrSceneSet[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrMixerSet[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrVolumeSet[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrChnnMuteSet[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrSysMuteSet[LanguageString.Language.Code]);
+                coboxEx_CtrlType.Items.Add(LanguageString.Language.StrCmdSet[LanguageString.Language.Code]);
             }
 
 
@@ -1261,105 +1255,105 @@ namespace VelteTor.ThemeControl
         /// </summary>
         public void LanguageChanged()
         {
-            lbl_control_display.Content = radioButtonEx_Out.IsChecked == true ? Language.StrDisplayType[Language.Code] : Language.StrControlType[Language.Code];
-            lbl_deriction.Content = Language.StrGPIODirection[Language.Code];
-            lbl_InpHigh.Content = Language.StrHighInput[Language.Code];
-            lbl_InpLow.Content = Language.StrLowInput[Language.Code];
-            lbl_node.Content = Language.StrNote[Language.Code];
-            lbl_Off.Content = Language.StrClosed[Language.Code];
-            lbl_OutpHigh.Content = Language.StrHighOutput[Language.Code];
-            lbl_OutpLow.Content = Language.StrLowOutput[Language.Code];
+            lbl_control_display.Content = radioButtonEx_Out.IsChecked == true ? LanguageString.Language.StrDisplayType[LanguageString.Language.Code] : LanguageString.Language.StrControlType[LanguageString.Language.Code];
+            lbl_deriction.Content = LanguageString.Language.StrGPIODirection[LanguageString.Language.Code];
+            lbl_InpHigh.Content = LanguageString.Language.StrHighInput[LanguageString.Language.Code];
+            lbl_InpLow.Content = LanguageString.Language.StrLowInput[LanguageString.Language.Code];
+            lbl_node.Content = LanguageString.Language.StrNote[LanguageString.Language.Code];
+            lbl_Off.Content = LanguageString.Language.StrClosed[LanguageString.Language.Code];
+            lbl_OutpHigh.Content = LanguageString.Language.StrHighOutput[LanguageString.Language.Code];
+            lbl_OutpLow.Content = LanguageString.Language.StrLowOutput[LanguageString.Language.Code];
 
-            btn_apply.Content = Language.StrApply[Language.Code];
+            btn_apply.Content = LanguageString.Language.StrApply[LanguageString.Language.Code];
 
-            radioButtonEx_Disable.Content = Language.StrClosed[Language.Code];
-            radioButtonEx_In.Content = Language.StrInput[Language.Code];
-            radioButtonEx_Out.Content = Language.StrOutput[Language.Code];
+            radioButtonEx_Disable.Content = LanguageString.Language.StrClosed[LanguageString.Language.Code];
+            radioButtonEx_In.Content = LanguageString.Language.StrInput[LanguageString.Language.Code];
+            radioButtonEx_Out.Content = LanguageString.Language.StrOutput[LanguageString.Language.Code];
 
-            lbl_triggerType.Content = Language.StrTriggerType[Language.Code];
-            lbl_deriction.Content = Language.StrGPIODirection[Language.Code];
-            rbSetSceneR.Content = Language.StrRisedge[Language.Code];
-            rbSetSceneF.Content = Language.StrFalledge[Language.Code];
-            lbl_sceneSelection.Content = Language.StrSceneSelection[Language.Code];
+            lbl_triggerType.Content = LanguageString.Language.StrTriggerType[LanguageString.Language.Code];
+            lbl_deriction.Content = LanguageString.Language.StrGPIODirection[LanguageString.Language.Code];
+            rbSetSceneR.Content = LanguageString.Language.StrRisedge[LanguageString.Language.Code];
+            rbSetSceneF.Content = LanguageString.Language.StrFalledge[LanguageString.Language.Code];
+            lbl_sceneSelection.Content = LanguageString.Language.StrSceneSelection[LanguageString.Language.Code];
 
-            lbl_triggerType2.Content = Language.StrTriggerType[Language.Code];
-            rdoSetMixR.Content = Language.StrRiseEdgeOn[Language.Code];
-            rdoSetMixF.Content = Language.StrFallEdgeOn[Language.Code];
-            rdoSetMixRF.Content = Language.StrRiseEdgeOn[Language.Code] + "," + Language.StrFallEdgeOff[Language.Code];
-            rdoSetMixFR.Content = Language.StrFallEdgeOn[Language.Code] + "," + Language.StrRiseEdgeOff[Language.Code];
+            lbl_triggerType2.Content = LanguageString.Language.StrTriggerType[LanguageString.Language.Code];
+            rdoSetMixR.Content = LanguageString.Language.StrRiseEdgeOn[LanguageString.Language.Code];
+            rdoSetMixF.Content = LanguageString.Language.StrFallEdgeOn[LanguageString.Language.Code];
+            rdoSetMixRF.Content = LanguageString.Language.StrRiseEdgeOn[LanguageString.Language.Code] + "," + LanguageString.Language.StrFallEdgeOff[LanguageString.Language.Code];
+            rdoSetMixFR.Content = LanguageString.Language.StrFallEdgeOn[LanguageString.Language.Code] + "," + LanguageString.Language.StrRiseEdgeOff[LanguageString.Language.Code];
 
-            lbl_inpChnn.Content = Language.StrInpChnn[Language.Code];
-            lbl_outpChnn.Content = Language.StrOutpChnn[Language.Code];
+            lbl_inpChnn.Content = LanguageString.Language.StrInpChnn[LanguageString.Language.Code];
+            lbl_outpChnn.Content = LanguageString.Language.StrOutpChnn[LanguageString.Language.Code];
 
-            lbl_triggerType3.Content = Language.StrTriggerType[Language.Code];
-            lbl_inp_outp.Content = Language.StrInpOutpSelection[Language.Code];
-            lbl_turn.Content = Language.StrTuning[Language.Code];
-            lbl_chnnSelection.Content = Language.StrChnnSelection[Language.Code];
+            lbl_triggerType3.Content = LanguageString.Language.StrTriggerType[LanguageString.Language.Code];
+            lbl_inp_outp.Content = LanguageString.Language.StrInpOutpSelection[LanguageString.Language.Code];
+            lbl_turn.Content = LanguageString.Language.StrTuning[LanguageString.Language.Code];
+            lbl_chnnSelection.Content = LanguageString.Language.StrChnnSelection[LanguageString.Language.Code];
             // The unit suffix follows the dBu/dBFS setting; the 18 offset used for the level limit
             // depends on the same flag.
-            lbl_gainStep.Content = Language.StrGainStep[Language.Code] + (MainWindow.IsAlldBuFormat ? "(dBu)" : "(dBFS)");
-            rdoSetLevelR.Content = Language.StrRisedge[Language.Code];
-            rdoSetLevelF.Content = Language.StrFalledge[Language.Code];
-            rdoSetLevelIn.Content = Language.StrInput[Language.Code];
-            rdoSetLevelOut.Content = Language.StrOutput[Language.Code];
-            rdoSetLevelUp.Content = Language.StrIncrease[Language.Code];
-            rdoSetLevelDown.Content = Language.StrDecrease[Language.Code];
+            lbl_gainStep.Content = LanguageString.Language.StrGainStep[LanguageString.Language.Code] + (MainWindow.IsAlldBuFormat ? "(dBu)" : "(dBFS)");
+            rdoSetLevelR.Content = LanguageString.Language.StrRisedge[LanguageString.Language.Code];
+            rdoSetLevelF.Content = LanguageString.Language.StrFalledge[LanguageString.Language.Code];
+            rdoSetLevelIn.Content = LanguageString.Language.StrInput[LanguageString.Language.Code];
+            rdoSetLevelOut.Content = LanguageString.Language.StrOutput[LanguageString.Language.Code];
+            rdoSetLevelUp.Content = LanguageString.Language.StrIncrease[LanguageString.Language.Code];
+            rdoSetLevelDown.Content = LanguageString.Language.StrDecrease[LanguageString.Language.Code];
 
 
 
 
 
-            lbl_triggerType4.Content = Language.StrTriggerType[Language.Code];
-            lbl_inp_outp2.Content = Language.StrInpOutpSelection[Language.Code];
-            lbl_chnn_selection.Content = Language.StrChnnSelection[Language.Code];
-            rdoSetMuteR.Content = Language.StrRiseEdgeMute[Language.Code];
-            rdoSetMuteRF.Content = Language.StrRiseEdgeMute[Language.Code] + "," + Language.StrFallCancelMute[Language.Code];
-            rdoSetMuteF.Content = Language.StrFallEdgeMute[Language.Code];
-            rdoSetMuteFR.Content = Language.StrFallEdgeMute[Language.Code] + "," + Language.StrRigeCancelMute[Language.Code];
-            rdoSetMuteIn.Content = Language.StrInput[Language.Code];
-            rdoSetMuteOut.Content = Language.StrOutput[Language.Code];
+            lbl_triggerType4.Content = LanguageString.Language.StrTriggerType[LanguageString.Language.Code];
+            lbl_inp_outp2.Content = LanguageString.Language.StrInpOutpSelection[LanguageString.Language.Code];
+            lbl_chnn_selection.Content = LanguageString.Language.StrChnnSelection[LanguageString.Language.Code];
+            rdoSetMuteR.Content = LanguageString.Language.StrRiseEdgeMute[LanguageString.Language.Code];
+            rdoSetMuteRF.Content = LanguageString.Language.StrRiseEdgeMute[LanguageString.Language.Code] + "," + LanguageString.Language.StrFallCancelMute[LanguageString.Language.Code];
+            rdoSetMuteF.Content = LanguageString.Language.StrFallEdgeMute[LanguageString.Language.Code];
+            rdoSetMuteFR.Content = LanguageString.Language.StrFallEdgeMute[LanguageString.Language.Code] + "," + LanguageString.Language.StrRigeCancelMute[LanguageString.Language.Code];
+            rdoSetMuteIn.Content = LanguageString.Language.StrInput[LanguageString.Language.Code];
+            rdoSetMuteOut.Content = LanguageString.Language.StrOutput[LanguageString.Language.Code];
 
-            lbl_triggerType5.Content = Language.StrTriggerType[Language.Code];
-            rdoSysMuteR.Content = Language.StrRiseEdgeMute[Language.Code];
-            rdoSysMuteF.Content = Language.StrFallEdgeMute[Language.Code];
-            rdoSysMuteRF.Content = Language.StrRiseEdgeMute[Language.Code] + "," + Language.StrFallCancelMute[Language.Code];
-            rdoSysMuteFR.Content = Language.StrFallEdgeMute[Language.Code] + "," + Language.StrRigeCancelMute[Language.Code];
+            lbl_triggerType5.Content = LanguageString.Language.StrTriggerType[LanguageString.Language.Code];
+            rdoSysMuteR.Content = LanguageString.Language.StrRiseEdgeMute[LanguageString.Language.Code];
+            rdoSysMuteF.Content = LanguageString.Language.StrFallEdgeMute[LanguageString.Language.Code];
+            rdoSysMuteRF.Content = LanguageString.Language.StrRiseEdgeMute[LanguageString.Language.Code] + "," + LanguageString.Language.StrFallCancelMute[LanguageString.Language.Code];
+            rdoSysMuteFR.Content = LanguageString.Language.StrFallEdgeMute[LanguageString.Language.Code] + "," + LanguageString.Language.StrRigeCancelMute[LanguageString.Language.Code];
 
-            lbl_triggerType6.Content = Language.StrTriggerType[Language.Code];
-            lbl_rs232.Content = Language.StrRS232Cmd[Language.Code];
-            rdoSetCmdR.Content = Language.StrRisedge[Language.Code];
-            rdoSetCmdF.Content = Language.StrFalledge[Language.Code];
+            lbl_triggerType6.Content = LanguageString.Language.StrTriggerType[LanguageString.Language.Code];
+            lbl_rs232.Content = LanguageString.Language.StrRS232Cmd[LanguageString.Language.Code];
+            rdoSetCmdR.Content = LanguageString.Language.StrRisedge[LanguageString.Language.Code];
+            rdoSetCmdF.Content = LanguageString.Language.StrFalledge[LanguageString.Language.Code];
 
-            lbl_outType.Content = Language.StrOutputLevelType[Language.Code];
-            lbl_sceneSelection2.Content = Language.StrSceneSelection[Language.Code];
-            rdoDisSceneLH.Content = Language.StrLowLevelOutp[Language.Code];
-            rdoDisSceneHL.Content = Language.StrHighLevelOutp[Language.Code];
+            lbl_outType.Content = LanguageString.Language.StrOutputLevelType[LanguageString.Language.Code];
+            lbl_sceneSelection2.Content = LanguageString.Language.StrSceneSelection[LanguageString.Language.Code];
+            rdoDisSceneLH.Content = LanguageString.Language.StrLowLevelOutp[LanguageString.Language.Code];
+            rdoDisSceneHL.Content = LanguageString.Language.StrHighLevelOutp[LanguageString.Language.Code];
 
-            lbl_outType2.Content = Language.StrOutputLevelType[Language.Code];
-            lbl_inp_outp3.Content = Language.StrInpOutpSelection[Language.Code];
-            lbl_chnnSelection3.Content = Language.StrChnnSelection[Language.Code];
-            lbl_limit.Content = Language.StrLimitLevel[Language.Code] + (MainWindow.IsAlldBuFormat ? "(dBu)" : "(dBFS)");
-            rdoDisLevelIn.Content = Language.StrInput[Language.Code];
-            rdoDisLevelOut.Content = Language.StrOutput[Language.Code];
-            rdoDisLevelLH.Content = Language.StrLowLevelOutp[Language.Code];
-            rdoDisLevelHL.Content = Language.StrHighLevelOutp[Language.Code];
-
-
+            lbl_outType2.Content = LanguageString.Language.StrOutputLevelType[LanguageString.Language.Code];
+            lbl_inp_outp3.Content = LanguageString.Language.StrInpOutpSelection[LanguageString.Language.Code];
+            lbl_chnnSelection3.Content = LanguageString.Language.StrChnnSelection[LanguageString.Language.Code];
+            lbl_limit.Content = LanguageString.Language.StrLimitLevel[LanguageString.Language.Code] + (MainWindow.IsAlldBuFormat ? "(dBu)" : "(dBFS)");
+            rdoDisLevelIn.Content = LanguageString.Language.StrInput[LanguageString.Language.Code];
+            rdoDisLevelOut.Content = LanguageString.Language.StrOutput[LanguageString.Language.Code];
+            rdoDisLevelLH.Content = LanguageString.Language.StrLowLevelOutp[LanguageString.Language.Code];
+            rdoDisLevelHL.Content = LanguageString.Language.StrHighLevelOutp[LanguageString.Language.Code];
 
 
-            lbl_out_type.Content = Language.StrOutputLevelType[Language.Code];
-            lbl_inp_outp4.Content = Language.StrInpOutpSelection[Language.Code];
-            lbl_chnnSelection4.Content = Language.StrChnnSelection[Language.Code];
-            rdoDisMuteIn.Content = Language.StrInput[Language.Code];
-            rdoDisMuteOut.Content = Language.StrOutput[Language.Code];
-            rdoDisMuteLH.Content = Language.StrLowLevelOutp[Language.Code];
-            rdoDisMuteHL.Content = Language.StrHighLevelOutp[Language.Code];
 
-            lbl_out_type2.Content = Language.StrOutputLevelType[Language.Code];
-            lbl_noParamter.Content = Language.StrNoParamer[Language.Code];
-            lbl_paramter.Content = Language.StrParamerSet[Language.Code];
-            rdoDisSysMuteLH.Content = Language.StrLowLevelOutp[Language.Code];
-            rdoDisSysMuteHL.Content = Language.StrHighLevelOutp[Language.Code];
+
+            lbl_out_type.Content = LanguageString.Language.StrOutputLevelType[LanguageString.Language.Code];
+            lbl_inp_outp4.Content = LanguageString.Language.StrInpOutpSelection[LanguageString.Language.Code];
+            lbl_chnnSelection4.Content = LanguageString.Language.StrChnnSelection[LanguageString.Language.Code];
+            rdoDisMuteIn.Content = LanguageString.Language.StrInput[LanguageString.Language.Code];
+            rdoDisMuteOut.Content = LanguageString.Language.StrOutput[LanguageString.Language.Code];
+            rdoDisMuteLH.Content = LanguageString.Language.StrLowLevelOutp[LanguageString.Language.Code];
+            rdoDisMuteHL.Content = LanguageString.Language.StrHighLevelOutp[LanguageString.Language.Code];
+
+            lbl_out_type2.Content = LanguageString.Language.StrOutputLevelType[LanguageString.Language.Code];
+            lbl_noParamter.Content = LanguageString.Language.StrNoParamer[LanguageString.Language.Code];
+            lbl_paramter.Content = LanguageString.Language.StrParamerSet[LanguageString.Language.Code];
+            rdoDisSysMuteLH.Content = LanguageString.Language.StrLowLevelOutp[LanguageString.Language.Code];
+            rdoDisSysMuteHL.Content = LanguageString.Language.StrHighLevelOutp[LanguageString.Language.Code];
 
 
         }

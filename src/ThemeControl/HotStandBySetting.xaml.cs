@@ -52,7 +52,7 @@ namespace VelteTor.ThemeControl
         /// </summary>
         private void HotStandBySetting_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (this.Visibility == System.Windows.Visibility.Visible)
+            if (this.IsVisible)
             {
                 if (DevManager.CurrentDevice != null)
                     Protocal.GetHotStandbyIp(DevManager.CurrentDevice.Ip);

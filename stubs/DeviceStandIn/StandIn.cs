@@ -7,8 +7,21 @@
 //   name "DSP-<n>", serial "SN0000<n>", mask 255.0.0.0, gateway 127.0.0.1, MAC 02-00-00-00-00-<n>
 //   module: 8 analog inputs, 8 analog outputs, no digital channels, AFC, AEC, ANS, auto mixer,
 //           ducker and USB present, topology key 0x1001
-//   users: one admin user, "admin" with password "admin"
+//   users: one admin user, "admin" with password "admin", in a table of 8 slots; only an admin
+//          changes other users, and "admin" is never deleted, renamed or made a plain user;
+//          names are 1-15 UTF-8 bytes and unique
 //   parameters: the library's defaults for that module; meters report the floor (no audio input)
+//   network: a new address is kept as the setting; the device moves to it only when it is a
+//            loopback (127.x) address, otherwise it stays on its own loopback address
+//   reboot: drops the logins and answers nothing for one second
+//   serial ports: UART1 and UART2 at 9600 baud, no parity, 8 data bits, 1 stop bit; nothing sent
+//   voice tracking: off, no default mic, threshold -40 dBFS, 3000 ms, gap 1.0 s, back to the
+//                   default mic after 5.0 s; each mic unbound, priority 1, RS-485, camera 1,
+//                   PELCO-D, preset of its own number, no command; no PTZ command yet
+//   GPIO: 16 pins, all disabled, all levels low (nothing is wired to the inputs)
+//   hot standby: no partner (status "not enabled"), GPIO switch off on GPIO 1; with a partner the
+//                status is "invalid peer IP" (its own or not an address), "connected" (another
+//                device of this stand-in) or "peer not responding" (any other address)
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -64,6 +77,11 @@ namespace DeviceStandIn
             {
                 foreach (StandInDevice device in Devices)
                     device.AnswerSearch(from);
+            }
+            else if (pack.Type == EInfoType.INFO_OCX_NETCFG)
+            {
+                foreach (StandInDevice device in Devices)
+                    device.ModNetCfg(pack);
             }
         }
 

@@ -23,7 +23,9 @@ namespace DeviceStandIn
     {
         private readonly StandIn _owner;
         private UdpClient _socket;
-        private readonly HashSet<IPEndPoint> _loggedIn = new HashSet<IPEndPoint>();
+        private bool _disposed;
+        /// <summary>Who is logged in from where: the sender's end point and the user name.</summary>
+        private readonly Dictionary<IPEndPoint, string> _loggedIn = new Dictionary<IPEndPoint, string>();
 
         public StandInDevice(StandIn owner, int number, IPAddress ip)
         {
@@ -75,6 +77,8 @@ namespace DeviceStandIn
 
         private void Handle(CorePackData pack, IPEndPoint from)
         {
+            if (IsRebooting)
+                return;
             switch (pack.Type)
             {
                 case EInfoType.InfoSearch:
@@ -84,7 +88,7 @@ namespace DeviceStandIn
                     Login(pack, from);
                     return;
             }
-            if (!_loggedIn.Contains(from))
+            if (!_loggedIn.ContainsKey(from))
                 return;
             switch (pack.Type)
             {
@@ -94,6 +98,26 @@ namespace DeviceStandIn
                 case EInfoType.InfoDSP:
                     Dsp(pack, from);
                     break;
+                case EInfoType.InfoSystemReset:
+                case EInfoType.InfoGetUser:
+                case EInfoType.InfoSetUser:
+                case EInfoType.InfoGetNetCfg:
+                case EInfoType.InfoSetNetCfg:
+                case EInfoType.InfoSetAlias:
+                case EInfoType.InfoGetSerial:
+                case EInfoType.InfoSetSerial:
+                case EInfoType.InfoSerialCmd:
+                case EInfoType.InfoGetVoiceTrace:
+                case EInfoType.InfoSetVoiceTrace:
+                case EInfoType.InfoPtzCmd:
+                case EInfoType.InfoGetGpio:
+                case EInfoType.InfoSetGpio:
+                case EInfoType.InfoGetGpioLevel:
+                case EInfoType.InfoGetHotStandby:
+                case EInfoType.InfoSetHotStandby:
+                case EInfoType.InfoGetHotStandbyStatus:
+                    DeviceSetting(pack, from);
+                    break;
             }
         }
 
@@ -102,9 +126,9 @@ namespace DeviceStandIn
         {
             lock (this)
             {
-                NetCfgInfo net = new NetCfgInfo(Encoding.ASCII.GetBytes(Ip.ToString()), Encoding.ASCII.GetBytes(Mask), Encoding.ASCII.GetBytes(Gateway));
-                net.ncMac = (byte[])Mac.Clone();
-                DeviceInfo_t info = new DeviceInfo_t { Alias = Fixed(Encoding.UTF8.GetBytes(Name), 32), SerialNo = Fixed(Encoding.UTF8.GetBytes(SerialNo), 16), NetCfg = net };
+                if (IsRebooting)
+                    return;
+                DeviceInfo_t info = new DeviceInfo_t { Alias = Fixed(Encoding.UTF8.GetBytes(Name), 32), SerialNo = Fixed(Encoding.UTF8.GetBytes(SerialNo), 16), NetCfg = NetCfg(Ip.ToString()) };
                 Reply(to, EInfoType.InfoSearch, 0, 0, StrCode.TIGER_OK, DataPack.ToBytes(info).Concat(DataPack.ToBytes(Module)).ToArray());
             }
         }
@@ -118,7 +142,7 @@ namespace DeviceStandIn
                 Reply(from, EInfoType.InfoLogin, 0, 0, StrCode.SIGNAL_INVALID_USERORPWD, null);
                 return;
             }
-            _loggedIn.Add(from);
+            _loggedIn[from] = user.Name;
             Reply(from, EInfoType.InfoLogin, 0, 0, StrCode.SIGNAL_DEVICE_SUCCESS, DataPack.ToBytes(user));
         }
 
@@ -176,12 +200,19 @@ namespace DeviceStandIn
 
         private void Reply(IPEndPoint to, EInfoType type, byte subCmd, int msgTag, StrCode result, byte[] data)
         {
+            if (_disposed)
+                return;
             _socket.Send(Frame(type, subCmd, msgTag, result, data), HeaderLength + (data == null ? 0 : data.Length), to);
         }
 
+        /// <summary>Stops answering; frames being handled get no answer.</summary>
         public void Dispose()
         {
-            _socket.Close();
+            lock (this)
+            {
+                _disposed = true;
+                _socket.Close();
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using DeviceStandIn;
 using Tiger.bas.Core;
@@ -26,11 +27,21 @@ namespace VelteTor.Tests
             DevManager.Instance.Start(IPAddress.Loopback, DevManager.Instance._msgList, DevManager.Instance._locker);
         }
 
-        /// <summary>A stand-in with the given number of devices, on a port of its own.</summary>
+        /// <summary>A stand-in with the given number of devices, on a port of its own (the next free one).</summary>
         public static StandIn StartStandIn(int count = 1)
         {
-            Protocal.DevicePort = Interlocked.Increment(ref _nextPort);
-            return new StandIn(count, Protocal.DevicePort);
+            while (true)
+            {
+                Protocal.DevicePort = Interlocked.Increment(ref _nextPort);
+                try
+                {
+                    return new StandIn(count, Protocal.DevicePort);
+                }
+                catch (SocketException)
+                {
+                    // Taken by another run on this computer.
+                }
+            }
         }
 
         /// <summary>Processes received frames until the condition holds; false after the timeout.</summary>
@@ -56,6 +67,49 @@ namespace VelteTor.Tests
                 if (watch.ElapsedMilliseconds > timeoutMs)
                     return false;
                 Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Sends a request and processes frames until the given DevManager event answers it;
+        /// returns the event's arguments (fails the test after the timeout).
+        /// </summary>
+        public static NetEventArgs Await(Action<EventHandler<NetEventArgs>> subscribe, Action<EventHandler<NetEventArgs>> unsubscribe, Action request)
+        {
+            NetEventArgs answer = null;
+            EventHandler<NetEventArgs> handler = (s, e) => answer = e;
+            subscribe(handler);
+            try
+            {
+                request();
+                Assert.True(Pump(() => answer != null), "no answer");
+                return answer;
+            }
+            finally
+            {
+                unsubscribe(handler);
+            }
+        }
+
+        /// <summary>
+        /// Runs the body with the keep-alive time lowered to 2 s; the body is given a check of
+        /// whether DeviceLogoff has come.
+        /// </summary>
+        public static void WithShortKeepAlive(Action<Func<bool>> body)
+        {
+            bool logoff = false;
+            EventHandler<NetEventArgs> handler = (s, e) => logoff = true;
+            DevManager.DeviceLogoff += handler;
+            int keepAlive = SubDevice.MAX_KEEP_ALIVE_TIME;
+            SubDevice.MAX_KEEP_ALIVE_TIME = 2;
+            try
+            {
+                body(() => logoff);
+            }
+            finally
+            {
+                SubDevice.MAX_KEEP_ALIVE_TIME = keepAlive;
+                DevManager.DeviceLogoff -= handler;
             }
         }
 

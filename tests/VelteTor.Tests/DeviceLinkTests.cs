@@ -54,24 +54,14 @@ namespace VelteTor.Tests
         {
             StandIn standIn = DeviceLink.StartStandIn();
             LogicDevice dev = DeviceLink.Login(standIn);
-            bool logoff = false;
-            EventHandler<NetEventArgs> handler = (s, e) => logoff = true;
-            DevManager.DeviceLogoff += handler;
-            int keepAlive = SubDevice.MAX_KEEP_ALIVE_TIME;
-            SubDevice.MAX_KEEP_ALIVE_TIME = 2;
-            try
+            DeviceLink.WithShortKeepAlive(logoff =>
             {
-                Assert.False(DeviceLink.Pump(() => logoff, 3000));
+                Assert.False(DeviceLink.Pump(logoff, 3000));
                 standIn.Dispose();
-                Assert.True(DeviceLink.Pump(() => logoff, 5000));
+                Assert.True(DeviceLink.Pump(logoff, 5000));
                 Assert.False(dev.IsConnect);
                 Assert.Null(DevManager.CurrentDevice);
-            }
-            finally
-            {
-                SubDevice.MAX_KEEP_ALIVE_TIME = keepAlive;
-                DevManager.DeviceLogoff -= handler;
-            }
+            });
         }
     }
 }
