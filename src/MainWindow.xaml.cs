@@ -32,6 +32,9 @@ namespace VelteTor
         /// <summary>The password the content is locked with; null while it is not locked.</summary>
         private string _lockPwd;
 
+        /// <summary>The device last picked in the device list.</summary>
+        private LogicDevice _pickedDevice;
+
         public MainWindow()
         {
             IsAlldBuFormat = DeviceConfig.SysConfig.LeveldBu == "1";
@@ -51,6 +54,8 @@ namespace VelteTor
         /// <summary>A device tile was double-clicked: log in to it.</summary>
         private void DevListView_LoginEvent(object sender, EventArgs e)
         {
+            _pickedDevice = sender as LogicDevice;
+            btn_network.IsEnabled = _pickedDevice != null;
             LoginView loginView = new LoginView();
             loginView.UpdateDevList();
             loginView.ShowIp(sender as LogicDevice);
@@ -89,6 +94,7 @@ namespace VelteTor
         public void LanguageChanged()
         {
             btn_lock.Content = (_lockPwd == null ? LanguageString.Language.StrSetPwd : LanguageString.Language.StrUnlocked)[LanguageString.Language.Code];
+            btn_network.Content = LanguageString.Language.StrNetCfg[LanguageString.Language.Code];
             btn_help.Content = LanguageString.Language.StrHelp[LanguageString.Language.Code];
             btn_about.Content = LanguageString.Language.StrAbout[LanguageString.Language.Code];
             if (DeviceConfig.CompanyInfo != null)
@@ -130,6 +136,12 @@ namespace VelteTor
             _lockPwd = _lockPwd == null ? lockOnOff.CurrPwd : null;
             grid_main.IsEnabled = _lockPwd == null;
             LanguageChanged();
+        }
+
+        /// <summary>Changes the address of the device last picked in the device list.</summary>
+        private void Btn_network_Click(object sender, RoutedEventArgs e)
+        {
+            DialogHelper.ShowDialog(new NetworkSet(_pickedDevice));
         }
 
         /// <summary>Opens the help file of the current language, if there is one.</summary>
