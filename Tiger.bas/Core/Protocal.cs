@@ -54,6 +54,21 @@ namespace Tiger.bas.Core
             GetMeters = 5,
             /// <summary>Meter readings: the same list as ParamValues.</summary>
             MeterValues = 6,
+            GetPresetList = 10,
+            LoadPreset = 11,
+            SavePreset = 12,
+            SetPresetNew = 13,
+            GetPresetDelete = 14,
+            SetFactoryPreset = 15,
+            SetPresetName = 16,
+            SetPresetHeader = 17,
+            GetPresetValues = 18,
+            PresetValues = 19,
+            PresetValuesEnd = 20,
+            UploadPresetValues = 21,
+            UploadPresetEnd = 22,
+            RecoverTopo = 23,
+            RecoverAllTopo = 24,
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Tiger.bas.Configuration;
 
 namespace Tiger.bas.DspParams
@@ -63,6 +64,12 @@ namespace Tiger.bas.DspParams
                 dic[module.Item1] = list;
             }
             return dic;
+        }
+
+        /// <summary>A deep copy of a parameter dictionary.</summary>
+        public static Dictionary<string, List<BaseParam>> Copy(Dictionary<string, List<BaseParam>> dic)
+        {
+            return dic.ToDictionary(p => p.Key, p => p.Value.Select(v => (BaseParam)v.Clone()).ToList());
         }
     }
 }

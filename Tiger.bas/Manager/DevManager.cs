@@ -256,6 +256,10 @@ namespace Tiger.bas.Manager
                         _loading = false;
                         DeviceLogined?.Invoke(CurrentDevice, e);
                     }
+                    OnParamsLoaded(e);
+                    break;
+                case EInfoDSP s when (byte)s >= 10 && (byte)s <= 39:
+                    OnScene(pack);
                     break;
             }
         }

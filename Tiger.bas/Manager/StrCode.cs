@@ -17,5 +17,12 @@ namespace Tiger.bas.Manager
         /// <summary>The device did not answer in time.</summary>
         ERROR_CONNECT_WRITE_FAILURE = 15,
         ERROR_CONNECT_READ_FAILURE = 16,
+        ALL_OK = TIGER_OK,
+        ONLY_APPEND_OK = 30,
+        TIGER_GROUP_PRESET = ONLY_APPEND_OK,
+        CHECK_ERROR = 31,
+        UNKNOW_ERROR = 32,
+        TIGER_READ_FILE_ERROR = 33,
+        TIGER_PRESET_FILE_NOT_EXIST = 34,
     }
 }

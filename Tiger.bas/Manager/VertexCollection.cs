@@ -91,9 +91,30 @@ namespace Tiger.bas.Manager
         /// <summary>The device's values have all arrived: keep a copy and tell the screens.</summary>
         internal void Loaded(NetEventArgs e)
         {
-            BackUpDspParamDic = DspParamDic.ToDictionary(p => p.Key, p => p.Value.Select(v => (BaseParam)v.Clone()).ToList());
+            BackUpDspParamDic = ParamModules.Copy(DspParamDic);
             IsSendToDevice = true;
             LoadTopoed?.Invoke(this, e);
+        }
+
+        /// <summary>The current values were saved into a scene.</summary>
+        internal void Saved(NetEventArgs e)
+        {
+            SaveTopoed?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// Takes the defaults as the device holds them after a factory restore, without sending
+        /// them, and tells the screens.
+        /// </summary>
+        public void LoadDefaultTopo()
+        {
+            bool send = IsSendToDevice;
+            IsSendToDevice = false;
+            foreach (BaseParam param in DspParamDic.Values.SelectMany(l => l))
+                param.Reset();
+            IsSendToDevice = send;
+            BackUpDspParamDic = ParamModules.Copy(DspParamDic);
+            LoadDefaultTopoed?.Invoke(this, new NetEventArgs(StrCode.TIGER_OK, _ip));
         }
 
         private void Watch(BaseParam param)
@@ -113,6 +134,7 @@ namespace Tiger.bas.Manager
 
         private void Send(BaseParam param, int index)
         {
+            ParmControl.ParamModified = true;
             string text = Convert.ToString(param.Values[index].Value, CultureInfo.InvariantCulture);
             Protocal.Send(_ip, EInfoType.InfoDSP, (byte)EInfoDSP.SetParam, 0, PackValues(new[] { new ParamValue(param.ModuleKey, param.Channel, index, text) }));
         }

@@ -637,9 +637,8 @@ namespace VelteTor.ThemeControl
                 string sceneName = _groupInfo.PresetInfo[i].PresetHeader.PresetStr;//场景名字
                 bool isdefault = Convert.ToBoolean(_groupInfo.PresetInfo[i].DefaultStartUp);   //   场景是否被默认启动                 
                 int IndexEnd = sceneName.IndexOf('\0');
-                // Remove throws if the name holds no '\0', because IndexOf then returns -1; this
-                // loop, unlike the other parsers, has no IndexEnd > 0 guard.
-                sceneName=sceneName.Remove(IndexEnd);                
+                if (IndexEnd >= 0)
+                    sceneName=sceneName.Remove(IndexEnd);                
                 if(string.IsNullOrEmpty(sceneName))//名字为空                                   
                     sceneName=_sceneDefaultName[i - 1];//取预设存的默认名字      
                  

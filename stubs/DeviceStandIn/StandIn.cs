@@ -10,6 +10,8 @@
 //   users: one admin user, "admin" with password "admin"
 //   parameters: the library's defaults for that module; meters report their resting value (no
 //               audio input: the level floor, no gain reduction)
+//   scenes: three, "Scene 1" (the start-up scene, and current), "Scene 2" and "Scene 3", each
+//           holding those default values; a restore brings back these three and the defaults
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -127,15 +127,13 @@ namespace DeviceStandIn
             switch ((EInfoDSP)pack.SubCmd)
             {
                 case EInfoDSP.GetParams:
-                    SendParams(from);
+                    SendParams(from, Params, EInfoDSP.ParamValues, EInfoDSP.ParamValuesEnd);
                     break;
                 case EInfoDSP.SetParam:
-                    foreach (ParamValue value in UnpackValues(pack.Data))
-                    {
-                        List<BaseParam> list;
-                        if (Params.TryGetValue(value.ModuleKey, out list) && value.Channel < list.Count && value.Index < list[value.Channel].Values.Count)
-                            list[value.Channel].Values[value.Index].Value = value.Value;
-                    }
+                    Store(Params, UnpackValues(pack.Data));
+                    break;
+                case EInfoDSP s when (byte)s >= 10 && (byte)s <= 39:
+                    Scene(pack, from);
                     break;
                 case EInfoDSP.GetMeters:
                     List<ParamValue> meters = new List<ParamValue>();
@@ -152,11 +150,22 @@ namespace DeviceStandIn
             }
         }
 
+        /// <summary>Values into parameters, skipping those the layout does not hold.</summary>
+        private static void Store(Dictionary<string, List<BaseParam>> target, IEnumerable<ParamValue> values)
+        {
+            foreach (ParamValue value in values)
+            {
+                List<BaseParam> list;
+                if (target.TryGetValue(value.ModuleKey, out list) && value.Channel < list.Count && value.Index < list[value.Channel].Values.Count)
+                    list[value.Channel].Values[value.Index].Value = value.Value;
+            }
+        }
+
         /// <summary>Every parameter value, one frame per parameter, then the end frame with the count.</summary>
-        private void SendParams(IPEndPoint to)
+        private void SendParams(IPEndPoint to, Dictionary<string, List<BaseParam>> source, EInfoDSP valuesCmd, EInfoDSP endCmd)
         {
             int frames = 0;
-            foreach (BaseParam param in Params.Values.SelectMany(l => l))
+            foreach (BaseParam param in source.Values.SelectMany(l => l))
             {
                 List<ParamValue> values = new List<ParamValue>();
                 for (int i = 0; i < param.Values.Count; i++)
@@ -164,9 +173,9 @@ namespace DeviceStandIn
                     if (!param.IsMeter(i))
                         values.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Value)));
                 }
-                Reply(to, EInfoType.InfoDSP, (byte)EInfoDSP.ParamValues, frames++, StrCode.TIGER_OK, PackValues(values));
+                Reply(to, EInfoType.InfoDSP, (byte)valuesCmd, frames++, StrCode.TIGER_OK, PackValues(values));
             }
-            Reply(to, EInfoType.InfoDSP, (byte)EInfoDSP.ParamValuesEnd, frames, StrCode.TIGER_OK, null);
+            Reply(to, EInfoType.InfoDSP, (byte)endCmd, frames, StrCode.TIGER_OK, null);
         }
 
         private static string Text(object value)
