@@ -46,6 +46,9 @@ namespace VelteTor
             LanguageChanged();
             PreviewKeyDown += MainWindow_PreviewKeyDown;
             devListView.LoginEvent += DevListView_LoginEvent;
+            sceneList.Visibility = DeviceConfig.SysConfig.IsOem ? Visibility.Collapsed : Visibility.Visible;
+            sceneList.SelectedChanged += SceneList_SelectedChanged;
+            DevManager.DeviceLogoff += DevManager_DeviceLogoff;
             DevManager.DeviceLogining += DevManager_DeviceLogining;
             DevManager.DeviceLogined += DevManager_DeviceLogined;
             Devmanager2.Start(Dispatcher);
@@ -79,6 +82,28 @@ namespace VelteTor
             bar_login.IsLogined = true;
             bar_login.Visibility = Visibility.Collapsed;
             BaseView.IsAdminUserType = DevManager.CurrentUser.UserType == eUserType.Admin;
+            btn_setting.IsEnabled = true;
+            DevManager.CurrentPresetInfo.GetPresetList();
+        }
+
+        private void DevManager_DeviceLogoff(object sender, NetEventArgs e)
+        {
+            btn_setting.IsEnabled = false;
+        }
+
+        /// <summary>A scene was clicked in the list: load it on the device.</summary>
+        private void SceneList_SelectedChanged(object sender, EventArgs e)
+        {
+            if (DevManager.CurrentPresetInfo == null)
+                return;
+            DevManager.CurrentPresetInfo.LoadTopo(((CustomControl.Scene)sender).SceneIndex);
+            DevManager.CurrentPresetInfo.GetPresetList();
+        }
+
+        /// <summary>Opens the settings of the logged-in device.</summary>
+        private void Btn_setting_Click(object sender, RoutedEventArgs e)
+        {
+            DialogHelper.ShowDialog(new DeviceSetting());
         }
 
         protected override void OnClosed(EventArgs e)
@@ -100,6 +125,8 @@ namespace VelteTor
             if (DeviceConfig.CompanyInfo != null)
                 Title = DeviceConfig.CompanyInfo.SoftwareName;
             devListView.LanguageChanged();
+            sceneList.LanguageChanged();
+            btn_setting.Content = LanguageString.Language.StrDevManagement[LanguageString.Language.Code];
         }
 
         /// <summary>

@@ -23,6 +23,8 @@
 //   hot standby: no partner (status "not enabled"), GPIO switch off on GPIO 1; with a partner the
 //                status is "invalid peer IP" (its own or not an address), "connected" (another
 //                device of this stand-in) or "peer not responding" (any other address)
+//   scenes: three, "Scene 1" (the start-up scene, and current), "Scene 2" and "Scene 3", each
+//           holding those default values; a restore brings back these three and the defaults
 using System;
 using System.Collections.Generic;
 using System.Net;
