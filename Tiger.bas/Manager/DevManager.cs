@@ -193,6 +193,9 @@ namespace Tiger.bas.Manager
                 case EInfoType.InfoDSP:
                     OnDsp(pack);
                     break;
+                case EInfoType.InfoUpgrade:
+                    OnUpgrade(pack);
+                    break;
             }
         }
 
@@ -263,6 +266,7 @@ namespace Tiger.bas.Manager
         private static void OnTick()
         {
             DateTime now = DateTime.Now;
+            OnUpgradeTick(now);
             if (_specialIp != null && now > _specialDeadline)
             {
                 IPAddress ip = _specialIp;

@@ -10,6 +10,10 @@
 //   users: one admin user, "admin" with password "admin"
 //   parameters: the library's defaults for that module; meters report their resting value (no
 //               audio input: the level floor, no gain reduction)
+//   firmware upgrade: takes a file in the chunks the library sends and keeps it only when it is
+//               whole and a firmware file for this device: it starts with the ASCII "TGFW" and the
+//               device's topology key (uint, little-endian), Protocal.FirmwareHeader; else it
+//               answers failure
 using System;
 using System.Collections.Generic;
 using System.Net;

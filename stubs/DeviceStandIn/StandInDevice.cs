@@ -94,6 +94,9 @@ namespace DeviceStandIn
                 case EInfoType.InfoDSP:
                     Dsp(pack, from);
                     break;
+                case EInfoType.InfoUpgrade:
+                    Upgrade(pack, from);
+                    break;
             }
         }
 
