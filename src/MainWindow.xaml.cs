@@ -83,12 +83,14 @@ namespace VelteTor
             bar_login.Visibility = Visibility.Collapsed;
             BaseView.IsAdminUserType = DevManager.CurrentUser.UserType == eUserType.Admin;
             btn_setting.IsEnabled = true;
+            btn_upgrade.IsEnabled = true;
             DevManager.CurrentPresetInfo.GetPresetList();
         }
 
         private void DevManager_DeviceLogoff(object sender, NetEventArgs e)
         {
             btn_setting.IsEnabled = false;
+            btn_upgrade.IsEnabled = false;
         }
 
         /// <summary>A scene was clicked in the list: load it on the device.</summary>
@@ -119,6 +121,7 @@ namespace VelteTor
         public void LanguageChanged()
         {
             btn_lock.Content = (_lockPwd == null ? LanguageString.Language.StrSetPwd : LanguageString.Language.StrUnlocked)[LanguageString.Language.Code];
+            btn_upgrade.Content = LanguageString.Language.StrUpgrade[LanguageString.Language.Code];
             btn_network.Content = LanguageString.Language.StrNetCfg[LanguageString.Language.Code];
             btn_help.Content = LanguageString.Language.StrHelp[LanguageString.Language.Code];
             btn_about.Content = LanguageString.Language.StrAbout[LanguageString.Language.Code];
@@ -163,6 +166,16 @@ namespace VelteTor
             _lockPwd = _lockPwd == null ? lockOnOff.CurrPwd : null;
             grid_main.IsEnabled = _lockPwd == null;
             LanguageChanged();
+        }
+
+        /// <summary>Upgrades the logged-in device with a file the user picks; Upgrading shows meanwhile.</summary>
+        private void Btn_upgrade_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
+            if (DevManager.CurrentDevice == null || dialog.ShowDialog(this) != true)
+                return;
+            DevManager.UpdateDevice(dialog.FileName);
+            DialogHelper.ShowDialog(new Upgrading());
         }
 
         /// <summary>Changes the address of the device last picked in the device list.</summary>

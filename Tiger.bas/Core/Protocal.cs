@@ -54,6 +54,8 @@ namespace Tiger.bas.Core
             InfoGetHotStandby = 34,
             InfoSetHotStandby = 35,
             InfoGetHotStandbyStatus = 36,
+            /// <summary>A firmware file sent to the device; the sub-command is an EInfoUpgrade.</summary>
+            InfoUpgrade = 70,
             /// <summary>Not sent: the library's own clock, queued to time out requests on the receiving thread.</summary>
             InfoTick = 255,
         }
@@ -241,8 +243,9 @@ namespace Tiger.bas.Core
                         return;
                     continue;
                 }
-                catch (ObjectDisposedException)
+                catch (Exception e) when (e is ObjectDisposedException || e is NullReferenceException)
                 {
+                    // Closed while waiting: the socket is gone.
                     return;
                 }
                 CorePackData pack = CorePackData.Parse(buffer, buffer.Length, from.Address);

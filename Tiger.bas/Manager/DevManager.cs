@@ -207,6 +207,9 @@ namespace Tiger.bas.Manager
                 case EInfoType.InfoGetHotStandbyStatus:
                     OnDeviceSetting(pack);
                     break;
+                case EInfoType.InfoUpgrade:
+                    OnUpgrade(pack);
+                    break;
             }
         }
 
@@ -281,6 +284,7 @@ namespace Tiger.bas.Manager
         private static void OnTick()
         {
             DateTime now = DateTime.Now;
+            OnUpgradeTick(now);
             if (_specialIp != null && now > _specialDeadline)
             {
                 IPAddress ip = _specialIp;

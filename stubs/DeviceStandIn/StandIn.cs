@@ -25,6 +25,10 @@
 //                device of this stand-in) or "peer not responding" (any other address)
 //   scenes: three, "Scene 1" (the start-up scene, and current), "Scene 2" and "Scene 3", each
 //           holding those default values; a restore brings back these three and the defaults
+//   firmware upgrade: takes a file in the chunks the library sends and keeps it only when it is
+//               whole and a firmware file for this device: it starts with the ASCII "TGFW" and the
+//               device's topology key (uint, little-endian), Protocal.FirmwareHeader; else it
+//               answers failure
 using System;
 using System.Collections.Generic;
 using System.Net;

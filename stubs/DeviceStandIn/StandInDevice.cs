@@ -118,6 +118,9 @@ namespace DeviceStandIn
                 case EInfoType.InfoGetHotStandbyStatus:
                     DeviceSetting(pack, from);
                     break;
+                case EInfoType.InfoUpgrade:
+                    Upgrade(pack, from);
+                    break;
             }
         }
 
