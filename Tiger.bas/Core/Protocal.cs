@@ -37,6 +37,8 @@ namespace Tiger.bas.Core
             InfoSystemReset = 5,
             /// <summary>Network settings of the device whose MAC a ModNetConf names.</summary>
             INFO_OCX_NETCFG = 6,
+            /// <summary>The USB player and recorder; the sub-command is an EInfoUsb.</summary>
+            InfoUsb = 60,
             /// <summary>Not sent: the library's own clock, queued to time out requests on the receiving thread.</summary>
             InfoTick = 255,
         }

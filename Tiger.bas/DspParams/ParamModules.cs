@@ -26,6 +26,7 @@ namespace Tiger.bas.DspParams
             Add("DCA", m => 16, m => new DCAer());
             Add("AutoMixer", m => 1, m => new AutoMixer());
             Add("Ducker", m => 1, m => new Ducker());
+            Add("USB", m => 1, m => new UsbParam());
         }
 
         private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, BaseParam> create)

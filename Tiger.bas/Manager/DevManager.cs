@@ -193,6 +193,9 @@ namespace Tiger.bas.Manager
                 case EInfoType.InfoDSP:
                     OnDsp(pack);
                     break;
+                case EInfoType.InfoUsb:
+                    OnUsb(pack);
+                    break;
             }
         }
 
@@ -255,6 +258,7 @@ namespace Tiger.bas.Manager
                     {
                         _loading = false;
                         DeviceLogined?.Invoke(CurrentDevice, e);
+                        TopoAnalysised?.Invoke(CurrentDevice, e);
                     }
                     break;
             }

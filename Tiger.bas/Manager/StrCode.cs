@@ -17,5 +17,8 @@ namespace Tiger.bas.Manager
         /// <summary>The device did not answer in time.</summary>
         ERROR_CONNECT_WRITE_FAILURE = 15,
         ERROR_CONNECT_READ_FAILURE = 16,
+        TIGER_RECORD_FILE_EXISTED = 60,
+        TIGER_RECORD_USB_IS_FULL = 61,
+        TIGER_RECORD_USB_NOT_SUPPORT = 62,
     }
 }

@@ -9,7 +9,8 @@ using VelteTor.View.ViewData;
 using Tiger.bas.NetData;
 using VelteTor.Configuration;
 using Tiger.bas.Manager;
-using Tiger.bas.Core.Protocal;
+using static Tiger.bas.Core.Protocal;
+using Tiger.bas.Core;
 using VelteTor.Dialogs;
 
 namespace VelteTor.View

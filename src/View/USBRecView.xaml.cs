@@ -311,7 +311,7 @@ namespace VelteTor.View
                         break;
 
                     // Confirmed start: RecStatus 1 means recording, and stop becomes available.
-                    case (uint)(USBPLAYCMD.E_CMD_USB_REC_START):
+                    case (uint)(Protocal.UsbPlayCMD.TIGER_USB_REC_CONTROL):
                         UsbViewData.IsRecStart.Value = true;
                         UsbViewData.RecStatus.Value = 1;
                         checkedButton2.IsChecked = true;
@@ -319,7 +319,7 @@ namespace VelteTor.View
                         checkedButton4.IsEnabled = true;
                         break;
 
-                    case (uint)(USBPLAYCMD.E_CMD_USB_REC_PAUSE):
+                    case (uint)(Protocal.UsbPlayCMD.TIGER_USB_PLAY_CONTROL):
                         // The pause reply's lpos tells the mode: 1 means resumed, so RecStatus
                         // goes back to 1; any other value means paused, so RecStatus becomes 2.
                         if(item.lpos == 1)
@@ -334,7 +334,7 @@ namespace VelteTor.View
                         }
                         break;
 
-                    case (uint)(USBPLAYCMD.E_CMD_USB_REC_STOP):
+                    case (uint)(Protocal.UsbPlayCMD.TIGER_USB_STOP_REC_PLAY):
 
                         UsbViewData.RecStatus.Value = 0;
                         UsbViewData.IsRecStart.Value = false;
@@ -362,19 +362,19 @@ namespace VelteTor.View
             switch(cmd)
             {
                 case 0:
-                    item.cmd = (uint)USBPLAYCMD.E_CMD_USB_REC_START;
+                    item.cmd = (uint)Protocal.UsbPlayCMD.TIGER_USB_REC_CONTROL;
                     break;
                 case 1:
-                    item.cmd = (uint)USBPLAYCMD.E_CMD_USB_REC_PAUSE;
+                    item.cmd = (uint)Protocal.UsbPlayCMD.TIGER_USB_PLAY_CONTROL;
                     item.lpos = 0; //暂停
                     break;
 
                 case 2:
-                    item.cmd = (uint)USBPLAYCMD.E_CMD_USB_REC_STOP;
+                    item.cmd = (uint)Protocal.UsbPlayCMD.TIGER_USB_STOP_REC_PLAY;
                     break;
 
                 case 3:
-                    item.cmd = (uint)USBPLAYCMD.E_CMD_USB_REC_PAUSE;
+                    item.cmd = (uint)Protocal.UsbPlayCMD.TIGER_USB_PLAY_CONTROL;
                     item.lpos = 1; //启动
                     break;
             }

@@ -304,6 +304,10 @@ namespace VelteTor.View
                                 if (_fileList.Contains(name)) _fileList.Remove(name);
                                 if (_realList.Contains(name)) _realList.Remove(name);
                                 dataGridView12.Rows.Remove(removefile);
+                                // The row leaves the panel too, and the rows after it move up one
+                                // position.
+                                dataGridView12.pnl_list.Children.Remove(removefile);
+                                dataGridView12.Rows.FindAll(v => v.Index > (int)usbPlayItem.lpos).ForEach(v => v.Index -= 1);
                             }
                             if (!(dataGridView12.Rows.Count > 0))
                                 PlaylViewData.IsPlayListEmpty.Value = true;
@@ -358,9 +362,9 @@ namespace VelteTor.View
             // after. The chunks themselves go out later, one per UsbWriteRes acknowledgement.
             button1.IsEnabled = false;
             SubDevice.MAX_KEEP_ALIVE_TIME = 600000;
-            // With cmd false, GetSendStatus chunks a fixed literal rather than either playlist,
-            // and _totalNum is recomputed from that length.
-            GetSendStatus(true, false);
+            // GetSendStatus chunks the playlist as last read from the drive, and _totalNum is
+            // recomputed from its length.
+            GetSendStatus(true, true);
             WritePlayList();
             SubDevice.MAX_KEEP_ALIVE_TIME = 5;
             System.Threading.Thread.Sleep(100);
@@ -530,7 +534,7 @@ namespace VelteTor.View
                 if (i - 1 >= 0)
                 {
                     UsbPlayItem prebtn = new UsbPlayItem();
-                    prebtn.cmd = 0x05;
+                    prebtn.cmd = 0x04;
                     // The selection and _curFilename move to the previous entry before the device
                     // check, so the local state changes even when no device is connected.
                     dataGridView12.Rows[i - 1].Selected = true;
@@ -573,7 +577,7 @@ namespace VelteTor.View
                 if (i + 1 < _fileList.Count() && i >= 0)
                 {
                     UsbPlayItem nextbtn = new UsbPlayItem();
-                    nextbtn.cmd = 0x04;
+                    nextbtn.cmd = 0x05;
                     dataGridView12.Rows[i + 1].Selected = true;
                     _curFilename = _fileList[i + 1];
                     nextbtn.file = _curFilename;

@@ -5,7 +5,7 @@ using Tiger.bas.Core;
 namespace DeviceStandIn
 {
     /// <summary>
-    /// dotnet run --project stubs/DeviceStandIn -- [device count, default 1] [UDP port, default Protocal.DevicePort]
+    /// dotnet run --project stubs/DeviceStandIn -- [device count, default 1] [UDP port, default Protocal.DevicePort] [USB drive folder, default in memory]
     /// </summary>
     public static class Program
     {
@@ -16,7 +16,11 @@ namespace DeviceStandIn
             using (StandIn standIn = new StandIn(count, port))
             {
                 foreach (StandInDevice device in standIn.Devices)
+                {
+                    if (args.Length > 2)
+                        device.Drive = new UsbDrive(args[2]);
                     Console.WriteLine("Device stand-in " + device.Name + " at " + device.Ip + ":" + port);
+                }
                 Console.WriteLine("Searches to 127.0.0.1:" + port + " are answered. Ctrl+C ends.");
                 Thread.Sleep(Timeout.Infinite);
             }

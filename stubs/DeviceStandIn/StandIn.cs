@@ -9,7 +9,13 @@
 //           ducker and USB present, topology key 0x1001
 //   users: one admin user, "admin" with password "admin"
 //   parameters: the library's defaults for that module; meters report their resting value (no
-//               audio input: the level floor, no gain reduction)
+//               audio input: the level floor, no gain reduction), the USB ones the drive and
+//               recorder state
+//   USB drive: in memory (StandInDevice.Drive: a folder's drive, or null for none), holding
+//              /music/Morning.mp3, /music/Noon.mp3 and /Evening.wav (3:05, 4:10, 2:30: a file
+//              plays one ms per byte) and /playlist.m3u listing them, one per line ('\n' between);
+//              player stopped at the first entry; a recording is written to /<name>.wav, one byte
+//              per ms recorded
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -38,6 +38,7 @@ namespace DeviceStandIn
             Users = new List<UserInfo_t> { new UserInfo_t(eUserType.Admin, "admin", "admin") };
             Params = ParamModules.Create(Module);
             Open();
+            Drive = new UsbDrive();
         }
 
         public string Name { get; set; }
@@ -94,6 +95,9 @@ namespace DeviceStandIn
                 case EInfoType.InfoDSP:
                     Dsp(pack, from);
                     break;
+                case EInfoType.InfoUsb:
+                    Usb(pack, from);
+                    break;
             }
         }
 
@@ -144,7 +148,7 @@ namespace DeviceStandIn
                         for (int i = 0; i < param.Values.Count; i++)
                         {
                             if (param.IsMeter(i))
-                                meters.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Default)));
+                                meters.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Value)));
                         }
                     }
                     Reply(from, EInfoType.InfoDSP, (byte)EInfoDSP.MeterValues, 0, StrCode.TIGER_OK, PackValues(meters));

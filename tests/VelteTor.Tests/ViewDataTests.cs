@@ -34,6 +34,7 @@ namespace VelteTor.Tests
             ["AllMixer"] = (() => new AllMixerViewData { Gain = new[] { Array<short>(3), Array<short>(3) }, MixerValues = new[] { Array<bool>(3), Array<bool>(3) } },
                 d => ((AllMixerViewData)d).Gain.Concat<INotifyValue[]>(((AllMixerViewData)d).MixerValues).SelectMany(r => r), false),
             ["DanteChn"] = (() => new DanteChnViewData(), d => new INotifyValue[0], false),
+            ["PlayList"] = (() => new PlayListViewData(new UsbParam()), d => { var p = (PlayListViewData)d; return new INotifyValue[] { p.ChanGain, p.Chan2Gain, p.Mute }; }, true),
         };
 
         public static IEnumerable<object[]> Names => Cases.Keys.Select(k => new object[] { k });
