@@ -56,6 +56,8 @@ namespace Tiger.bas.Core
             InfoGetHotStandbyStatus = 36,
             /// <summary>A firmware file sent to the device; the sub-command is an EInfoUpgrade.</summary>
             InfoUpgrade = 70,
+            /// <summary>The USB player and recorder; the sub-command is an EInfoUsb.</summary>
+            InfoUsb = 60,
             /// <summary>Not sent: the library's own clock, queued to time out requests on the receiving thread.</summary>
             InfoTick = 255,
         }

@@ -210,6 +210,9 @@ namespace Tiger.bas.Manager
                 case EInfoType.InfoUpgrade:
                     OnUpgrade(pack);
                     break;
+                case EInfoType.InfoUsb:
+                    OnUsb(pack);
+                    break;
             }
         }
 

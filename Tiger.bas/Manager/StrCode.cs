@@ -24,5 +24,8 @@ namespace Tiger.bas.Manager
         UNKNOW_ERROR = 32,
         TIGER_READ_FILE_ERROR = 33,
         TIGER_PRESET_FILE_NOT_EXIST = 34,
+        TIGER_RECORD_FILE_EXISTED = 60,
+        TIGER_RECORD_USB_IS_FULL = 61,
+        TIGER_RECORD_USB_NOT_SUPPORT = 62,
     }
 }

@@ -11,7 +11,8 @@
 //          changes other users, and "admin" is never deleted, renamed or made a plain user;
 //          names are 1-15 UTF-8 bytes and unique
 //   parameters: the library's defaults for that module; meters report their resting value (no
-//               audio input: the level floor, no gain reduction)
+//               audio input: the level floor, no gain reduction), the USB ones the drive and
+//               recorder state
 //   network: a new address is kept as the setting; the device moves to it only when it is a
 //            loopback (127.x) address, otherwise it stays on its own loopback address
 //   reboot: drops the logins and answers nothing for one second
@@ -29,6 +30,11 @@
 //               whole and a firmware file for this device: it starts with the ASCII "TGFW" and the
 //               device's topology key (uint, little-endian), Protocal.FirmwareHeader; else it
 //               answers failure
+//   USB drive: in memory (StandInDevice.Drive: a folder's drive, or null for none), holding
+//              /music/Morning.mp3, /music/Noon.mp3 and /Evening.wav (3:05, 4:10, 2:30: a file
+//              plays one ms per byte) and /playlist.m3u listing them, one per line ('\n' between);
+//              player stopped at the first entry; a recording is written to /<name>.wav, one byte
+//              per ms recorded
 using System;
 using System.Collections.Generic;
 using System.Net;

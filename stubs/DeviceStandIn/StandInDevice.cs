@@ -40,6 +40,7 @@ namespace DeviceStandIn
             Users = new List<UserInfo_t> { new UserInfo_t(eUserType.Admin, "admin", "admin") };
             Params = ParamModules.Create(Module);
             Open();
+            Drive = new UsbDrive();
         }
 
         public string Name { get; set; }
@@ -121,6 +122,9 @@ namespace DeviceStandIn
                 case EInfoType.InfoUpgrade:
                     Upgrade(pack, from);
                     break;
+                case EInfoType.InfoUsb:
+                    Usb(pack, from);
+                    break;
             }
         }
 
@@ -169,7 +173,7 @@ namespace DeviceStandIn
                         for (int i = 0; i < param.Values.Count; i++)
                         {
                             if (param.IsMeter(i))
-                                meters.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Default)));
+                                meters.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Value)));
                         }
                     }
                     Reply(from, EInfoType.InfoDSP, (byte)EInfoDSP.MeterValues, 0, StrCode.TIGER_OK, PackValues(meters));
