@@ -11,7 +11,7 @@ namespace Tiger.bas.DspParams
     public class Equalizer_P : BaseParam
     {
         public NotifyValue<bool> ByPassAll = new NotifyValue<bool>(false);
-        public List<Filter> EQFilter = new List<Filter>();
+        public List<Filter> EQFilter;
 
         public Equalizer_P()
             : this(5)
@@ -20,8 +20,16 @@ namespace Tiger.bas.DspParams
 
         public Equalizer_P(int bands)
         {
-            for (int i = 0; i < bands; i++)
-                EQFilter.Add(new Filter((ushort)Math.Round(20 * Math.Pow(1000, (i + 0.5) / bands))));
+            EQFilter = Bands(bands);
+        }
+
+        /// <summary>Flat bands spread evenly over 20 Hz to 20 kHz on a log scale.</summary>
+        public static List<Filter> Bands(int count)
+        {
+            List<Filter> bands = new List<Filter>();
+            for (int i = 0; i < count; i++)
+                bands.Add(new Filter((ushort)Math.Round(20 * Math.Pow(1000, (i + 0.5) / count))));
+            return bands;
         }
     }
 }

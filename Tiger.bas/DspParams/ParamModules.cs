@@ -10,7 +10,7 @@ namespace Tiger.bas.DspParams
     /// </summary>
     public static class ParamModules
     {
-        private static readonly List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, BaseParam>>> Modules = new List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, BaseParam>>>();
+        private static readonly List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, int, BaseParam>>> Modules = new List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, int, BaseParam>>>();
 
         static ParamModules()
         {
@@ -26,9 +26,22 @@ namespace Tiger.bas.DspParams
             Add("DCA", m => 16, m => new DCAer());
             Add("AutoMixer", m => 1, m => new AutoMixer());
             Add("Ducker", m => 1, m => new Ducker());
+            Add("Input", InputSlots, (m, i) => new InputChannel(i));
+            Add("Output", OutputSlots, (m, i) => new OutputChannel(i));
+            Add("AFC", m => 1, m => new AFC());
+            Add("AEC", m => 1, m => new AEC());
+            Add("ANS", m => 1, m => new ANS());
+            Add("AMMixer", m => 1, m => new Mixer());
+            Add("AMDuckerRouter", m => 1, m => new Router());
         }
 
         private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, BaseParam> create)
+        {
+            Add(key, count, (m, i) => create(m));
+        }
+
+        /// <summary>A module whose parameters depend on their channel.</summary>
+        private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, int, BaseParam> create)
         {
             Modules.Add(Tuple.Create(key, count, create));
         }
@@ -45,6 +58,21 @@ namespace Tiger.bas.DspParams
             return (int)(m.OutChnnNum + m.OutDigitChnNum);
         }
 
+        /// <summary>
+        /// Every input slot the screens read: 32 channel slots (the Dante inputs from 16 on a double
+        /// DSP) and two more, as the USB player sits at slot 16, or 32 on a double DSP.
+        /// </summary>
+        public static int InputSlots(ModuleInfo m)
+        {
+            return Math.Max(Inputs(m), 34);
+        }
+
+        /// <summary>Every output slot the screens read: 32 (the Dante outputs from 16 on a double DSP).</summary>
+        public static int OutputSlots(ModuleInfo m)
+        {
+            return Math.Max(Outputs(m), 32);
+        }
+
         /// <summary>The parameters of a device: module key to one parameter per channel, at their defaults.</summary>
         public static Dictionary<string, List<BaseParam>> Create(ModuleInfo moduleInfo)
         {
@@ -55,7 +83,7 @@ namespace Tiger.bas.DspParams
                 int count = module.Item2(moduleInfo);
                 for (int i = 0; i < count; i++)
                 {
-                    BaseParam param = module.Item3(moduleInfo);
+                    BaseParam param = module.Item3(moduleInfo, i);
                     param.ModuleKey = module.Item1;
                     param.Channel = i;
                     list.Add(param);

@@ -3,6 +3,8 @@ namespace VelteTor.ThemeControl
     using System.Windows.Controls;
     using System.ComponentModel;
     using Tiger.bas;
+    using DspParams = Tiger.bas.DspParams;
+    using NetData = Tiger.bas.NetData;
     using VelteTor.CustomControl;
 
     /// <summary>

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using VelteTor.DeviceControl;
 using VelteTor.Service;
 using Tiger.bas.Manager;
 using Tiger.bas.NetData;
@@ -16,7 +15,7 @@ using VelteTor.CustomControl;
 using System.Threading;
 using VelteTor.LanguageString;
 using VelteTor.Configuration;
-using VelteTor.Configuration.DeviceConfig;
+using static VelteTor.Configuration.DeviceConfig;
 
 namespace VelteTor.View
 {
@@ -136,7 +135,7 @@ namespace VelteTor.View
 
         private void init()
         {
-            IsFlexedChnn = SysConfig.IsFlexedMixerChnn;
+            IsFlexedChnn = DeviceConfig.SysConfig.IsFlexedMixerChnn;
             comboBox_ans_level.SelectionChanged += ComboBox_level_SelectionChanged;
             comboBox_level.SelectionChanged += ComboBox_level_SelectionChanged;
             comboBox_ns_level.SelectionChanged += ComboBox_level_SelectionChanged;
@@ -217,7 +216,7 @@ namespace VelteTor.View
                 #region 按钮标题集合
                 // This text is a placeholder. ChangedOutTitle replaces it with the device channel
                 // name once data is loaded.
-                MixerCheckButton label = GetMixBtn(-1, -1, IsAnalogInpChnn ? Language.StrInput[Language.Code] + (i + 1).ToString() : "Dante " + (i + 1).ToString(), true);
+                MixerCheckButton label = GetMixBtn(-1, -1, IsAnalogInpChnn ? LanguageString.Language.StrInput[LanguageString.Language.Code] + (i + 1).ToString() : "Dante " + (i + 1).ToString(), true);
                 label.TextColor = Brushes.White;
                 label.DefaultColor = Brushes.Gray;
                 label.CheckedColor = Brushes.Gray;
@@ -534,9 +533,10 @@ namespace VelteTor.View
                 int analogNum = (int)BasicConfig.ModuleInfo.InChnnNum;
                 for (int i = 0; i < RowCount; i++)
                 {
-                    // Rows at or past the local channel count take their title from the Dante
-                    // list, offset by InChnnNum.
-                    MixerCheckButton btn = i < analogNum ? outputTitle[i] : danteTitle[i - analogNum];
+                    // In the stacked layout, rows at or past the local channel count take their
+                    // title from the Dante list, offset by InChnnNum. In the flexed layout the
+                    // rows are the selected side's channels, whose names outputTitle holds.
+                    MixerCheckButton btn = i < analogNum || IsFlexedChnn ? outputTitle[i] : danteTitle[i - analogNum];
                     btn.Width = OutBtnWid;
                     btn.Height = mixHeight;
                     Canvas.SetLeft(btn, startX);
@@ -628,43 +628,43 @@ namespace VelteTor.View
             string title = string.Empty;
             // The title joins the names of the modules that are present with '/' and then drops
             // the trailing separator. With no module present the title stays empty.
-            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAFC) title += Language.StrAFC[Language.Code] + '/';
-            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAEC) title += Language.StrAEC[Language.Code] + '/';
-            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveANS) title += Language.StrANS[Language.Code] + '/';
+            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAFC) title += LanguageString.Language.StrAFC[LanguageString.Language.Code] + '/';
+            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAEC) title += LanguageString.Language.StrAEC[LanguageString.Language.Code] + '/';
+            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveANS) title += LanguageString.Language.StrANS[LanguageString.Language.Code] + '/';
             int index = title.LastIndexOf("/");
             if (index > 0)
                 title = title.Substring(0, index);
             TitleName = title;
             if (inputTitle.Count >= 4)
             {
-                inputTitle[0].Text = Language.StrAFC_Input[Language.Code];
-                inputTitle[1].Text = Language.StrAEC_Local[Language.Code];
-                inputTitle[2].Text = Language.StrAEC_Remote[Language.Code];
-                inputTitle[3].Text = Language.StrANS_Input[Language.Code];
+                inputTitle[0].Text = LanguageString.Language.StrAFC_Input[LanguageString.Language.Code];
+                inputTitle[1].Text = LanguageString.Language.StrAEC_Local[LanguageString.Language.Code];
+                inputTitle[2].Text = LanguageString.Language.StrAEC_Remote[LanguageString.Language.Code];
+                inputTitle[3].Text = LanguageString.Language.StrANS_Input[LanguageString.Language.Code];
             }
-            rad_outp_analog.Content = Language.StrAnalog[Language.Code];
-            rad_inp_analog.Content = Language.StrLocal[Language.Code];
-            rad_inp_dante.Content = Language.StrRemoteInput2[Language.Code];
-            lbl_aec.Content = Language.StrAEC[Language.Code];
-            lbl_ans.Content = Language.StrANS[Language.Code];
-            txt_aec_ans_level.Text = Language.StrANSLevel[Language.Code];
-            txt_aec_level.Text = Language.StrAECLevel[Language.Code];
-            txt_ans_level.Text = Language.StrANSLevel[Language.Code];
-            item_small.Content = Language.StrSmallRoom[Language.Code];
-            item_medium.Content = Language.StrMidRoom[Language.Code];
-            item_large.Content = Language.StrBigRoom[Language.Code];
-            item_close.Content = Language.StrAnsClose[Language.Code];
-            item_weaker.Content = Language.StrWeaker[Language.Code];
-            item_weak.Content = Language.StrWeak[Language.Code];
-            item_strong.Content = Language.StrStrong[Language.Code];
-            item_stronger.Content = Language.StrStronger[Language.Code];
-            item_strongest.Content = Language.StrStrongest[Language.Code];
-            item_close_ans.Content = Language.StrAnsClose[Language.Code];
-            item_weaker_ans.Content = Language.StrWeaker[Language.Code];
-            item_weak_ans.Content = Language.StrWeak[Language.Code];
-            item_strong_ans.Content = Language.StrStrong[Language.Code];
-            item_stronger_ans.Content = Language.StrStronger[Language.Code];
-            item_strongest_ans.Content = Language.StrStrongest[Language.Code];
+            rad_outp_analog.Content = LanguageString.Language.StrAnalog[LanguageString.Language.Code];
+            rad_inp_analog.Content = LanguageString.Language.StrLocal[LanguageString.Language.Code];
+            rad_inp_dante.Content = LanguageString.Language.StrRemoteInput2[LanguageString.Language.Code];
+            lbl_aec.Content = LanguageString.Language.StrAEC[LanguageString.Language.Code];
+            lbl_ans.Content = LanguageString.Language.StrANS[LanguageString.Language.Code];
+            txt_aec_ans_level.Text = LanguageString.Language.StrANSLevel[LanguageString.Language.Code];
+            txt_aec_level.Text = LanguageString.Language.StrAECLevel[LanguageString.Language.Code];
+            txt_ans_level.Text = LanguageString.Language.StrANSLevel[LanguageString.Language.Code];
+            item_small.Content = LanguageString.Language.StrSmallRoom[LanguageString.Language.Code];
+            item_medium.Content = LanguageString.Language.StrMidRoom[LanguageString.Language.Code];
+            item_large.Content = LanguageString.Language.StrBigRoom[LanguageString.Language.Code];
+            item_close.Content = LanguageString.Language.StrAnsClose[LanguageString.Language.Code];
+            item_weaker.Content = LanguageString.Language.StrWeaker[LanguageString.Language.Code];
+            item_weak.Content = LanguageString.Language.StrWeak[LanguageString.Language.Code];
+            item_strong.Content = LanguageString.Language.StrStrong[LanguageString.Language.Code];
+            item_stronger.Content = LanguageString.Language.StrStronger[LanguageString.Language.Code];
+            item_strongest.Content = LanguageString.Language.StrStrongest[LanguageString.Language.Code];
+            item_close_ans.Content = LanguageString.Language.StrAnsClose[LanguageString.Language.Code];
+            item_weaker_ans.Content = LanguageString.Language.StrWeaker[LanguageString.Language.Code];
+            item_weak_ans.Content = LanguageString.Language.StrWeak[LanguageString.Language.Code];
+            item_strong_ans.Content = LanguageString.Language.StrStrong[LanguageString.Language.Code];
+            item_stronger_ans.Content = LanguageString.Language.StrStronger[LanguageString.Language.Code];
+            item_strongest_ans.Content = LanguageString.Language.StrStrongest[LanguageString.Language.Code];
         }
         #endregion
         #region 改变Output的显示
@@ -847,9 +847,9 @@ namespace VelteTor.View
             UnRegisterHandle();
             RegisterHandle();
             string title = string.Empty;
-            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAFC) title += Language.StrAFC[Language.Code] + '/';
-            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAEC) title += Language.StrAEC[Language.Code] + '/';
-            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveANS) title += Language.StrANS[Language.Code] + '/';
+            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAFC) title += LanguageString.Language.StrAFC[LanguageString.Language.Code] + '/';
+            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveAEC) title += LanguageString.Language.StrAEC[LanguageString.Language.Code] + '/';
+            if (BasicConfig.ModuleConfig.ModuleInfo.IsHaveANS) title += LanguageString.Language.StrANS[LanguageString.Language.Code] + '/';
             int index = title.LastIndexOf("/");
             if (index > 0)
                 title = title.Substring(0, index);

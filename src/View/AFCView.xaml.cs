@@ -7,15 +7,15 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using Tiger.bas.Configuration.BasicConfig;
+using static Tiger.bas.Configuration.BasicConfig;
 using Tiger.bas.Manager;
 using Tiger.bas.NetData;
-using VelteTor.Configuration.DeviceConfig;
+using static VelteTor.Configuration.DeviceConfig;
 using VelteTor.CustomControl;
 using VelteTor.Diagram;
 using VelteTor.LanguageString;
 using VelteTor.View.ViewData;
-using Tiger.bas.Configuration.BasicConfig.ModuleConfig;
+using static Tiger.bas.Configuration.BasicConfig.ModuleConfig;
 
 namespace VelteTor.View
 {
@@ -303,6 +303,10 @@ namespace VelteTor.View
             grid_dante2.Width = AfcAecAnsModeWid;
             if(IsShowAfcAlg)
                 biquadsDiagram1.afcParamList = InAfcMixerData.EQFilter;
+            // The diagram holds 5 band slots but counts 24 until it is given the band count, so
+            // UpdateBand* would fail; the mixer view sets it the same way.
+            if(IsShowAfcAlg)
+                biquadsDiagram1.FilterNum = InAfcMixerData.EQFilter.Count;
             for (int i = 0; i < 16; i++)
             {
                 // Buttons beyond the module's channel counts are collapsed. The lists still hold
@@ -395,7 +399,8 @@ namespace VelteTor.View
                     }
                     else if (n == InAfcMixerData.EQFilter[i].Freq)
                     {
-                        txtFreqs[i].Value = (int)n.Value;
+                        // Freq holds a ushort, which unboxes only as a ushort.
+                        txtFreqs[i].Value = (ushort)n.Value;
                         biquadsDiagram1.UpdateBandFreq(i, (ushort)n.Value);
                         break;
                     }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using VelteTor.Controller;
 using VelteTor.CustomControl;
 using VelteTor.Diagram;
 using VelteTor.Dialogs;
@@ -211,7 +210,7 @@ namespace VelteTor.View
 
         public override void SetValueChanged()
         {
-            TitleName = Language.StrAgc[Language.Code] + " - " + AgcData.ChannelName.Value;
+            TitleName = LanguageString.Language.StrAgc[LanguageString.Language.Code] + " - " + AgcData.ChannelName.Value;
 
             // The knobs are bound to the parameter objects themselves. Text boxes only get the
             // current values, and their edits reach the model through the knobs in
@@ -235,20 +234,21 @@ namespace VelteTor.View
         {
             // The title is rebuilt here as well as in SetValueChanged, so that it follows a
             // language switch without waiting for a data change.
-            TitleName = Language.StrAgc[Language.Code] + " - " + AgcData.ChannelName.Value;
-            lbl_input.Content = Language.StrInput[Language.Code];
-            lbl_target.Text = Language.StrTargetLevel[Language.Code];
-            lbl_threshold.Text = Language.StrThreshold[Language.Code];
-            lbl_ratio.Text = Language.StrRatio[Language.Code];
-            lbl_attack.Text = Language.StrAttack[Language.Code];
-            lbl_release.Text = Language.StrRelease[Language.Code];
-            chk_bypass.Content = Language.StrBypass[Language.Code];
-            chk_bypass.CheckedText = Language.StrAction[Language.Code];
-            chk_bypass.UnCheckedText = Language.StrBypass[Language.Code];
-            btn_reset.Content = Language.StrReset[Language.Code];
-            lbl_output.Content = Language.StrOutput[Language.Code];
-            item_copy.Header = Language.StrCopy[Language.Code];
-            item_paste.Header = Language.StrPaste[Language.Code];
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrAgc[LanguageString.Language.Code] + " - " + AgcData?.ChannelName.Value;
+            lbl_input.Content = LanguageString.Language.StrInput[LanguageString.Language.Code];
+            lbl_target.Text = LanguageString.Language.StrTargetLevel[LanguageString.Language.Code];
+            lbl_threshold.Text = LanguageString.Language.StrThreshold[LanguageString.Language.Code];
+            lbl_ratio.Text = LanguageString.Language.StrRatio[LanguageString.Language.Code];
+            lbl_attack.Text = LanguageString.Language.StrAttack[LanguageString.Language.Code];
+            lbl_release.Text = LanguageString.Language.StrRelease[LanguageString.Language.Code];
+            chk_bypass.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            chk_bypass.CheckedText = LanguageString.Language.StrAction[LanguageString.Language.Code];
+            chk_bypass.UnCheckedText = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            btn_reset.Content = LanguageString.Language.StrReset[LanguageString.Language.Code];
+            lbl_output.Content = LanguageString.Language.StrOutput[LanguageString.Language.Code];
+            item_copy.Header = LanguageString.Language.StrCopy[LanguageString.Language.Code];
+            item_paste.Header = LanguageString.Language.StrPaste[LanguageString.Language.Code];
         }
 
         private void Item_Click(object sender, RoutedEventArgs e)

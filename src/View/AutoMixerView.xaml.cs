@@ -479,26 +479,26 @@ namespace VelteTor.View
 
         public override void LanguageChanged()
         {
-            TitleName = Language.StrAutoMixer[Language.Code];
+            TitleName = LanguageString.Language.StrAutoMixer[LanguageString.Language.Code];
             // Units are added outside the translated text, so they read the same in every
             // language.
-            lbl_gain.Text = Language.StrGain[Language.Code] + "(dB)";
-            rad_local.Content = Language.StrLocal[Language.Code];
-            lbl_response.Text = Language.StrResponse[Language.Code] + "(ms)";
-            lbl_slope.Text = Language.StrSlope[Language.Code];
+            lbl_gain.Text = LanguageString.Language.StrGain[LanguageString.Language.Code] + "(dB)";
+            rad_local.Content = LanguageString.Language.StrLocal[LanguageString.Language.Code];
+            lbl_response.Text = LanguageString.Language.StrResponse[LanguageString.Language.Code] + "(ms)";
+            lbl_slope.Text = LanguageString.Language.StrSlope[LanguageString.Language.Code];
 
-            lbl_local_output.Text = Language.StrLocalOutput[Language.Code];
-            lbl_dante_output.Text = Language.StrDanteOutput[Language.Code];
-            btn_reset.Content = Language.StrReset[Language.Code];
-            chk_bypass.Content = Language.StrBypass[Language.Code];
-            chk_bypass.UnCheckedText = Language.StrBypass[Language.Code];
+            lbl_local_output.Text = LanguageString.Language.StrLocalOutput[LanguageString.Language.Code];
+            lbl_dante_output.Text = LanguageString.Language.StrDanteOutput[LanguageString.Language.Code];
+            btn_reset.Content = LanguageString.Language.StrReset[LanguageString.Language.Code];
+            chk_bypass.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            chk_bypass.UnCheckedText = LanguageString.Language.StrBypass[LanguageString.Language.Code];
             // The bypass button shows the bypass label when unchecked and the action label when
             // checked.
-            chk_bypass.CheckedText = Language.StrAction[Language.Code];
+            chk_bypass.CheckedText = LanguageString.Language.StrAction[LanguageString.Language.Code];
 
-            chk_outMixerBypass.Content = Language.StrRec[Language.Code];
-            chk_outMixerBypass.CheckedText = Language.StrRec[Language.Code];
-            chk_outMixerBypass.UnCheckedText = Language.StrRec[Language.Code];
+            chk_outMixerBypass.Content = LanguageString.Language.StrRec[LanguageString.Language.Code];
+            chk_outMixerBypass.CheckedText = LanguageString.Language.StrRec[LanguageString.Language.Code];
+            chk_outMixerBypass.UnCheckedText = LanguageString.Language.StrRec[LanguageString.Language.Code];
 
             foreach (var item in autoChnnMixers)
             {

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using VelteTor;
 using VelteTor.CustomControl;
-using VelteTor.Configuration.DeviceConfig;
+using static VelteTor.Configuration.DeviceConfig;
 using VelteTor.View.ViewData;
 using System.Windows.Controls.Primitives;
 using VelteTor.Dialogs;
@@ -238,7 +238,8 @@ namespace VelteTor.View
 
         public override void LanguageChanged()
         {
-            this.TitleName = LanguageString.Language.StrComp[LanguageString.Language.Code] + " - " + this.CompressData.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            this.TitleName = LanguageString.Language.StrComp[LanguageString.Language.Code] + " - " + this.CompressData?.ChannelName.Value;
             this.lbl_gr.Content = LanguageString.Language.StrGR[LanguageString.Language.Code];
             this.lbl_threshold.Text = LanguageString.Language.StrThreshold[LanguageString.Language.Code];
             this.lbl_ratio.Text = LanguageString.Language.StrRatio[LanguageString.Language.Code];

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Ixdenex.bas.Configuration.BasicConfig;
+using static Tiger.bas.Configuration.BasicConfig;
 using VelteTor.CustomControl;
 using VelteTor.Diagram;
 using VelteTor.Dialogs;
@@ -436,21 +436,21 @@ namespace VelteTor.View
 
         public override void LanguageChanged()
         {
-            this.rad_local.Content = Language.StrLocal[Language.Code];
-            this.TitleName = Language.StrDucker[Language.Code];
-            this.lbl_attack.Text = Language.StrAttack[Language.Code];
-            this.lbl_hold.Text = Language.StrHold[Language.Code];
-            this.lbl_depth.Text = Language.Depth[Language.Code];
-            this.lbl_reduction.Text = Language.Reduction[Language.Code];
-            this.lbl_backgroundInput.Text = Language.BackgroundInput[Language.Code];
-            this.lbl_pagingInput.Text = Language.PagingInput[Language.Code];
-            this.lbl_release.Text = Language.StrRelease[Language.Code];
-            this.lbl_threshold.Text = Language.StrThreshold[Language.Code];
-            this.btn_reset.Content = Language.StrReset[Language.Code];
-            this.chk_bypass.Content = Language.StrBypass[Language.Code];
-            this.chk_bypass.CheckedText = Language.StrAction[Language.Code];
-            this.chk_bypass.UnCheckedText = Language.StrBypass[Language.Code];
-            this.lbl_duckingControl.Content = Language.DuckerController[Language.Code];
+            this.rad_local.Content = LanguageString.Language.StrLocal[LanguageString.Language.Code];
+            this.TitleName = LanguageString.Language.StrDucker[LanguageString.Language.Code];
+            this.lbl_attack.Text = LanguageString.Language.StrAttack[LanguageString.Language.Code];
+            this.lbl_hold.Text = LanguageString.Language.StrHold[LanguageString.Language.Code];
+            this.lbl_depth.Text = LanguageString.Language.Depth[LanguageString.Language.Code];
+            this.lbl_reduction.Text = LanguageString.Language.Reduction[LanguageString.Language.Code];
+            this.lbl_backgroundInput.Text = LanguageString.Language.BackgroundInput[LanguageString.Language.Code];
+            this.lbl_pagingInput.Text = LanguageString.Language.PagingInput[LanguageString.Language.Code];
+            this.lbl_release.Text = LanguageString.Language.StrRelease[LanguageString.Language.Code];
+            this.lbl_threshold.Text = LanguageString.Language.StrThreshold[LanguageString.Language.Code];
+            this.btn_reset.Content = LanguageString.Language.StrReset[LanguageString.Language.Code];
+            this.chk_bypass.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            this.chk_bypass.CheckedText = LanguageString.Language.StrAction[LanguageString.Language.Code];
+            this.chk_bypass.UnCheckedText = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            this.lbl_duckingControl.Content = LanguageString.Language.DuckerController[LanguageString.Language.Code];
 
             // Each background gain control refreshes its own strings.
             for (int i = 0; i < 32; i++)

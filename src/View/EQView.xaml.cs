@@ -9,7 +9,6 @@ using System.ComponentModel;
 using Tiger.bas.Core;
 using VelteTor.CustomControl;
 using VelteTor.View.ViewData;
-using VelteTor.View.ViewData.Command;
 using VelteTor.Diagram;
 using VelteTor.View;
 using VelteTor.LanguageString;

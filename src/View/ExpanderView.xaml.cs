@@ -198,7 +198,8 @@ namespace VelteTor.View
         {
             // All labels read the string for the current language code, so this must run after the
             // code changes.
-            TitleName = LanguageString.Language.StrExp[LanguageString.Language.Code] + " - " + ExpanderData.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrExp[LanguageString.Language.Code] + " - " + ExpanderData?.ChannelName.Value;
 
             lbl_gr.Content = LanguageString.Language.StrGR[LanguageString.Language.Code];
             lbl_threshold.Text = LanguageString.Language.StrThreshold[LanguageString.Language.Code];

@@ -581,7 +581,9 @@ namespace VelteTor.View
             if (flow.ViewText != ViewTextKey.InputChnn && flow.ViewText != ViewTextKey.OutputChnn)
             {
                 BaseView baseView = baseViews.Find(v => v.FlowViewData.Equals(flow));
-                if (baseView != null)
+                // Nothing is pasted when this panel was not copied (nothing copied yet, or another
+                // panel copied since).
+                if (baseView != null && PasteViewDataList.ContainsKey(flow))
                     baseView.ViewData.Paste(PasteViewDataList[flow]);
             }
             else

@@ -12,7 +12,7 @@ using Tiger.bas.DspParams;
 using System.ComponentModel;
 using VelteTor.Configuration;
 using Tiger.bas.Configuration;
-using Tiger.bas.Configuration.BasicConfig;
+using static Tiger.bas.Configuration.BasicConfig;
 using VelteTor.CustomControl;
 
 namespace VelteTor.View
@@ -282,7 +282,7 @@ namespace VelteTor.View
             UnRegisterHandle();
             RegisterHandle();
 
-            TitleName = Language.StrInput[Language.Code] + " - " + InputSourceData.ChannelName.Value;
+            TitleName = LanguageString.Language.StrInput[LanguageString.Language.Code] + " - " + InputSourceData.ChannelName.Value;
 
             //Sensitivity
 
@@ -335,7 +335,7 @@ namespace VelteTor.View
             }
             else
             {
-                rad_anlog_dante.Content = Language.StrAnalog[Language.Code];
+                rad_anlog_dante.Content = LanguageString.Language.StrAnalog[LanguageString.Language.Code];
             }
 
             SetValueChanged();
@@ -391,7 +391,7 @@ namespace VelteTor.View
             // replaced with the current Sensitivity object.
             SetSenRange();
 
-            TitleName = Language.StrInput[Language.Code] + " - " + InputSourceData.ChannelName.Value;
+            TitleName = LanguageString.Language.StrInput[LanguageString.Language.Code] + " - " + InputSourceData.ChannelName.Value;
             chk_invert.Value = InputSourceData.Invert;
             chk_mute.Value = InputSourceData.Mute;
             chk_phant.Value = InputSourceData.Phant;
@@ -460,44 +460,45 @@ namespace VelteTor.View
             }
             else
             {
-                rad_anlog_dante.Content = Language.StrAnalog[Language.Code];
+                rad_anlog_dante.Content = LanguageString.Language.StrAnalog[LanguageString.Language.Code];
             }
-            rad_test.Content = Language.StrTestSign[Language.Code];
-            lbl_analog.Content = Language.StrAnalog[Language.Code];
-            lbl_test.Content = Language.StrTestSign[Language.Code];
+            rad_test.Content = LanguageString.Language.StrTestSign[LanguageString.Language.Code];
+            lbl_analog.Content = LanguageString.Language.StrAnalog[LanguageString.Language.Code];
+            lbl_test.Content = LanguageString.Language.StrTestSign[LanguageString.Language.Code];
 
-            chk_mute.Content = chk_mute.UnCheckedText = chk_mute.CheckedText = Language.StrMute[Language.Code] + "[M]";
-            chk_invert.Content = chk_invert.UnCheckedText = chk_invert.CheckedText = Language.StrInvert[Language.Code] + "[V]";
-            chk_phant.Content = chk_phant.UnCheckedText = chk_phant.CheckedText = Language.StrPhantom[Language.Code] + "[P]";
+            chk_mute.Content = chk_mute.UnCheckedText = chk_mute.CheckedText = LanguageString.Language.StrMute[LanguageString.Language.Code] + "[M]";
+            chk_invert.Content = chk_invert.UnCheckedText = chk_invert.CheckedText = LanguageString.Language.StrInvert[LanguageString.Language.Code] + "[V]";
+            chk_phant.Content = chk_phant.UnCheckedText = chk_phant.CheckedText = LanguageString.Language.StrPhantom[LanguageString.Language.Code] + "[P]";
 
-            rad_sine.Content = Language.StrSine[Language.Code];
-            rad_pink.Content = Language.StrPink[Language.Code];
-            rad_white.Content = Language.StrWhite[Language.Code];
+            rad_sine.Content = LanguageString.Language.StrSine[LanguageString.Language.Code];
+            rad_pink.Content = LanguageString.Language.StrPink[LanguageString.Language.Code];
+            rad_white.Content = LanguageString.Language.StrWhite[LanguageString.Language.Code];
 
-            rad_sine.CheckedText = Language.StrSine[Language.Code];
-            rad_pink.CheckedText = Language.StrPink[Language.Code];
-            rad_white.CheckedText = Language.StrWhite[Language.Code];
+            rad_sine.CheckedText = LanguageString.Language.StrSine[LanguageString.Language.Code];
+            rad_pink.CheckedText = LanguageString.Language.StrPink[LanguageString.Language.Code];
+            rad_white.CheckedText = LanguageString.Language.StrWhite[LanguageString.Language.Code];
 
-            rad_sine.UnCheckedText = Language.StrSine[Language.Code];
-            rad_pink.UnCheckedText = Language.StrPink[Language.Code];
-            rad_white.UnCheckedText = Language.StrWhite[Language.Code];
+            rad_sine.UnCheckedText = LanguageString.Language.StrSine[LanguageString.Language.Code];
+            rad_pink.UnCheckedText = LanguageString.Language.StrPink[LanguageString.Language.Code];
+            rad_white.UnCheckedText = LanguageString.Language.StrWhite[LanguageString.Language.Code];
 
-            lbl_freq.Content = Language.StrFreq[Language.Code] + "(Hz)";
-            lbl_targetLevel.Content = Language.StrTargetLevel[Language.Code] + "(dBFS)";
-            lbl_Sensitivity.Content = Language.StrSensitivity[Language.Code] + "(dBu)";
+            lbl_freq.Content = LanguageString.Language.StrFreq[LanguageString.Language.Code] + "(Hz)";
+            lbl_targetLevel.Content = LanguageString.Language.StrTargetLevel[LanguageString.Language.Code] + "(dBFS)";
+            lbl_Sensitivity.Content = LanguageString.Language.StrSensitivity[LanguageString.Language.Code] + "(dBu)";
 
-            TitleName = Language.StrInput[Language.Code] + " - " + InputSourceData.ChannelName.Value;
-            item_copy.Header = Language.StrCopy[Language.Code];
-            item_paste.Header = Language.StrPaste[Language.Code];
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrInput[LanguageString.Language.Code] + " - " + InputSourceData?.ChannelName.Value;
+            item_copy.Header = LanguageString.Language.StrCopy[LanguageString.Language.Code];
+            item_paste.Header = LanguageString.Language.StrPaste[LanguageString.Language.Code];
 
-            lbl_soundControl.Content = Language.SoundContoller[Language.Code];
-            lbl_mode.Content = Language.StrMode[Language.Code];
-            btn_boyVoice.Content = Language.BoySound[Language.Code];
-            btn_girlVoice.Content = Language.GirlSound[Language.Code];
-            chk_soundBypass.Content = Language.StrPaste[Language.Code];
-            chk_soundBypass.UnCheckedText = Language.StrBypass[Language.Code];
-            chk_soundBypass.CheckedText = Language.StrAction[Language.Code];
-            lbl_timbre.Content = Language.Timbre[Language.Code];
+            lbl_soundControl.Content = LanguageString.Language.SoundContoller[LanguageString.Language.Code];
+            lbl_mode.Content = LanguageString.Language.StrMode[LanguageString.Language.Code];
+            btn_boyVoice.Content = LanguageString.Language.BoySound[LanguageString.Language.Code];
+            btn_girlVoice.Content = LanguageString.Language.GirlSound[LanguageString.Language.Code];
+            chk_soundBypass.Content = LanguageString.Language.StrPaste[LanguageString.Language.Code];
+            chk_soundBypass.UnCheckedText = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            chk_soundBypass.CheckedText = LanguageString.Language.StrAction[LanguageString.Language.Code];
+            lbl_timbre.Content = LanguageString.Language.Timbre[LanguageString.Language.Code];
         }
 
         //copy &Paste event

@@ -34,6 +34,11 @@ namespace VelteTor.Tests
             ["AllMixer"] = (() => new AllMixerViewData { Gain = new[] { Array<short>(3), Array<short>(3) }, MixerValues = new[] { Array<bool>(3), Array<bool>(3) } },
                 d => ((AllMixerViewData)d).Gain.Concat<INotifyValue[]>(((AllMixerViewData)d).MixerValues).SelectMany(r => r), false),
             ["DanteChn"] = (() => new DanteChnViewData(), d => new INotifyValue[0], false),
+            ["InputSource"] = (() => new InputSourceViewData(),
+                d => { var s = (InputSourceViewData)d; return new INotifyValue[] { s.GAvail, s.GType, s.GFreq, s.GLevel, s.Mute, s.Invert, s.Phant, s.Sensitivity, s.PitBypass, s.PitValue }; }, true),
+            ["Expander"] = (() => new ExpanderViewData(), d => Settings(((ExpanderViewData)d).ExpParam), true),
+            ["Eq"] = (() => new EqViewData(), d => Settings(((EqViewData)d).EqParam), true),
+            ["Aec"] = (() => new AecViewData(new AEC()), d => Settings(((AecViewData)d).MixParam), true),
         };
 
         public static IEnumerable<object[]> Names => Cases.Keys.Select(k => new object[] { k });
@@ -78,7 +83,7 @@ namespace VelteTor.Tests
         }
 
         /// <summary>Sets a value other than its default, within its range.</summary>
-        private static void Change(INotifyValue value)
+        internal static void Change(INotifyValue value)
         {
             if (value.Default is bool)
                 value.Value = !(bool)value.Default;

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DeviceStandIn;
+using Tiger.bas.DspParams;
+using Tiger.bas.Manager;
+using Tiger.bas.NetData;
+using VelteTor.Service;
+using VelteTor.View.ViewData;
+using Xunit;
+
+namespace VelteTor.Tests
+{
+    /// <summary>
+    /// The input-side panels' data as MainView and the AFC/AEC/ANS panes fetch it, over a logged-in
+    /// stand-in.
+    /// </summary>
+    public class PanelDataTests
+    {
+        /// <summary>
+        /// Each panel's data, the module and channel it edits (input channel 2 for the channel
+        /// panels), and the values its controls write.
+        /// </summary>
+        private static readonly Dictionary<string, (Func<IViewData> Get, string Module, int Channel, Func<IViewData, IEnumerable<INotifyValue>> Written)> Panels =
+            new Dictionary<string, (Func<IViewData>, string, int, Func<IViewData, IEnumerable<INotifyValue>>)>
+        {
+            ["InputSource"] = (() => Channel2(typeof(InputSourceViewData)), "Input", 2,
+                d => { var s = (InputSourceViewData)d; return new INotifyValue[] { s.GType, s.Sensitivity, s.Mute, s.Invert, s.Phant }; }),
+            ["Expander"] = (() => Channel2(typeof(ExpanderViewData)), "Expander", 2, d => Settings(((ExpanderViewData)d).ExpParam)),
+            ["InputEqBand"] = (() => Channel2(typeof(EqViewData)), "InPEQ", 2, d => Settings(((EqViewData)d).EqParam.EQFilter[1])),
+            ["Compressor"] = (() => Channel2(typeof(CompressViewData)), "Compress", 2, d => Settings(((CompressViewData)d).ComParam)),
+            ["Agc"] = (() => Channel2(typeof(AgcViewData)), "AGC", 2, d => Settings(((AgcViewData)d).AgcParam)),
+            ["AutoMixerChannel"] = (() => ViewDataService.GetViewData(typeof(AutoMixerViewData)), "AutoMixer", 0,
+                d => { var c = ((AutoMixerViewData)d).AutoMixerParam.ChanList[2]; return new INotifyValue[] { c.Gain, c.Priority, c.AutoMix }; }),
+            ["Ducker"] = (() => ViewDataService.GetViewData(typeof(DuckerViewData)), "Ducker", 0,
+                d => { var k = (DuckerViewData)d; return new INotifyValue[] { k.RouterValue, k.MixerValues[3], k.MixerGains[3], k.DuckerParam.ThresHold, k.DuckerParam.Depth, k.DuckerParam.AttackTime, k.DuckerParam.HoldTime, k.DuckerParam.ReleaseTime }; }),
+            ["Afc"] = (() => ViewDataService.GetViewData(typeof(InAfcMixerViewData)), "AFC", 0,
+                d => { var a = (InAfcMixerViewData)d; return new INotifyValue[] { a.MixerValues[2], a.DanteMixerValues[0], a.LocalOutMixerValues[1], a.UsbMixerValue }; }),
+            ["Aec"] = (() => ViewDataService.GetViewData(typeof(AecViewData)), "AEC", 0,
+                d => { var a = (AecViewData)d; return new INotifyValue[] { a.LocalMixerValues[2], a.RemoteMixerValues[3], a.LocalOutMixerValues[1], a.AecLevel, a.AecNsLevel }; }),
+            ["Ans"] = (() => ViewDataService.GetViewData(typeof(InAnsMixerViewData)), "ANS", 0,
+                d => { var a = (InAnsMixerViewData)d; return new INotifyValue[] { a.MixerValues[2], a.LocalOutMixerValues[1], a.AnsLevel }; }),
+        };
+
+        public static IEnumerable<object[]> PanelNames => Panels.Keys.Select(k => new object[] { k });
+
+        [Theory]
+        [MemberData(nameof(PanelNames))]
+        public void AValueWrittenThroughAPanelReachesTheDeviceAndResetBringsTheDefaultsBack(string name)
+        {
+            var panel = Panels[name];
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                DeviceLink.Login(standIn);
+                IViewData data = panel.Get();
+                INotifyValue[] written = panel.Written(data).ToArray();
+                foreach (INotifyValue value in written)
+                    ViewDataTests.Change(value);
+                Assert.All(written, v => Assert.NotEqual(v.Default, v.Value));
+                AssertDeviceHolds(standIn, panel.Module, panel.Channel, written);
+
+                data.Reset(EViewType.In);
+                Assert.All(written, v => Assert.Equal(v.Default, v.Value));
+                AssertDeviceHolds(standIn, panel.Module, panel.Channel, written);
+            }
+        }
+
+        [Fact]
+        public void ACompressorPastedOntoAnotherChannelSendsItsValuesThereAndLeavesTheSourceAlone()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                DeviceLink.Login(standIn);
+                var channel1 = (CompressViewData)ViewDataService.GetViewData(typeof(CompressViewData), 1, EViewType.In, 0);
+                INotifyValue[] source = Settings(channel1.ComParam).ToArray();
+                foreach (INotifyValue value in source)
+                    ViewDataTests.Change(value);
+                object[] copied = source.Select(v => v.Value).ToArray();
+
+                // MainView keeps the panel's data on copy and pastes it into the data of the
+                // channel selected afterwards.
+                var channel3 = (CompressViewData)ViewDataService.GetViewData(typeof(CompressViewData), 3, EViewType.In, 0);
+                Assert.True(channel3.CanPaste(channel1));
+                channel3.Paste(channel1);
+                INotifyValue[] target = Settings(channel3.ComParam).ToArray();
+                AssertDeviceHolds(standIn, "Compress", 3, target);
+                Assert.Equal(copied, target.Select(v => v.Value));
+
+                channel3.ComParam.CThresHold.Value = -100;
+                AssertDeviceHolds(standIn, "Compress", 3, target);
+                Assert.Equal(copied, source.Select(v => v.Value));
+                AssertDeviceHolds(standIn, "Compress", 1, source);
+
+                // A new login loads the device's values into new data.
+                DeviceLink.Login(standIn);
+                var reloaded = (CompressViewData)ViewDataService.GetViewData(typeof(CompressViewData), 3, EViewType.In, 0);
+                Assert.NotSame(channel3, reloaded);
+                Assert.Equal(target.Select(v => v.Value), Settings(reloaded.ComParam).Select(v => v.Value));
+            }
+        }
+
+        private static IViewData Channel2(Type type)
+        {
+            return ViewDataService.GetViewData(type, 2, EViewType.In, 0);
+        }
+
+        private static IEnumerable<INotifyValue> Settings(BaseParam param)
+        {
+            return param.Values.Where((v, i) => !param.IsMeter(i));
+        }
+
+        /// <summary>
+        /// The values belong to the loaded parameters of that module and channel, and the device
+        /// comes to hold each of them.
+        /// </summary>
+        private static void AssertDeviceHolds(StandIn standIn, string module, int channel, INotifyValue[] values)
+        {
+            BaseParam param = DevManager.CurrentVertex.DspParamDic[module][channel];
+            int[] index = values.Select(v => param.Values.IndexOf(v)).ToArray();
+            Assert.DoesNotContain(-1, index);
+            Assert.True(DeviceLink.Pump(() => index.Select((n, i) => Equals(standIn.Devices[0].Value(module, channel, n), values[i].Value)).All(b => b)), module + " " + channel);
+        }
+    }
+}
