@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeviceStandIn;
+using Tiger.bas.Configuration;
 using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
 using Tiger.bas.NetData;
@@ -96,6 +97,20 @@ namespace VelteTor.Tests
                 var reloaded = (CompressViewData)ViewDataService.GetViewData(typeof(CompressViewData), 3, EViewType.In, 0);
                 Assert.NotSame(channel3, reloaded);
                 Assert.Equal(target.Select(v => v.Value), Settings(reloaded.ComParam).Select(v => v.Value));
+            }
+        }
+
+        [Fact]
+        public void TheModuleFlagsTheFlowHidesBlocksByComeFromTheDevice()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                ModuleInfo device = standIn.Devices[0].Module;
+                device.IsHaveAFC = false;
+                device.IsHaveDuck = false;
+                DeviceLink.Login(standIn);
+                ModuleInfo shown = BasicConfig.ModuleConfig.ModuleInfo;
+                Assert.Equal(new[] { false, true, true, true, false }, new[] { shown.IsHaveAFC, shown.IsHaveAEC, shown.IsHaveANS, shown.IsHaveAutoMixer, shown.IsHaveDuck });
             }
         }
 
