@@ -35,6 +35,11 @@ namespace VelteTor.Tests
                 d => ((AllMixerViewData)d).Gain.Concat<INotifyValue[]>(((AllMixerViewData)d).MixerValues).SelectMany(r => r), false),
             ["DanteChn"] = (() => new DanteChnViewData(), d => new INotifyValue[0], false),
             ["PlayList"] = (() => new PlayListViewData(new UsbParam()), d => { var p = (PlayListViewData)d; return new INotifyValue[] { p.ChanGain, p.Chan2Gain, p.Mute }; }, true),
+            ["InputSource"] = (() => new InputSourceViewData(),
+                d => { var s = (InputSourceViewData)d; return new INotifyValue[] { s.GAvail, s.GType, s.GFreq, s.GLevel, s.Mute, s.Invert, s.Phant, s.Sensitivity, s.PitBypass, s.PitValue }; }, true),
+            ["Expander"] = (() => new ExpanderViewData(), d => Settings(((ExpanderViewData)d).ExpParam), true),
+            ["Eq"] = (() => new EqViewData(), d => Settings(((EqViewData)d).EqParam), true),
+            ["Aec"] = (() => new AecViewData(new AEC()), d => Settings(((AecViewData)d).MixParam), true),
         };
 
         public static IEnumerable<object[]> Names => Cases.Keys.Select(k => new object[] { k });
@@ -79,7 +84,7 @@ namespace VelteTor.Tests
         }
 
         /// <summary>Sets a value other than its default, within its range.</summary>
-        private static void Change(INotifyValue value)
+        internal static void Change(INotifyValue value)
         {
             if (value.Default is bool)
                 value.Value = !(bool)value.Default;
