@@ -1,14 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Tiger.bas.Core.SubDevice;
 using Tiger.bas.Manager;
+using Tiger.bas.NetData;
 using VelteTor.Configuration;
 using VelteTor.Core;
+using VelteTor.CustomControl;
 using VelteTor.Dialogs;
+using VelteTor.Service;
 using VelteTor.View;
+using VelteTor.View.ViewData;
 
 namespace VelteTor
 {
@@ -35,12 +40,37 @@ namespace VelteTor
         /// <summary>The device last picked in the device list.</summary>
         private LogicDevice _pickedDevice;
 
+        /// <summary>The strip panels' group switches, in the order of their quick buttons, and the buttons' texts.</summary>
+        private NotifyValue<bool>[] _inputGroups, _outputGroups;
+        private readonly string[][] _inputGroupTexts = { LanguageString.Language.StrMute, LanguageString.Language.StrPhantom, LanguageString.Language.StrExp, LanguageString.Language.StrPEQ, LanguageString.Language.StrComp, LanguageString.Language.StrAgc, LanguageString.Language.StrLevelDisplay };
+        private readonly string[][] _outputGroupTexts = { LanguageString.Language.StrMute, LanguageString.Language.StrInvert, LanguageString.Language.StrDelay, LanguageString.Language.StrXover, LanguageString.Language.StrPEQ, LanguageString.Language.StrLimit, LanguageString.Language.StrLevelDisplay };
+
         public MainWindow()
         {
             IsAlldBuFormat = DeviceConfig.SysConfig.LeveldBu == "1";
             LanguageString.Language.Code = Math.Max(0, Array.IndexOf(LanguageString.Language.Cultures, DeviceConfig.SysConfig.Language));
             InitializeComponent();
             InitLanguageSwitch();
+            btn_group.Visibility = DeviceConfig.SysConfig.IsHaveGroupSet ? Visibility.Visible : Visibility.Collapsed;
+            _inputGroups = new[] { inputCollectView.Mute, inputCollectView.Phant, inputCollectView.ExpanderBypass, inputCollectView.EqualizerBypass, inputCollectView.CommpressBypass, inputCollectView.AgcBypass, inputCollectView.ShowTip };
+            _outputGroups = new[] { outputCollectView.Mute, outputCollectView.InvertDisable, outputCollectView.DelayBypass, outputCollectView.XoverBypass, outputCollectView.EqualizerBypass, outputCollectView.LimitBypass, outputCollectView.ShowTip };
+            JoinQuickBtns(inputQuickBtns.quickBtns, _inputGroups, () => inputCollectView.isAllChanged = true);
+            JoinQuickBtns(outputQuickBtns.quickBtns, _outputGroups, () => outputCollectView.isAllChanged = true);
+            inputCollectView.QucikValueChanged += (s, e) => ShowQuickValues(inputQuickBtns.quickBtns, _inputGroups);
+            outputCollectView.QucikValueChanged += (s, e) => ShowQuickValues(outputQuickBtns.quickBtns, _outputGroups);
+            inputQuickBtns.ChnnPotionChanged += (s, e) => inputCollectView.SetScrollViewAnimation((bool)s ? inputCollectView.ActualWidth : -inputCollectView.ActualWidth);
+            outputQuickBtns.ChnnPotionChanged += (s, e) => outputCollectView.SetScrollViewAnimation((bool)s ? outputCollectView.ActualWidth : -outputCollectView.ActualWidth);
+            inputCollectView.ShowLeftRightBtnEvent += (s, e) => inputQuickBtns.ShowOrHideLeftRight((bool)s);
+            outputCollectView.ShowLeftRightBtnEvent += (s, e) => outputQuickBtns.ShowOrHideLeftRight((bool)s);
+            inputCollectView.CopyEvent += mainView.baseView_CopyEvent;
+            inputCollectView.PasteEvent += mainView.baseView_PasteEvent;
+            outputCollectView.CopyEvent += mainView.baseView_CopyEvent;
+            outputCollectView.PasteEvent += mainView.baseView_PasteEvent;
+            usbPlayView.SelectedChanged += (s, e) => mainView.PlayRecViewShow(ViewTextKey.Play, true);
+            usbRecView.SelectedChanged += (s, e) => mainView.PlayRecViewShow(ViewTextKey.Rec, true);
+            // A play or record panel closed by its close box gives the flow buttons back.
+            foreach (BaseView panel in mainView.baseViews.FindAll(v => v.FlowViewData.ViewText == ViewTextKey.Play || v.FlowViewData.ViewText == ViewTextKey.Rec))
+                panel.IsVisibleChanged += (s, e) => { if (!(bool)e.NewValue) mainView.PlayRecViewShow(((BaseView)s).FlowViewData.ViewText, false); };
             btn_help.Visibility = DeviceConfig.SysConfig.IsShowHelp ? Visibility.Visible : Visibility.Collapsed;
             btn_about.Visibility = DeviceConfig.SysConfig.IsShowAbout ? Visibility.Visible : Visibility.Collapsed;
             LanguageChanged();
@@ -85,12 +115,59 @@ namespace VelteTor
             btn_setting.IsEnabled = true;
             btn_upgrade.IsEnabled = true;
             DevManager.CurrentPresetInfo.GetPresetList();
+            ParamResetService.Init();
+            mainView.IsEnabled = true;
+            mainView.UpdataParamer();
+            inputCollectView.InitChnnView();
+            outputCollectView.InitChnnView();
+            ShowQuickValues(inputQuickBtns.quickBtns, _inputGroups);
+            ShowQuickValues(outputQuickBtns.quickBtns, _outputGroups);
+            usbPlayView.PlayViewData = (PlayViewData)ViewDataService.GetViewData(typeof(PlayViewData));
+            usbRecView.UsbViewData = (UsbViewData)ViewDataService.GetViewData(typeof(UsbViewData));
+            usbPlayView.Visibility = usbRecView.Visibility = Tiger.bas.Configuration.BasicConfig.ModuleInfo.IsHaveUSB ? Visibility.Visible : Visibility.Collapsed;
+            btn_group.IsEnabled = true;
+            btn_tps.IsEnabled = true;
+            LanguageChanged();
         }
 
         private void DevManager_DeviceLogoff(object sender, NetEventArgs e)
         {
             btn_setting.IsEnabled = false;
             btn_upgrade.IsEnabled = false;
+            btn_group.IsEnabled = false;
+            btn_tps.IsEnabled = false;
+        }
+
+        /// <summary>
+        /// Binds a strip panel's group switches to its quick buttons; a press lets the change that
+        /// follows reach every channel.
+        /// </summary>
+        private static void JoinQuickBtns(List<CheckedButton> btns, NotifyValue<bool>[] groups, Action letAllChange)
+        {
+            for (int i = 0; i < groups.Length; i++)
+                btns[i].PreviewMouseLeftButtonDown += (s, e) => letAllChange();
+            ShowQuickValues(btns, groups);
+        }
+
+        /// <summary>The quick buttons show the group switches (the buttons do not follow them).</summary>
+        private static void ShowQuickValues(List<CheckedButton> btns, NotifyValue<bool>[] groups)
+        {
+            for (int i = 0; i < groups.Length; i++)
+                btns[i].Value = groups[i];
+        }
+
+        /// <summary>Assigns the channels to DCA groups.</summary>
+        private void Btn_group_Click(object sender, RoutedEventArgs e)
+        {
+            DialogHelper.ShowDialog(new GroupSetting());
+        }
+
+        /// <summary>Routes the streams to the inputs in the matrix mixer.</summary>
+        private void Btn_tps_Click(object sender, RoutedEventArgs e)
+        {
+            TPSMatrixView tpsMatrixView = new TPSMatrixView();
+            tpsMatrixView.InitParamter(mainView.GetMatrixValues());
+            DialogHelper.ShowDialog(tpsMatrixView);
         }
 
         /// <summary>A scene was clicked in the list: load it on the device.</summary>
@@ -129,6 +206,16 @@ namespace VelteTor
                 Title = DeviceConfig.CompanyInfo.SoftwareName;
             devListView.LanguageChanged();
             sceneList.LanguageChanged();
+            mainView.LanguageChanged();
+            inputCollectView.LanguageChanged();
+            outputCollectView.LanguageChanged();
+            btn_group.Content = LanguageString.Language.StrGroupSet[LanguageString.Language.Code];
+            btn_tps.Content = LanguageString.Language.TPSMatrix[LanguageString.Language.Code];
+            for (int i = 0; i < _inputGroupTexts.Length; i++)
+            {
+                inputQuickBtns.quickBtns[i].CheckedText = inputQuickBtns.quickBtns[i].UnCheckedText = _inputGroupTexts[i][LanguageString.Language.Code];
+                outputQuickBtns.quickBtns[i].CheckedText = outputQuickBtns.quickBtns[i].UnCheckedText = _outputGroupTexts[i][LanguageString.Language.Code];
+            }
             btn_setting.Content = LanguageString.Language.StrDevManagement[LanguageString.Language.Code];
         }
 

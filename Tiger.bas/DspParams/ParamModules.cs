@@ -35,6 +35,7 @@ namespace Tiger.bas.DspParams
             Add("ANS", m => 1, m => new ANS());
             Add("AMMixer", m => 1, m => new Mixer());
             Add("AMDuckerRouter", m => 1, m => new Router());
+            Add("Matrix", m => OutputSlots(m) + 1, m => new MatrixMixer());
         }
 
         private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, BaseParam> create)

@@ -79,6 +79,8 @@ namespace Tiger.bas.Manager
                 return;
             _client = new UdpClient(new IPEndPoint(bind, 0));
             _client.EnableBroadcast = true;
+            // A parameter load comes as one burst of frames (one per parameter): room for all of it.
+            _client.Client.ReceiveBufferSize = 1 << 20;
             UdpClient client = _client;
             _receiveThread = new Thread(() => ReceiveFrames(client, (pack, from) => Enqueue(msgList, locker, pack))) { Name = "DevManagerReceive", IsBackground = true };
             _receiveThread.Start();

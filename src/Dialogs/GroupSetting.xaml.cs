@@ -11,10 +11,8 @@ using VelteTor.View.ViewData;
 using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
 using VelteTor.View;
-using MessageBox = Tiger.bas.Utility.TigerMessageBox;
 using VelteTor.Service;
-using VelteTor.Utility;
-using Tiger.bas.Configuration.BasicConfig;
+using static Tiger.bas.Configuration.BasicConfig;
 
 namespace VelteTor.Dialogs
 {
@@ -526,6 +524,8 @@ namespace VelteTor.Dialogs
             // Membership in the input list decides which grid and which index list the change
             // belongs to.
             bool isInput = listMixerBtns_inpGroup.Contains(mix);
+            // Header and group-label buttons are in neither grid: they are no cells.
+            if (!isInput && !listMixerBtns_outpGroup.Contains(mix)) return;
             List<MixerCheckButton> mixList = isInput ? listMixerBtns_inpGroup : listMixerBtns_outpGroup;
             List<int> groupIndex = isInput ? inpGroupIndex : outGroupIndex;
 

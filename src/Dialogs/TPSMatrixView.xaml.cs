@@ -11,7 +11,6 @@ using Tiger.bas.Core;
 using Tiger.bas.Manager;
 using System.Timers;
 using VelteTor.CustomControl;
-using VelteTor.ManagerHelper;
 using VelteTor.LanguageString;
 using VelteTor.View.ViewData;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Tiger.bas.Configuration;
 using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
 using Tiger.bas.NetData;
@@ -28,6 +29,20 @@ namespace VelteTor.Service
             { typeof(InAfcMixerViewData), (p, i) => new InAfcMixerViewData((AFC)p["AFC"][0]) { InputChanName = InputNames(p, 0, 32) } },
             { typeof(AecViewData), (p, i) => new AecViewData((AEC)p["AEC"][0]) },
             { typeof(InAnsMixerViewData), (p, i) => new InAnsMixerViewData((ANS)p["ANS"][0]) },
+            { typeof(EqView2Data), (p, i) => new EqView2Data { EqParam = (Equalizer_P)p["OutPEQ"][i], ChanNumber = i, ChannelName = OutputName(p, i) } },
+            { typeof(GeqViewData), (p, i) => new GeqViewData { GEqParam = (Equalizer_G)p["GEQ"][i], ChanNumber = i, ChannelName = OutputName(p, i) } },
+            { typeof(LimiterViewData), (p, i) => new LimiterViewData { LimParam = (Limiter)p["Limiter"][i], ChanNumber = i, ChannelName = OutputName(p, i) } },
+            { typeof(XoverViewData), (p, i) => new XoverViewData { XoverParam = (Xover)p["Xover"][i], ChanNumber = i, ChannelName = OutputName(p, i) } },
+            { typeof(DelayViewData), (p, i) => new DelayViewData { DelayParam = (Delay)p["Delay"][i], ChanNumber = i, ChannelName = OutputName(p, i) } },
+            { typeof(OutputSensitivityViewData), (p, i) => new OutputSensitivityViewData((OutputChannel)p["Output"][i]) },
+            { typeof(InputViewData), (p, i) => new InputViewData((InputChannel)p["Input"][i], (Expander)p["Expander"][i], (Equalizer_P)p["InPEQ"][i], (Compress)p["Compress"][i], (AGC)p["AGC"][i]) },
+            { typeof(OutputViewData), (p, i) => new OutputViewData((OutputChannel)p["Output"][i], (Delay)p["Delay"][i], (Xover)p["Xover"][i], (Equalizer_P)p["OutPEQ"][i], (Limiter)p["Limiter"][i]) },
+            { typeof(DcaViewData), (p, i) => new DcaViewData { DcAerParam = (DCAer)p["DCA"][i], ChanNumber = i } },
+            { typeof(MatrixViewData), (p, i) => MatrixData(p) },
+            { typeof(PlayListViewData), (p, i) => new PlayListViewData((UsbParam)p["USB"][0]) },
+            { typeof(UsbRecViewData), (p, i) => new UsbRecViewData((UsbParam)p["USB"][0]) },
+            { typeof(PlayViewData), (p, i) => new PlayViewData((UsbParam)p["USB"][0]) },
+            { typeof(UsbViewData), (p, i) => new UsbViewData((UsbParam)p["USB"][0]) },
         };
 
         private static readonly Dictionary<Tuple<Type, int>, IViewData> Cache = new Dictionary<Tuple<Type, int>, IViewData>();
@@ -62,6 +77,12 @@ namespace VelteTor.Service
             return data;
         }
 
+        /// <summary>The matrix mixer's data; it covers the whole matrix, whatever part is asked for.</summary>
+        public static IViewData GetViewData(Type type, MatrixParm matrixParm, List<int> viewList)
+        {
+            return GetViewData(type, 0);
+        }
+
         /// <summary>The data of a panel of one channel; the channel index alone picks it.</summary>
         public static IViewData GetViewData(Type type, int index, EViewType inOrOut, int reserved)
         {
@@ -78,6 +99,28 @@ namespace VelteTor.Service
         private static NotifyValue<string>[] InputNames(Dictionary<string, List<BaseParam>> p, int start, int count)
         {
             return Enumerable.Range(start, count).Select(i => InputName(p, i)).ToArray();
+        }
+
+        /// <summary>The name of an output slot.</summary>
+        private static NotifyValue<string> OutputName(Dictionary<string, List<BaseParam>> p, int index)
+        {
+            return ((OutputChannel)p["Output"][index]).Name;
+        }
+
+        /// <summary>
+        /// The matrix over its outputs, with the names of the local channels and of the Dante
+        /// ones (from slot 16 on a double DSP with Dante, else from 8, as the matrix counts them).
+        /// </summary>
+        private static MatrixViewData MatrixData(Dictionary<string, List<BaseParam>> p)
+        {
+            int dante = BasicConfig.ModuleInfo.IsHaveDante && BasicConfig.ModuleInfo.IsHaveDoubleDsp ? 16 : 8;
+            return new MatrixViewData(p["Matrix"].Cast<MatrixMixer>().ToList(), (Mixer)p["AFC"][0], (Mixer)p["ANS"][0], (Mixer)p["AEC"][0], (Mixer)p["AMMixer"][0])
+            {
+                InputChanName = InputNames(p, 0, 16),
+                DanteInChanName = InputNames(p, dante, 16),
+                OutputChanName = Enumerable.Range(0, 16).Select(i => OutputName(p, i)).ToArray(),
+                DanteOutChanName = Enumerable.Range(dante, 16).Select(i => OutputName(p, i)).ToArray(),
+            };
         }
 
         /// <summary>

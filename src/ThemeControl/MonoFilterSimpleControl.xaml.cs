@@ -6,7 +6,6 @@ namespace VelteTor.ThemeControl
     using System;
     using System.Collections.Generic;
     using CustomControl;
-    using Properties;
     using System.ComponentModel;
     using Tiger.bas.DspParams;
     using VelteTor.LanguageString;

@@ -265,7 +265,8 @@ namespace VelteTor.View
 
         public override void LanguageChanged()
         {
-            TitleName = Lang.StrPEQ[Lang.Code] + " - " + EqData.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = Lang.StrPEQ[Lang.Code] + " - " + EqData?.ChannelName.Value;
 
             lbl_filtype.Text = Lang.StrFilterType[Lang.Code];
 

@@ -7,10 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Tiger.bas.Core;
-using Tiger.bas.Utils;
 using VelteTor.CustomControl;
 using VelteTor.Diagram;
-using VelteTor.Diagram.Drags;
 using VelteTor.Dialogs;
 using VelteTor.LanguageString;
 using VelteTor.View.ViewData;
@@ -145,11 +143,10 @@ namespace VelteTor.View
         public EqView2Data Eq2Data { get; set; }
         public override IViewData ViewData
         {
-            get { return _ViewData; }
+            get { return Eq2Data; }
             set
             {
-                // The setter stores into Eq2Data and leaves _ViewData untouched, so the getter
-                // keeps returning the field's previous value.
+                // The setter stores into Eq2Data, which the getter returns.
                 Eq2Data = (EqView2Data)value;
                 if (Eq2Data != null)
                     UpdataParamer();
@@ -234,7 +231,7 @@ namespace VelteTor.View
         {
             // Title is rebuilt here as well as in LanguageChanged because a channel rename arrives
             // through the property change handler.
-            TitleName = Language.StrPEQ[Language.Code] + " - " + Eq2Data.ChannelName.Value;
+            TitleName = LanguageString.Language.StrPEQ[LanguageString.Language.Code] + " - " + Eq2Data.ChannelName.Value;
             for (int i = 0; i < Eq2Data.EqParam.EQFilter.Count; i++)
             {
                 // The knob is handed the parameter object itself, while the text box only gets a
@@ -274,38 +271,39 @@ namespace VelteTor.View
         }
         public override void LanguageChanged()
         {
-            TitleName = Language.StrPEQ[Language.Code] + " - " + Eq2Data.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrPEQ[LanguageString.Language.Code] + " - " + Eq2Data?.ChannelName.Value;
 
-            lbl_filtype.Text = Language.StrFilterType[Language.Code];
+            lbl_filtype.Text = LanguageString.Language.StrFilterType[LanguageString.Language.Code];
 
-            chk_BypassAll.Content = Language.StrBypassAll[Language.Code];
-            chk_BypassAll.CheckedText = Language.StrActionAll[Language.Code];
-            chk_BypassAll.UnCheckedText = Language.StrBypassAll[Language.Code];
+            chk_BypassAll.Content = LanguageString.Language.StrBypassAll[LanguageString.Language.Code];
+            chk_BypassAll.CheckedText = LanguageString.Language.StrActionAll[LanguageString.Language.Code];
+            chk_BypassAll.UnCheckedText = LanguageString.Language.StrBypassAll[LanguageString.Language.Code];
 
-            lbl_freq.Text = Language.StrFreq[Language.Code] + "(Hz)";
-            lbl_gain.Text = Language.StrGain[Language.Code] + "(dB)";
-            lbl_oct.Text = Language.StrOct[Language.Code] + "(Oct)";
+            lbl_freq.Text = LanguageString.Language.StrFreq[LanguageString.Language.Code] + "(Hz)";
+            lbl_gain.Text = LanguageString.Language.StrGain[LanguageString.Language.Code] + "(dB)";
+            lbl_oct.Text = LanguageString.Language.StrOct[LanguageString.Language.Code] + "(Oct)";
 
 
             foreach (var item in chk_byasses)
             {
-                item.Content = Language.StrBypass[Language.Code];
-                item.CheckedText = Language.StrAction[Language.Code];
-                item.UnCheckedText = Language.StrBypass[Language.Code];
+                item.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+                item.CheckedText = LanguageString.Language.StrAction[LanguageString.Language.Code];
+                item.UnCheckedText = LanguageString.Language.StrBypass[LanguageString.Language.Code];
             }
 
-            btn_reset.Content = Language.StrReset[Language.Code];
-            item_copy.Header = Language.StrCopy[Language.Code];
-            item_paste.Header = Language.StrPaste[Language.Code];
+            btn_reset.Content = LanguageString.Language.StrReset[LanguageString.Language.Code];
+            item_copy.Header = LanguageString.Language.StrCopy[LanguageString.Language.Code];
+            item_paste.Header = LanguageString.Language.StrPaste[LanguageString.Language.Code];
 
 
             foreach (var item in cobox_Types)
             {
-                (item.Items[0] as ComboBoxItem).Content = Language.StrFilType_EQ[Language.Code];
-                (item.Items[1] as ComboBoxItem).Content = Language.StrFilType_LS[Language.Code];
-                (item.Items[2] as ComboBoxItem).Content = Language.StrFilType_HS[Language.Code];
-                (item.Items[3] as ComboBoxItem).Content = Language.StrFilType_LPF[Language.Code];
-                (item.Items[4] as ComboBoxItem).Content = Language.StrFilType_HPF[Language.Code];
+                (item.Items[0] as ComboBoxItem).Content = LanguageString.Language.StrFilType_EQ[LanguageString.Language.Code];
+                (item.Items[1] as ComboBoxItem).Content = LanguageString.Language.StrFilType_LS[LanguageString.Language.Code];
+                (item.Items[2] as ComboBoxItem).Content = LanguageString.Language.StrFilType_HS[LanguageString.Language.Code];
+                (item.Items[3] as ComboBoxItem).Content = LanguageString.Language.StrFilType_LPF[LanguageString.Language.Code];
+                (item.Items[4] as ComboBoxItem).Content = LanguageString.Language.StrFilType_HPF[LanguageString.Language.Code];
             }
 
         }

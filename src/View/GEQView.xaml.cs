@@ -77,11 +77,11 @@ namespace VelteTor.View
         {
             if(DialogHelper.ResetMsgBox())
             {
-                // Reset sets Normal bandwidth, 0 dB on every filter and ByPassAll true.
+                // Reset sets Normal bandwidth, 0 dB on every band and ByPassAll true.
                 GeqData.GEqParam.Bandwidth.Value = DSPConst.BandWith.N;
-                foreach (var v in GeqData.GeqFilter)
+                foreach (var v in GeqData.GEqParam.GEQGain)
                 {
-                    v.Gain.Value = 0;
+                    v.Value = 0;
                 }
                 GeqData.GEqParam.ByPassAll.Value = true;
             }
@@ -194,7 +194,8 @@ namespace VelteTor.View
         public override void LanguageChanged()
         {
             // This title format matches the one in SetValueChanged, so both must change together.
-            TitleName = LanguageString.Language.StrGEQ[LanguageString.Language.Code] + " - " + GeqData.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrGEQ[LanguageString.Language.Code] + " - " + GeqData?.ChannelName.Value;
             lbl_center_freq.Text = LanguageString.Language.StrFreq[LanguageString.Language.Code] +"(Hz)";
             lbl_gain.Text = LanguageString.Language.StrGain[LanguageString.Language.Code]+"(dB)";
             chk_bypass.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];

@@ -6,14 +6,12 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
-using VelteTor.ChangeSoundService;
-using VelteTor.Configuration.DeviceConfig;
+using VelteTor.Configuration;
 using VelteTor.CustomControl;
 using VelteTor.Dialogs;
 using VelteTor.LanguageString;
 using VelteTor.Service;
 using VelteTor.View.ViewData;
-using VelteTor.View.Window;
 using System.Windows.Input;
 using Tiger.bas.NetData;
 

@@ -1,4 +1,3 @@
-using EffectTree;
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -193,7 +192,8 @@ namespace VelteTor.View
         /// </summary>
         public override void LanguageChanged()
         {
-            TitleName = LanguageString.Language.StrLimit[LanguageString.Language.Code] + " - " + LimiterData.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrLimit[LanguageString.Language.Code] + " - " + LimiterData?.ChannelName.Value;
             lbl_gr.Content = LanguageString.Language.StrGR[LanguageString.Language.Code];
             lbl_output.Content = LanguageString.Language.StrOutput[LanguageString.Language.Code];
             lbl_threshold.Text = LanguageString.Language.StrThreshold[LanguageString.Language.Code];

@@ -935,6 +935,8 @@ namespace VelteTor.View
         void ScrollView_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
             BaseView.IsDraging = false;
+            // The fader pressed last is let go, so moving the mouse no longer moves it.
+            BaseView.CurrentUIElement = null;
         }
 
         /// <summary>

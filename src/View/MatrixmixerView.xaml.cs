@@ -1,7 +1,4 @@
 using Tiger.bas.Configuration;
-using Tiger.bas.Configuration.Models;
-using Tiger.bas.DevAccess.DspParameters;
-using Tiger.bas.DevAccess.Topology;
 using Tiger.bas.Manager;
 using System;
 using System.Collections.Generic;
@@ -13,9 +10,7 @@ using System.Windows.Media;
 using System.Windows.Input;
 using System.ComponentModel;
 using VelteTor.Configuration;
-using VelteTor.Configuration.Models.ViewModels;
 using VelteTor.View.ViewData;
-using VelteTor.CustomParameter;
 using VelteTor.CustomControl;
 using VelteTor.Service;
 using VelteTor.Core;
@@ -880,7 +875,9 @@ namespace VelteTor.View
                 {
                     for (int c = 0; c < RowCount; c++)
                     {
-                        var rInIndex = c; var rOutIndex = c2;
+                        // Column c2 is an input and row c an output, mapped to their matrix
+                        // indexes as UpdataView places the buttons.
+                        var rInIndex = GetInRealIndex(c2); var rOutIndex = GetOutRealIndex(c);
                         var outColIndex = rInIndex;//数据第一个参数
                         var tmpColIndex1 = outColIndex;
                         var tmpColIndex2 = rOutIndex;//数据第二个参数

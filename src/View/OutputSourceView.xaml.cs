@@ -93,9 +93,8 @@ namespace VelteTor.View
         /// </summary>
         public override void LanguageChanged()
         {
-            // Needs OutputSensitivityData to be set already, because the title reads the channel
-            // name.
-            TitleName = LanguageString.Language.StrOutput[LanguageString.Language.Code] +" - "+OutputSensitivityData.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrOutput[LanguageString.Language.Code] +" - "+OutputSensitivityData?.ChannelName.Value;
             chk_invert.Content = LanguageString.Language.StrInvert[LanguageString.Language.Code] + "[V]";
             chk_invert.CheckedText = LanguageString.Language.StrInvert[LanguageString.Language.Code] + "[V]";
             chk_invert.UnCheckedText = LanguageString.Language.StrInvert[LanguageString.Language.Code] + "[V]";

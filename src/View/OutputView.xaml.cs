@@ -26,7 +26,7 @@ namespace VelteTor.View
         private DcaViewData _MyDcaViewData;
 
         /// <summary>
-        /// Meter scale points read from InMeterConf, sorted ascending so conf[0] is the floor and
+        /// Meter scale points read from OutMeterConf, sorted ascending so conf[0] is the floor and
         /// the last entry is the ceiling.
         /// </summary>
         private List<float> conf = new List<float>();
@@ -44,7 +44,7 @@ namespace VelteTor.View
             // Every comma-separated entry must parse as a float; an empty or bad entry makes
             // float.Parse throw and stops the strip from being built. With no entries, the conf
             // indexing further down would fail.
-            string[] separator = Configuration.DeviceConfig.SysConfig.InMeterConf.ToString().Split(new char[] { ',' });
+            string[] separator = Configuration.DeviceConfig.SysConfig.OutMeterConf.ToString().Split(new char[] { ',' });
             for (int i = 0; i < separator.Length; i++)
             {
                 conf.Add(float.Parse(separator[i]));

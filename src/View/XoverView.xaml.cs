@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Tiger.bas;
-using VelteTor.Themes;
 using VelteTor.View.ViewData;
 using VelteTor.Dialogs;
 using VelteTor.LanguageString;
@@ -165,8 +164,8 @@ namespace VelteTor.View
         }
         public override void LanguageChanged()
         {
-            // Assumes XoverData is already set; unlike SetValueChanged this is not null-checked.
-            this.TitleName = LanguageString.Language.StrXover[LanguageString.Language.Code] + " - " + this.XoverData.ChannelName.Value;
+            // The labels are set before any device's data arrives, when there is no channel name.
+            this.TitleName = LanguageString.Language.StrXover[LanguageString.Language.Code] + " - " + this.XoverData?.ChannelName.Value;
             this.btn_reset.Content = LanguageString.Language.StrReset[LanguageString.Language.Code];
 
             this.chk_bypass.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];

@@ -122,7 +122,7 @@ namespace VelteTor.View
         {
             // Both knobs receive the value objects themselves, while the text boxes receive plain
             // values; this is why Txt_ValueChanged writes through turn_*.Value.Value.
-            TitleName = Language.StrDelay[Language.Code] + " - " + DelayData.ChannelName.Value;
+            TitleName = LanguageString.Language.StrDelay[LanguageString.Language.Code] + " - " + DelayData.ChannelName.Value;
             turn_time.Value = DelayData.DelayParam.TotalUSec;
             turn_dic.Value = DelayData.DelayParam.TotalMeter;
             txt_time.Value = DelayData.DelayParam.TotalUSec.Value;
@@ -132,15 +132,16 @@ namespace VelteTor.View
 
         public override void LanguageChanged()
         {
-            TitleName = Language.StrDelay[Language.Code] + " - " + DelayData.ChannelName.Value;
-            lbl_delatTime.Text = Language.StrDELAYTime[Language.Code];
-            lbl_delay_dic.Text = Language.StrDELAYDic[Language.Code];
-            btn_reset.Content = Language.StrReset[Language.Code];
-            chk_bypass.Content = Language.StrBypass[Language.Code];
-            chk_bypass.UnCheckedText = Language.StrBypass[Language.Code];
-            chk_bypass.CheckedText = Language.StrAction[Language.Code];
-            item_copy.Header = Language.StrCopy[Language.Code];
-            item_paste.Header = Language.StrPaste[Language.Code];
+            // The labels are set before any device's data arrives, when there is no channel name.
+            TitleName = LanguageString.Language.StrDelay[LanguageString.Language.Code] + " - " + DelayData?.ChannelName.Value;
+            lbl_delatTime.Text = LanguageString.Language.StrDELAYTime[LanguageString.Language.Code];
+            lbl_delay_dic.Text = LanguageString.Language.StrDELAYDic[LanguageString.Language.Code];
+            btn_reset.Content = LanguageString.Language.StrReset[LanguageString.Language.Code];
+            chk_bypass.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            chk_bypass.UnCheckedText = LanguageString.Language.StrBypass[LanguageString.Language.Code];
+            chk_bypass.CheckedText = LanguageString.Language.StrAction[LanguageString.Language.Code];
+            item_copy.Header = LanguageString.Language.StrCopy[LanguageString.Language.Code];
+            item_paste.Header = LanguageString.Language.StrPaste[LanguageString.Language.Code];
         }
 
         void Item_Click(object sender, RoutedEventArgs e)

@@ -495,7 +495,7 @@ namespace VelteTor.View
             lbl_mode.Content = LanguageString.Language.StrMode[LanguageString.Language.Code];
             btn_boyVoice.Content = LanguageString.Language.BoySound[LanguageString.Language.Code];
             btn_girlVoice.Content = LanguageString.Language.GirlSound[LanguageString.Language.Code];
-            chk_soundBypass.Content = LanguageString.Language.StrPaste[LanguageString.Language.Code];
+            chk_soundBypass.Content = LanguageString.Language.StrBypass[LanguageString.Language.Code];
             chk_soundBypass.UnCheckedText = LanguageString.Language.StrBypass[LanguageString.Language.Code];
             chk_soundBypass.CheckedText = LanguageString.Language.StrAction[LanguageString.Language.Code];
             lbl_timbre.Content = LanguageString.Language.Timbre[LanguageString.Language.Code];

@@ -13,14 +13,14 @@ using Xunit;
 namespace VelteTor.Tests
 {
     /// <summary>
-    /// The input-side panels' data as MainView and the AFC/AEC/ANS panes fetch it, over a logged-in
-    /// stand-in.
+    /// The DSP panels' data as MainView, the AFC/AEC/ANS panes, the channel strips and the group
+    /// and stream dialogs fetch it, over a logged-in stand-in.
     /// </summary>
     public class PanelDataTests
     {
         /// <summary>
-        /// Each panel's data, the module and channel it edits (input channel 2 for the channel
-        /// panels), and the values its controls write.
+        /// Each panel's data, the module and channel it edits (input or output channel 2 for the
+        /// channel panels), and the values its controls write.
         /// </summary>
         private static readonly Dictionary<string, (Func<IViewData> Get, string Module, int Channel, Func<IViewData, IEnumerable<INotifyValue>> Written)> Panels =
             new Dictionary<string, (Func<IViewData>, string, int, Func<IViewData, IEnumerable<INotifyValue>>)>
@@ -41,6 +41,16 @@ namespace VelteTor.Tests
                 d => { var a = (AecViewData)d; return new INotifyValue[] { a.LocalMixerValues[2], a.RemoteMixerValues[3], a.LocalOutMixerValues[1], a.AecLevel, a.AecNsLevel }; }),
             ["Ans"] = (() => ViewDataService.GetViewData(typeof(InAnsMixerViewData)), "ANS", 0,
                 d => { var a = (InAnsMixerViewData)d; return new INotifyValue[] { a.MixerValues[2], a.LocalOutMixerValues[1], a.AnsLevel }; }),
+            ["Delay"] = (() => Channel2(typeof(DelayViewData)), "Delay", 2, d => Settings(((DelayViewData)d).DelayParam)),
+            ["XoverHighPass"] = (() => Channel2(typeof(XoverViewData)), "Xover", 2,
+                d => Settings(((XoverViewData)d).XoverParam.HighCorner).Append(((XoverViewData)d).XoverParam.ByPass)),
+            ["XoverLowPass"] = (() => Channel2(typeof(XoverViewData)), "Xover", 2, d => Settings(((XoverViewData)d).XoverParam.LowCorner)),
+            ["GeqBandAndWidth"] = (() => Channel2(typeof(GeqViewData)), "GEQ", 2,
+                d => { var g = ((GeqViewData)d).GEqParam; return new INotifyValue[] { g.GEQGain[5], g.Bandwidth, g.ByPassAll }; }),
+            ["Limiter"] = (() => Channel2(typeof(LimiterViewData)), "Limiter", 2, d => Settings(((LimiterViewData)d).LimParam)),
+            ["OutputMuteInvert"] = (() => Channel2(typeof(OutputSensitivityViewData)), "Output", 2,
+                d => { var o = (OutputSensitivityViewData)d; return new INotifyValue[] { o.MuteValue, o.InvertValue }; }),
+            ["OutputEqBand"] = (() => Channel2(typeof(EqView2Data)), "OutPEQ", 2, d => Settings(((EqView2Data)d).EqParam.EQFilter[7])),
         };
 
         public static IEnumerable<object[]> PanelNames => Panels.Keys.Select(k => new object[] { k });
@@ -97,6 +107,73 @@ namespace VelteTor.Tests
                 var reloaded = (CompressViewData)ViewDataService.GetViewData(typeof(CompressViewData), 3, EViewType.In, 0);
                 Assert.NotSame(channel3, reloaded);
                 Assert.Equal(target.Select(v => v.Value), Settings(reloaded.ComParam).Select(v => v.Value));
+            }
+        }
+
+        [Fact]
+        public void AStripsFaderMuteAndStageBypassesReachTheDevice()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                DeviceLink.Login(standIn);
+                var input = (InputViewData)ViewDataService.GetViewData(typeof(InputViewData), 2);
+                var output = (OutputViewData)ViewDataService.GetViewData(typeof(OutputViewData), 3);
+                var written = new (INotifyValue Value, string Module, int Channel)[]
+                {
+                    (input.ChanGain, "Input", 2), (input.Mute, "Input", 2), (input.Phant, "Input", 2), (input.ExpanderBypass, "Expander", 2),
+                    (input.EqualizerBypass, "InPEQ", 2), (input.CommpressBypass, "Compress", 2), (input.AgcBypass, "AGC", 2),
+                    (output.ChanGain, "Output", 3), (output.Mute, "Output", 3), (output.Invert_disable, "Output", 3), (output.Delay_bypass, "Delay", 3),
+                    (output.Xover_bypass, "Xover", 3), (output.Equalizer_bypass, "OutPEQ", 3), (output.Limit_bypass, "Limiter", 3),
+                };
+                foreach (var w in written)
+                    ViewDataTests.Change(w.Value);
+                foreach (var w in written)
+                    AssertDeviceHolds(standIn, w.Module, w.Channel, new[] { w.Value });
+            }
+        }
+
+        [Fact]
+        public void MatrixCrossPointsGainsAndStreamRowsReachTheDeviceAndClearClearsThem()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                DeviceLink.Login(standIn);
+                var matrix = (MatrixViewData)ViewDataService.GetViewData(typeof(MatrixViewData), new MatrixParm(), new List<int>());
+                // The grid's cross-point input 3 to output 5 with its gain from the pop-up, and the
+                // stream dialog's cell of input 4 and stream 2, which is MixMatrixValues[4, 2 + 16].
+                INotifyValue[] output5 = { matrix.MixMatrixValues[3, 5], matrix.MixMatrixGain[3, 5] };
+                INotifyValue[] stream2 = { matrix.MixMatrixValues[4, 2 + 16] };
+                foreach (INotifyValue value in output5.Concat(stream2))
+                    ViewDataTests.Change(value);
+                AssertDeviceHolds(standIn, "Matrix", 5, output5);
+                AssertDeviceHolds(standIn, "Matrix", 18, stream2);
+
+                // Clear, as the matrix panel does it: every route off, every gain 0.
+                foreach (NotifyValue<bool> route in matrix.MixMatrixValues)
+                    route.Value = false;
+                foreach (NotifyValue<short> gain in matrix.MixMatrixGain)
+                    gain.Value = 0;
+                Assert.All(output5.Concat(stream2), v => Assert.Equal(v.Default, v.Value));
+                AssertDeviceHolds(standIn, "Matrix", 5, output5);
+                AssertDeviceHolds(standIn, "Matrix", 18, stream2);
+            }
+        }
+
+        /// <summary>
+        /// GroupSetting's Apply: the group's kind and its channels. (That a channel sits in one
+        /// group per side is kept by GroupSetting's grid, a WPF dialog.)
+        /// </summary>
+        [Fact]
+        public void ADcaGroupAppliedHoldsItsKindAndChannelsOnTheDevice()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                DeviceLink.Login(standIn);
+                var dca = (DcaViewData)ViewDataService.GetViewData(typeof(DcaViewData), 4);
+                dca.DcAerParam.ChanType.Value = 2;
+                dca.DcAerParam.ChanValueList[1].Value = true;
+                dca.DcAerParam.ChanValueList[6].Value = true;
+                AssertDeviceHolds(standIn, "DCA", 4, new INotifyValue[] { dca.DcAerParam.ChanType, dca.DcAerParam.ChanValueList[1], dca.DcAerParam.ChanValueList[6] });
             }
         }
 

@@ -14,9 +14,8 @@ using VelteTor.Configuration;
 using Tiger.bas.NetData;
 using VelteTor.View;
 using Tiger.bas.Manager;
-using VelteTor.Configuration.DeviceConfig;
-using Tiger.bas.Configuration.BasicConfig.Product;
-using Tiger.bas.Configuration.BasicConfig;
+using static VelteTor.Configuration.DeviceConfig;
+using static Tiger.bas.Configuration.BasicConfig;
 using Tiger.bas.Configuration;
 using VelteTor.CustomControl;
 
@@ -141,8 +140,9 @@ namespace VelteTor.View.CollectViews
         private void UpCollectView()
         {
             scrollView.MaxWidth = ActualWidth;
-            // Each strip takes MinWidth plus 4 for its 2-pixel side margins. This needs at least
-            // one strip, since element 0 is read.
+            // Before InitChnnView (no device yet) there are no strips to lay out.
+            if (InputViewLists.Count == 0) return;
+            // Each strip takes MinWidth plus 4 for its 2-pixel side margins.
             double totalWidth = InputViewLists.Count * (InputViewLists[0].MinWidth + 4);
             if (totalWidth <= ActualWidth)//通道数个数统计乘以不带间隔的宽度,如果总宽度小于当前可添加的宽度则不需要左右移动按钮。
             {//当调整窗口变小,此时多余的宽度为负数,增大窗口则为对应的值
@@ -176,12 +176,12 @@ namespace VelteTor.View.CollectViews
             // Only administrators get keyboard copy, paste and slider stepping.
             if (BaseView.IsAdminUserType)
             {
-                // Copy and paste act on the strip at BaseView.CurrentInputIndex, so that index
-                // must lie within the strip list.
+                // Copy and paste act on the strip of channel BaseView.CurrentInputIndex (a data
+                // index: Dante channels on a double DSP count from 16).
                 if ((e.KeyboardDevice.Modifiers == ModifierKeys.Control) && (e.Key == Key.C))
-                    CopyEvent(InputViewLists[BaseView.CurrentInputIndex].FlowViewData, null);
+                    CopyEvent(InputViewLists.Find(v => v.InputData.ChanNumber == BaseView.CurrentInputIndex).FlowViewData, null);
                 else if ((e.KeyboardDevice.Modifiers == ModifierKeys.Control) && (e.Key == Key.V))
-                    PasteEvent(InputViewLists[BaseView.CurrentInputIndex].FlowViewData, null);
+                    PasteEvent(InputViewLists.Find(v => v.InputData.ChanNumber == BaseView.CurrentInputIndex).FlowViewData, null);
                 else
                 {
                     var chnn = InputViewLists.Find(v => v.IsSelected == true);
@@ -464,6 +464,8 @@ namespace VelteTor.View.CollectViews
 
         private void ScrollView_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
+            // The fader pressed last is let go, so later drags scroll again.
+            BaseView.CurrentUIElement = null;
         }
         /// <summary>
         /// 当使用移动按钮时调用此方法，使用动画实现平滑滚动

@@ -109,9 +109,8 @@ namespace VelteTor.View.CollectViews
 			{
 				','
 			});
-			// The row count comes from the input channel numbers (InChnnNum + InDigitChnNum), not
-			// from OutChnnNum.
-			for (int i = 0; i < BasicConfig.ModuleInfo.InChnnNum + BasicConfig.ModuleInfo.InDigitChnNum; i++)
+			// One strip per output channel, analog and digital.
+			for (int i = 0; i < BasicConfig.ModuleInfo.OutChnnNum + BasicConfig.ModuleInfo.OutDigitChnNum; i++)
 			{
 				OutputView outputView = new OutputView();
 				outputView.unSelBorder = new SolidColorBrush(Color.FromArgb(255, byte.Parse(array[0].ToString()), byte.Parse(array[1]), byte.Parse(array[2])));
@@ -166,7 +165,8 @@ namespace VelteTor.View.CollectViews
 			// Each strip needs MinWidth plus the 4 units of its default margin. When every strip
 			// fits, the spare width is split into equal side margins. For example, with
 			// ActualWidth 800, 4 strips and MinWidth 100, each side margin is (200 - 100) / 2 =
-			// 50. This call needs at least one strip, because the list is indexed at 0.
+			// 50. Before InitChnnView (no device yet) there are no strips to lay out.
+			if (this.OutputViewLists.Count == 0) return;
 			double num = (double)this.OutputViewLists.Count * (this.OutputViewLists[0].MinWidth + 4.0);
 			bool arg = num <= base.ActualWidth;
 			if (arg)
@@ -199,16 +199,16 @@ namespace VelteTor.View.CollectViews
 			{
 				if (e.KeyboardDevice.Modifiers == ModifierKeys.Control && e.Key == Key.C)
 				{
-					// The event is raised without a null check, and CurrentOutputIndex is used as
-					// a row index. The copy or paste needs a subscriber and an index within the
-					// list.
-					this.CopyEvent(this.OutputViewLists[BaseView.CurrentOutputIndex].FlowViewData, null);
+					// The event is raised without a null check, so the copy or paste needs a
+					// subscriber. It acts on the strip of channel CurrentOutputIndex (a data
+					// index: Dante channels on a double DSP count from 16).
+					this.CopyEvent(this.OutputViewLists.Find(v => v.OutputData.ChanNumber == BaseView.CurrentOutputIndex).FlowViewData, null);
 				}
 				else
 				{
 					if (e.KeyboardDevice.Modifiers == ModifierKeys.Control && e.Key == Key.V)
 					{
-						this.PasteEvent(this.OutputViewLists[BaseView.CurrentOutputIndex].FlowViewData, null);
+						this.PasteEvent(this.OutputViewLists.Find(v => v.OutputData.ChanNumber == BaseView.CurrentOutputIndex).FlowViewData, null);
 					}
 					else
 					{
@@ -336,8 +336,8 @@ namespace VelteTor.View.CollectViews
 		}
 
 		/// <summary>
-		/// Clears ShowTip on logoff with isAllChanged set, so QuickValue_PropertyChanged returns
-		/// early and the channels keep their own tip state.
+		/// Clears ShowTip on logoff with isAllChanged set, so QuickValue_PropertyChanged pushes
+		/// false to every channel's ShowTip and the channels do not recompute the group meanwhile.
 		/// </summary>
 		private void DevManager_DeviceLogoff(object sender, NetEventArgs e)
 		{
@@ -507,6 +507,8 @@ namespace VelteTor.View.CollectViews
 
 		private void ScrollView_PreviewMouseUp(object sender, MouseButtonEventArgs e)
 		{
+			// The fader pressed last is let go, so later drags scroll again.
+			BaseView.CurrentUIElement = null;
 		}
 
 		public void SetScrollViewAnimation(double ToValue)

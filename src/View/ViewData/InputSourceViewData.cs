@@ -7,7 +7,7 @@ namespace VelteTor.View.ViewData
     /// The source of one input channel: live input or test generator, mute, invert, phantom power,
     /// sensitivity and voice changer, and the slots its meter and output follow.
     /// </summary>
-    public class InputSourceViewData : ChanViewData<InputSourceViewData>
+    public class InputSourceViewData : SettingsViewData<InputSourceViewData>
     {
         public NotifyValue<bool> GAvail;
         public NotifyValue<GenType> GType;
@@ -47,25 +47,9 @@ namespace VelteTor.View.ViewData
         }
 
         /// <summary>What a paste copies: all but the slots the meter and output follow, which are the channel's own.</summary>
-        private INotifyValue[] Settings
+        protected override INotifyValue[] Settings
         {
             get { return new INotifyValue[] { GAvail, GType, GFreq, GLevel, Mute, Invert, Phant, Sensitivity, PitBypass, PitValue }; }
-        }
-
-        public override bool CanPaste(IViewData viewData)
-        {
-            return viewData is InputSourceViewData;
-        }
-
-        public override void Paste(IViewData viewData)
-        {
-            var Src = viewData as InputSourceViewData;
-            if (Src != null)
-            {
-                INotifyValue[] to = Settings, from = Src.Settings;
-                for (int i = 0; i < to.Length; i++)
-                    to[i].Value = from[i].Value;
-            }
         }
 
         public override object Clone()
