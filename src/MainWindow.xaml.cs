@@ -116,6 +116,7 @@ namespace VelteTor
             btn_upgrade.IsEnabled = true;
             DevManager.CurrentPresetInfo.GetPresetList();
             ParamResetService.Init();
+            ParamResetService.UpdateBackupParamDic(Tiger.bas.Configuration.BasicConfig.ModuleInfo.TopoKey);
             mainView.IsEnabled = true;
             mainView.UpdataParamer();
             inputCollectView.InitChnnView();

@@ -49,16 +49,16 @@ namespace Tiger.bas.DspParams
             Modules.Add(Tuple.Create(key, count, create));
         }
 
-        /// <summary>Every input channel: analog and digital.</summary>
+        /// <summary>Every input channel: analog and digital (with Dante on a double DSP, the digital ones from 16).</summary>
         public static int Inputs(ModuleInfo m)
         {
-            return (int)(m.InChnnNum + m.InDigitChnNum);
+            return (int)((m.IsHaveDante && m.IsHaveDoubleDsp ? Math.Max(m.InChnnNum, 16u) : m.InChnnNum) + m.InDigitChnNum);
         }
 
-        /// <summary>Every output channel: analog and digital.</summary>
+        /// <summary>Every output channel: analog and digital (with Dante on a double DSP, the digital ones from 16).</summary>
         public static int Outputs(ModuleInfo m)
         {
-            return (int)(m.OutChnnNum + m.OutDigitChnNum);
+            return (int)((m.IsHaveDante && m.IsHaveDoubleDsp ? Math.Max(m.OutChnnNum, 16u) : m.OutChnnNum) + m.OutDigitChnNum);
         }
 
         /// <summary>
