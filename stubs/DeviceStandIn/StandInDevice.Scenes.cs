@@ -1,3 +1,4 @@
+// Part of the stand-in for the DSP device (see StandIn.cs), not the device itself.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;

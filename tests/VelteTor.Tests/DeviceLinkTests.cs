@@ -1,6 +1,11 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Reflection;
+using System.Text;
+using Tiger.bas.Core;
+using Tiger.bas.Core.SubDevice;
+using static Tiger.bas.Core.Protocal;
 using DeviceStandIn;
 using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
@@ -10,6 +15,38 @@ namespace VelteTor.Tests
 {
     public class DeviceLinkTests
     {
+        public static TheoryData<object> WireStructs()
+        {
+            NetCfgInfo net = new NetCfgInfo(Encoding.ASCII.GetBytes("127.0.0.9"), Encoding.ASCII.GetBytes("255.0.0.0"), Encoding.ASCII.GetBytes("127.0.0.1"));
+            net.ncMac = new byte[] { 2, 0, 0, 0, 0, 9, 0, 0 };
+            UserInfo_t user = new UserInfo_t(eUserType.NomalUser, "operator", "pw");
+            MeterCustomCmd voice = new MeterCustomCmd(3) { threshold = -35, retrytime = 2500 };
+            return new TheoryData<object>
+            {
+                net, user, new ModNetConf(net, user), new UserSet_t(UserSet_e.modify, user, user),
+                new SerialInfo(1, 115200, 2, 8, 1), voice, new PtzCtrlInfo(1, 2, 0, 5, EPtzcmdType.PTZ_DIR_LEFT),
+                new HotStandbyInfo(4) { IP = Fixed(Encoding.ASCII.GetBytes("127.0.0.3"), 16) },
+                new PresetInfo { PresetIndex = 2, PresetName = Fixed(Encoding.UTF8.GetBytes("场景二"), 16), DefaultStartUp = 1 },
+                new UsbPlayItem2 { cmd = 1, lpos = 2, fpos = 3000, duration = 185000, file = Fixed(Encoding.UTF8.GetBytes("/music/Noon.mp3"), 1000) },
+                new UsbFileItem { type = 1, path = Fixed(Encoding.UTF8.GetBytes("/playlist.m3u"), 1023) },
+            };
+        }
+
+        [Theory]
+        [MemberData(nameof(WireStructs))]
+        public void EachStructSentComesBackEqualFromItsBytes(object sent)
+        {
+            byte[] bytes = DataPack.ToBytes(sent);
+            object read = typeof(DataPack).GetMethod(nameof(DataPack.FromBytes)).MakeGenericMethod(sent.GetType()).Invoke(null, new object[] { bytes, 0 });
+            Assert.Equal(bytes, DataPack.ToBytes(read));
+            foreach (FieldInfo field in sent.GetType().GetFields())
+            {
+                object value = field.GetValue(sent);
+                if (value is byte[] || !(value is ValueType) || field.FieldType.IsPrimitive || field.FieldType.IsEnum)
+                    Assert.Equal(value, field.GetValue(read));
+            }
+        }
+
         [Fact]
         public void SearchListsEveryDeviceWithItsOwnAddressAndName()
         {
