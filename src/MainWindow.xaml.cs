@@ -80,8 +80,18 @@ namespace VelteTor
             sceneList.SelectedChanged += SceneList_SelectedChanged;
             DevManager.DeviceLogoff += DevManager_DeviceLogoff;
             DevManager.DeviceLogining += DevManager_DeviceLogining;
+            DevManager.GetDeviceListed += DevManager_DeviceLogining;
             DevManager.DeviceLogined += DevManager_DeviceLogined;
             Devmanager2.Start(Dispatcher);
+            Loaded += MainWindow_Loaded;
+        }
+
+        /// <summary>Searches the network once at start and lists what answered.</summary>
+        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            DevManager.SearchDevice();
+            DialogHelper.ShowDialog(new SearchView());
+            devListView.ShowDeviceInfo();
         }
 
         /// <summary>A device tile was double-clicked: log in to it.</summary>
@@ -101,9 +111,10 @@ namespace VelteTor
             DialogHelper.ShowDialog(loginView);
         }
 
+        /// <summary>A login step failed (no answer, refused): the login bar goes.</summary>
         private void DevManager_DeviceLogining(object sender, NetEventArgs e)
         {
-            if (e.Result != StrCode.SIGNAL_DEVICE_SUCCESS)
+            if (e.Result != StrCode.SIGNAL_DEVICE_SUCCESS && e.Result != StrCode.TIGER_OK)
                 bar_login.Visibility = Visibility.Collapsed;
         }
 
@@ -137,6 +148,7 @@ namespace VelteTor
             btn_upgrade.IsEnabled = false;
             btn_group.IsEnabled = false;
             btn_tps.IsEnabled = false;
+            mainView.IsEnabled = false;
         }
 
         /// <summary>
@@ -210,6 +222,8 @@ namespace VelteTor
             mainView.LanguageChanged();
             inputCollectView.LanguageChanged();
             outputCollectView.LanguageChanged();
+            usbPlayView.LanguageChanged();
+            usbRecView.LanguageChanged();
             btn_group.Content = LanguageString.Language.StrGroupSet[LanguageString.Language.Code];
             btn_tps.Content = LanguageString.Language.TPSMatrix[LanguageString.Language.Code];
             for (int i = 0; i < _inputGroupTexts.Length; i++)
@@ -252,7 +266,7 @@ namespace VelteTor
             if (!DialogHelper.ShowDialog(lockOnOff))
                 return;
             _lockPwd = _lockPwd == null ? lockOnOff.CurrPwd : null;
-            grid_main.IsEnabled = _lockPwd == null;
+            grid_main.IsEnabled = pnl_tools.IsEnabled = _lockPwd == null;
             LanguageChanged();
         }
 

@@ -43,7 +43,6 @@ namespace Tiger.bas.Configuration
             public static ModuleInfo ModuleInfo
             {
                 get { return BasicConfig.ModuleInfo; }
-                set { BasicConfig.ModuleInfo = value; }
             }
         }
     }

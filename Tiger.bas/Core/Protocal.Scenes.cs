@@ -62,16 +62,6 @@ namespace Tiger.bas.Core
             SendData(DevManager.Ip, info, EInfoType.InfoDSP, (byte)EInfoDSP.SetPresetName, 0, 0, 1);
         }
 
-        /// <summary>The PresetInfo records of a payload.</summary>
-        public static PresetInfo[] ToPresetInfos(byte[] data)
-        {
-            int size = DataPack.SizeOf<PresetInfo>();
-            PresetInfo[] infos = new PresetInfo[data.Length / size];
-            for (int i = 0; i < infos.Length; i++)
-                infos[i] = DataPack.FromBytes<PresetInfo>(data, i * size);
-            return infos;
-        }
-
         /// <summary>A scene file: the format name, the topology key it was made for, the values.</summary>
         public static byte[] SceneFile(uint topoKey, IEnumerable<ParamValue> values)
         {

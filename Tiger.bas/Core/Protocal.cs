@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using Tiger.bas.Core.SubDevice;
+using Tiger.bas.DspParams;
 using Tiger.bas.Manager;
 
 namespace Tiger.bas.Core
@@ -272,6 +274,29 @@ namespace Tiger.bas.Core
                 writer.Write(value.Value ?? string.Empty);
             }
             return stream.ToArray();
+        }
+
+        /// <summary>The values of a parameter as the link carries them: its meters, or all but its meters.</summary>
+        public static List<ParamValue> ValuesOf(BaseParam param, bool meters)
+        {
+            List<ParamValue> values = new List<ParamValue>();
+            for (int i = 0; i < param.Values.Count; i++)
+            {
+                if (param.IsMeter(i) == meters)
+                    values.Add(new ParamValue(param.ModuleKey, param.Channel, i, Convert.ToString(param.Values[i].Value, CultureInfo.InvariantCulture)));
+            }
+            return values;
+        }
+
+        /// <summary>Values into a parameter dictionary, skipping those its layout does not hold.</summary>
+        public static void Store(Dictionary<string, List<BaseParam>> dic, IEnumerable<ParamValue> values)
+        {
+            foreach (ParamValue value in values)
+            {
+                List<BaseParam> list;
+                if (dic.TryGetValue(value.ModuleKey, out list) && value.Channel < list.Count && value.Index < list[value.Channel].Values.Count)
+                    list[value.Channel].Values[value.Index].Value = value.Value;
+            }
         }
 
         public static List<ParamValue> UnpackValues(byte[] data)

@@ -11,40 +11,40 @@ namespace Tiger.bas.DspParams
     /// </summary>
     public static class ParamModules
     {
-        private static readonly List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, int, BaseParam>>> Modules = new List<Tuple<string, Func<ModuleInfo, int>, Func<ModuleInfo, int, BaseParam>>>();
+        private static readonly List<Tuple<string, Func<ModuleInfo, int>, Func<int, BaseParam>>> Modules = new List<Tuple<string, Func<ModuleInfo, int>, Func<int, BaseParam>>>();
 
         static ParamModules()
         {
-            Add("Expander", Inputs, m => new Expander());
-            Add("InPEQ", Inputs, m => new Equalizer_P(5));
-            Add("Compress", Inputs, m => new Compress());
-            Add("AGC", Inputs, m => new AGC());
-            Add("OutPEQ", Outputs, m => new Equalizer_P(10));
-            Add("GEQ", Outputs, m => new Equalizer_G());
-            Add("Limiter", Outputs, m => new Limiter());
-            Add("Xover", Outputs, m => new Xover());
-            Add("Delay", Outputs, m => new Delay());
-            Add("DCA", m => 16, m => new DCAer());
-            Add("AutoMixer", m => 1, m => new AutoMixer());
-            Add("Ducker", m => 1, m => new Ducker());
-            Add("USB", m => 1, m => new UsbParam());
-            Add("Input", InputSlots, (m, i) => new InputChannel(i));
-            Add("Output", OutputSlots, (m, i) => new OutputChannel(i));
-            Add("AFC", m => 1, m => new AFC());
-            Add("AEC", m => 1, m => new AEC());
-            Add("ANS", m => 1, m => new ANS());
-            Add("AMMixer", m => 1, m => new Mixer());
-            Add("AMDuckerRouter", m => 1, m => new Router());
-            Add("Matrix", m => OutputSlots(m) + 1, m => new MatrixMixer());
+            Add("Expander", Inputs, () => new Expander());
+            Add("InPEQ", Inputs, () => new Equalizer_P(5));
+            Add("Compress", Inputs, () => new Compress());
+            Add("AGC", Inputs, () => new AGC());
+            Add("OutPEQ", Outputs, () => new Equalizer_P(10));
+            Add("GEQ", Outputs, () => new Equalizer_G());
+            Add("Limiter", Outputs, () => new Limiter());
+            Add("Xover", Outputs, () => new Xover());
+            Add("Delay", Outputs, () => new Delay());
+            Add("DCA", m => 16, () => new DCAer());
+            Add("AutoMixer", m => 1, () => new AutoMixer());
+            Add("Ducker", m => 1, () => new Ducker());
+            Add("USB", m => 1, () => new UsbParam());
+            Add("Input", InputSlots, i => new InputChannel(i));
+            Add("Output", OutputSlots, i => new OutputChannel(i));
+            Add("AFC", m => 1, () => new AFC());
+            Add("AEC", m => 1, () => new AEC());
+            Add("ANS", m => 1, () => new ANS());
+            Add("AMMixer", m => 1, () => new Mixer());
+            Add("AMDuckerRouter", m => 1, () => new Router());
+            Add("Matrix", m => OutputSlots(m) + 1, () => new MatrixMixer());
         }
 
-        private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, BaseParam> create)
+        private static void Add(string key, Func<ModuleInfo, int> count, Func<BaseParam> create)
         {
-            Add(key, count, (m, i) => create(m));
+            Add(key, count, i => create());
         }
 
         /// <summary>A module whose parameters depend on their channel.</summary>
-        private static void Add(string key, Func<ModuleInfo, int> count, Func<ModuleInfo, int, BaseParam> create)
+        private static void Add(string key, Func<ModuleInfo, int> count, Func<int, BaseParam> create)
         {
             Modules.Add(Tuple.Create(key, count, create));
         }
@@ -86,7 +86,7 @@ namespace Tiger.bas.DspParams
                 int count = module.Item2(moduleInfo);
                 for (int i = 0; i < count; i++)
                 {
-                    BaseParam param = module.Item3(moduleInfo, i);
+                    BaseParam param = module.Item3(i);
                     param.ModuleKey = module.Item1;
                     param.Channel = i;
                     list.Add(param);

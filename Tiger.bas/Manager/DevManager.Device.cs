@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Net;
 using Tiger.bas.Core;
 using static Tiger.bas.Core.Protocal;
@@ -37,17 +38,15 @@ namespace Tiger.bas.Manager
         /// <summary>Result Success or Failed.</summary>
         public static event EventHandler<NetEventArgs> SetAutoTraced;
 
-        /// <summary>The pins are in GpiOparamList.</summary>
-        public static event EventHandler<NetEventArgs> GetGpioInfoed;
-
-        /// <summary>The levels are in GpioLevels.</summary>
-        public static event EventHandler<NetEventArgs> GetGpioLeveled;
-
         /// <summary>Obj is the HotStandbyInfo.</summary>
         public static event EventHandler<NetEventArgs> HotStandbySlaveRes;
 
         /// <summary>Obj is the status bytes; byte 0 is a HotStandbyCode.</summary>
         public static event EventHandler<NetEventArgs> HotStandbySlaveStatusRes;
+
+        private static readonly object _answerLock = new object();
+        private static EInfoType? _awaited;
+        private static CorePackData _answer;
 
         public static UserInfoManager UserParam { get; } = new UserInfoManager();
 
@@ -75,7 +74,7 @@ namespace Tiger.bas.Manager
         /// </summary>
         public static void ModNetConfig(EInfoType type, byte[] data)
         {
-            Instance.SendTo(new IPEndPoint(SearchAddress, DevicePort), Frame(type, 0, 0, StrCode.TIGER_OK, data));
+            Send(SearchAddress, type, 0, 0, data);
         }
 
         public static void GetSerial()
@@ -88,9 +87,49 @@ namespace Tiger.bas.Manager
             SendToCurrent(EInfoType.InfoSetSerial, 0, DataPack.ToBytes(info));
         }
 
+        /// <summary>
+        /// Reads the pins of the current device into GpiOparamList, waiting for its answer (at most
+        /// ReplyTimeout), since the GPIO page shows them right after.
+        /// </summary>
         public static void GetGpioInfo()
         {
-            SendToCurrent(EInfoType.InfoGetGpio, 0, null);
+            CorePackData answer = Request(EInfoType.InfoGetGpio);
+            if (answer != null)
+                GpiOparamList = Records<GpioChnnInfo>(answer.Data);
+        }
+
+        /// <summary>Sends a request to the current device and waits for the answer, which the receive thread hands over.</summary>
+        private static CorePackData Request(EInfoType type)
+        {
+            if (CurrentDevice == null)
+                return null;
+            lock (_answerLock)
+            {
+                _awaited = type;
+                _answer = null;
+            }
+            SendToCurrent(type, 0, null);
+            lock (_answerLock)
+            {
+                if (_answer == null)
+                    Monitor.Wait(_answerLock, ReplyTimeout);
+                _awaited = null;
+                return _answer;
+            }
+        }
+
+        /// <summary>On the receive thread: takes the answer a Request waits for, instead of queueing it.</summary>
+        private static bool TakeAnswer(CorePackData pack)
+        {
+            lock (_answerLock)
+            {
+                if (_awaited != pack.Type || CurrentDevice == null || !pack.Ip.Equals(CurrentDevice.Ip))
+                    return false;
+                _answer = pack;
+                _awaited = null;
+                Monitor.Pulse(_answerLock);
+                return true;
+            }
         }
 
         public static void GetGpioLevel()
@@ -141,13 +180,8 @@ namespace Tiger.bas.Manager
                 case EInfoType.InfoSetVoiceTrace:
                     SetAutoTraced?.Invoke(null, e);
                     break;
-                case EInfoType.InfoGetGpio:
-                    GpiOparamList = Records<GpioChnnInfo>(pack.Data);
-                    GetGpioInfoed?.Invoke(null, e);
-                    break;
                 case EInfoType.InfoGetGpioLevel:
                     GpioLevels = pack.Data;
-                    GetGpioLeveled?.Invoke(null, e);
                     break;
                 case EInfoType.InfoGetHotStandby:
                     e.Obj = DataPack.FromBytes<HotStandbyInfo>(pack.Data);

@@ -87,7 +87,7 @@ namespace Tiger.bas.Manager
             switch ((EInfoDSP)pack.SubCmd)
             {
                 case EInfoDSP.GetPresetList:
-                    PresetInfo[] infos = ToPresetInfos(pack.Data);
+                    PresetInfo[] infos = Records<PresetInfo>(pack.Data);
                     PresetGeted?.Invoke(null, new NetEventArgs(pack.Result == StrCode.ALL_OK ? StrCode.TIGER_GROUP_PRESET : pack.Result, pack.Ip, new GroupPresetInfoT(infos), pack.MsgTag));
                     e.Obj = infos;
                     PresetNewGeted?.Invoke(null, e);

@@ -82,7 +82,7 @@ namespace Tiger.bas.Manager
             // A parameter load comes as one burst of frames (one per parameter): room for all of it.
             _client.Client.ReceiveBufferSize = 1 << 20;
             UdpClient client = _client;
-            _receiveThread = new Thread(() => ReceiveFrames(client, (pack, from) => Enqueue(msgList, locker, pack))) { Name = "DevManagerReceive", IsBackground = true };
+            _receiveThread = new Thread(() => ReceiveFrames(client, (pack, from) => { if (!TakeAnswer(pack)) Enqueue(msgList, locker, pack); })) { Name = "DevManagerReceive", IsBackground = true };
             _receiveThread.Start();
             _clock = new Timer(_ => Enqueue(msgList, locker, new CorePackData { Type = EInfoType.InfoTick, Data = new byte[0] }), null, 100, 100);
         }
@@ -117,7 +117,7 @@ namespace Tiger.bas.Manager
         {
             lock (_found)
                 _found.Clear();
-            Instance.SendTo(new IPEndPoint(SearchAddress, DevicePort), Frame(EInfoType.InfoSearch, 0, 0, StrCode.TIGER_OK, null));
+            Send(SearchAddress, EInfoType.InfoSearch, 0, 0, null);
         }
 
         /// <summary>Asks one device for its info; GetDeviceListed tells the answer or the timeout.</summary>
@@ -203,7 +203,6 @@ namespace Tiger.bas.Manager
                 case EInfoType.InfoGetSerial:
                 case EInfoType.InfoGetVoiceTrace:
                 case EInfoType.InfoSetVoiceTrace:
-                case EInfoType.InfoGetGpio:
                 case EInfoType.InfoGetGpioLevel:
                 case EInfoType.InfoGetHotStandby:
                 case EInfoType.InfoGetHotStandbyStatus:

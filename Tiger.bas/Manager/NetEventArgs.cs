@@ -9,10 +9,6 @@ namespace Tiger.bas.Manager
     /// </summary>
     public class NetEventArgs : EventArgs
     {
-        public NetEventArgs()
-        {
-        }
-
         public NetEventArgs(StrCode result, IPAddress ip, object obj = null, int msgTag = 0)
         {
             Result = result;

@@ -75,12 +75,7 @@ namespace Tiger.bas.Manager
             IsSendToDevice = false;
             try
             {
-                foreach (ParamValue value in values)
-                {
-                    List<BaseParam> list;
-                    if (DspParamDic.TryGetValue(value.ModuleKey, out list) && value.Channel < list.Count && value.Index < list[value.Channel].Values.Count)
-                        list[value.Channel].Values[value.Index].Value = value.Value;
-                }
+                Store(DspParamDic, values);
             }
             finally
             {

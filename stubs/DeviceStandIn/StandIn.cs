@@ -17,9 +17,10 @@
 //            loopback (127.x) address, otherwise it stays on its own loopback address
 //   reboot: drops the logins and answers nothing for one second
 //   serial ports: UART1 and UART2 at 9600 baud, no parity, 8 data bits, 1 stop bit; nothing sent
-//   voice tracking: off, no default mic, threshold -40 dBFS, 3000 ms, gap 1.0 s, back to the
-//                   default mic after 5.0 s; each mic unbound, priority 1, RS-485, camera 1,
-//                   PELCO-D, preset of its own number, no command; no PTZ command yet
+//   voice tracking: a record per mic (the inputs and six more); off, no default mic, threshold
+//                   -40 dBFS, 3000 ms, gap 1.0 s, back to the default mic after 5.0 s; each mic
+//                   unbound, priority 1, RS-485, camera 1, PELCO-D, preset of its own number, no
+//                   command; no PTZ command yet
 //   GPIO: 16 pins, all disabled, all levels low (nothing is wired to the inputs)
 //   hot standby: no partner (status "not enabled"), GPIO switch off on GPIO 1; with a partner the
 //                status is "invalid peer IP" (its own or not an address), "connected" (another

@@ -168,28 +168,8 @@ namespace DeviceStandIn
                     Scene(pack, from);
                     break;
                 case EInfoDSP.GetMeters:
-                    List<ParamValue> meters = new List<ParamValue>();
-                    foreach (BaseParam param in Params.Values.SelectMany(l => l))
-                    {
-                        for (int i = 0; i < param.Values.Count; i++)
-                        {
-                            if (param.IsMeter(i))
-                                meters.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Value)));
-                        }
-                    }
-                    Reply(from, EInfoType.InfoDSP, (byte)EInfoDSP.MeterValues, 0, StrCode.TIGER_OK, PackValues(meters));
+                    Reply(from, EInfoType.InfoDSP, (byte)EInfoDSP.MeterValues, 0, StrCode.TIGER_OK, PackValues(Params.Values.SelectMany(l => l).SelectMany(p => ValuesOf(p, true))));
                     break;
-            }
-        }
-
-        /// <summary>Values into parameters, skipping those the layout does not hold.</summary>
-        private static void Store(Dictionary<string, List<BaseParam>> target, IEnumerable<ParamValue> values)
-        {
-            foreach (ParamValue value in values)
-            {
-                List<BaseParam> list;
-                if (target.TryGetValue(value.ModuleKey, out list) && value.Channel < list.Count && value.Index < list[value.Channel].Values.Count)
-                    list[value.Channel].Values[value.Index].Value = value.Value;
             }
         }
 
@@ -199,20 +179,9 @@ namespace DeviceStandIn
             int frames = 0;
             foreach (BaseParam param in source.Values.SelectMany(l => l))
             {
-                List<ParamValue> values = new List<ParamValue>();
-                for (int i = 0; i < param.Values.Count; i++)
-                {
-                    if (!param.IsMeter(i))
-                        values.Add(new ParamValue(param.ModuleKey, param.Channel, i, Text(param.Values[i].Value)));
-                }
-                Reply(to, EInfoType.InfoDSP, (byte)valuesCmd, frames++, StrCode.TIGER_OK, PackValues(values));
+                Reply(to, EInfoType.InfoDSP, (byte)valuesCmd, frames++, StrCode.TIGER_OK, PackValues(ValuesOf(param, false)));
             }
             Reply(to, EInfoType.InfoDSP, (byte)endCmd, frames, StrCode.TIGER_OK, null);
-        }
-
-        private static string Text(object value)
-        {
-            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         private void Reply(IPEndPoint to, EInfoType type, byte subCmd, int msgTag, StrCode result, byte[] data)

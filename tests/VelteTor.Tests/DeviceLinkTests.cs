@@ -64,26 +64,33 @@ namespace VelteTor.Tests
         {
             using (StandIn standIn = DeviceLink.StartStandIn())
             {
-                LogicDevice dev = DeviceLink.Login(standIn);
+                // As LoginView does it: the device's info, then the list, then the login.
+                IPAddress ip = standIn.Devices[0].Ip;
+                DevManager.CurrentDevice = null;
+                Assert.Equal(StrCode.TIGER_OK, DeviceLink.Await(h => DevManager.GetDeviceListed += h, h => DevManager.GetDeviceListed -= h, () => DevManager.GetSpecialDevInfo(ip)).Result);
+                DevManager.Refresh(0);
+                LogicDevice dev = DevManager.AvableDevices.Find(d => d.Ip.Equals(ip));
+                bool logined = false;
+                EventHandler<NetEventArgs> onLogined = (s, e) => logined = true;
+                DevManager.DeviceLogined += onLogined;
+                try
+                {
+                    Assert.Equal(StrCode.SIGNAL_INVALID_USERORPWD, DeviceLink.Await(h => DevManager.DeviceLogining += h, h => DevManager.DeviceLogining -= h, () => DevManager.LoginOn(dev, "admin", "wrong")).Result);
+                    Assert.False(DeviceLink.Pump(() => logined, 500));
+                    Assert.Null(DevManager.CurrentDevice);
+
+                    Assert.Equal(StrCode.SIGNAL_DEVICE_SUCCESS, DeviceLink.Await(h => DevManager.DeviceLogining += h, h => DevManager.DeviceLogining -= h, () => DevManager.LoginOn(dev, "admin", "admin")).Result);
+                    Assert.True(DeviceLink.Pump(() => logined));
+                }
+                finally
+                {
+                    DevManager.DeviceLogined -= onLogined;
+                }
                 Assert.Same(dev, DevManager.CurrentDevice);
                 Assert.True(dev.IsConnect);
-                Assert.NotNull(DevManager.CurrentVertex);
+                Assert.NotEmpty(DevManager.CurrentVertex.DspParamDic);
 
-                StrCode result = StrCode.TIGER_OK;
-                EventHandler<NetEventArgs> logining = (s, e) => result = e.Result;
-                DevManager.DeviceLogining += logining;
-                DevManager.LoginOn(dev, "admin", "wrong");
-                Assert.True(DeviceLink.Pump(() => result != StrCode.TIGER_OK));
-                DevManager.DeviceLogining -= logining;
-                Assert.Equal(StrCode.SIGNAL_INVALID_USERORPWD, result);
-
-                StrCode listed = StrCode.TIGER_OK;
-                EventHandler<NetEventArgs> getListed = (s, e) => listed = e.Result;
-                DevManager.GetDeviceListed += getListed;
-                DevManager.GetSpecialDevInfo(IPAddress.Parse("127.0.0.99"));
-                Assert.True(DeviceLink.Pump(() => listed != StrCode.TIGER_OK, 6000));
-                DevManager.GetDeviceListed -= getListed;
-                Assert.Equal(StrCode.ERROR_CONNECT_WRITE_FAILURE, listed);
+                Assert.Equal(StrCode.ERROR_CONNECT_WRITE_FAILURE, DeviceLink.Await(h => DevManager.GetDeviceListed += h, h => DevManager.GetDeviceListed -= h, () => DevManager.GetSpecialDevInfo(IPAddress.Parse("127.0.0.99"))).Result);
             }
         }
 

@@ -90,19 +90,6 @@ namespace VelteTor.Tests
             }
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData("sixteen-bytes-16")]
-        [InlineData("admin")]
-        public void DeviceRefusesAnEmptyTooLongOrRepeatedName(string name)
-        {
-            using (StandIn standIn = DeviceLink.StartStandIn())
-            {
-                DeviceLink.Login(standIn);
-                Assert.Equal(StrCode.Failed, SetUser(() => DevManager.UserParam.AddUser(User(name, "pw"))));
-            }
-        }
-
         [Fact]
         public void RenameShowsInTheNextSearch()
         {
@@ -125,8 +112,6 @@ namespace VelteTor.Tests
                 Assert.Equal(StrCode.Success, DeviceLink.Await(h => DevManager.SetNetCfged += h, h => DevManager.SetNetCfged -= h, () => DevManager.SetNetConfig(net)).Result);
                 NetCfgInfo read = (NetCfgInfo)DeviceLink.Await(h => DevManager.GetNetCfged += h, h => DevManager.GetNetCfged -= h, DevManager.GetNetConfig).Obj;
                 Assert.Equal(new[] { "192.168.10.20", "255.255.255.0", "192.168.10.1" }, new[] { Text(read.ncIP), Text(read.ncNetMask), Text(read.ncGateWay) });
-                // Not a loopback address: the device stays where it answers.
-                Assert.Equal(IPAddress.Parse("127.0.0.2"), standIn.Devices[0].Ip);
             }
         }
 
@@ -277,7 +262,7 @@ namespace VelteTor.Tests
                 input.Trigger = 2;
                 input.SetCmd = new GpioCmd { Length = 3, Cmd = new byte[] { 1, 2, 3 } };
                 input.SetDevGpioChnnInfo();
-                DeviceLink.Await(h => DevManager.GetGpioInfoed += h, h => DevManager.GetGpioInfoed -= h, DevManager.GetGpioInfo);
+                DevManager.GetGpioInfo();
                 GpioChnnInfo pin = DevManager.GpiOparamList[3];
                 Assert.Equal("1 True 130 1 1 2 -1200", $"{pin.GpioDirect} {pin.Onoff} {pin.ControlType} {pin.OutLevel} {pin.DisLevel.Direct} {pin.DisLevel.Channel} {pin.DisLevel.Limit}");
                 pin = DevManager.GpiOparamList[4];

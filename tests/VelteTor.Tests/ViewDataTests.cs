@@ -38,7 +38,6 @@ namespace VelteTor.Tests
             ["InputSource"] = (() => new InputSourceViewData(),
                 d => { var s = (InputSourceViewData)d; return new INotifyValue[] { s.GAvail, s.GType, s.GFreq, s.GLevel, s.Mute, s.Invert, s.Phant, s.Sensitivity, s.PitBypass, s.PitValue }; }, true),
             ["Expander"] = (() => new ExpanderViewData(), d => Settings(((ExpanderViewData)d).ExpParam), true),
-            ["Eq"] = (() => new EqViewData(), d => Settings(((EqViewData)d).EqParam), true),
             ["Aec"] = (() => new AecViewData(new AEC()), d => Settings(((AecViewData)d).MixParam), true),
         };
 

@@ -336,8 +336,8 @@ namespace VelteTor.View.CollectViews
 		}
 
 		/// <summary>
-		/// Clears ShowTip on logoff with isAllChanged set, so QuickValue_PropertyChanged pushes
-		/// false to every channel's ShowTip and the channels do not recompute the group meanwhile.
+		/// Clears ShowTip on logoff with isAllChanged set, so QuickValue_PropertyChanged returns
+		/// early and the channels keep their own tip state.
 		/// </summary>
 		private void DevManager_DeviceLogoff(object sender, NetEventArgs e)
 		{

@@ -42,11 +42,6 @@ namespace VelteTor.View.ViewData
             return all.Skip(16).Take(16).ToArray();
         }
 
-        public override bool CanPaste(IViewData viewData)
-        {
-            return viewData is T;
-        }
-
         public override void Paste(IViewData viewData)
         {
             var Src = viewData as T;

@@ -11,11 +11,6 @@ namespace VelteTor.View.ViewData
         /// <summary>The block, under the name the panels use.</summary>
         protected abstract P Param { get; set; }
 
-        public override bool CanPaste(IViewData viewData)
-        {
-            return viewData is T;
-        }
-
         public override void Paste(IViewData viewData)
         {
             var Src = viewData as T;

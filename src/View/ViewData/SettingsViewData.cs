@@ -11,11 +11,6 @@ namespace VelteTor.View.ViewData
         /// <summary>What a paste copies, in the same order in every instance.</summary>
         protected abstract INotifyValue[] Settings { get; }
 
-        public override bool CanPaste(IViewData viewData)
-        {
-            return viewData is T;
-        }
-
         public override void Paste(IViewData viewData)
         {
             var Src = viewData as T;

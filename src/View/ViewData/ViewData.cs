@@ -13,7 +13,11 @@ namespace VelteTor.View.ViewData
     /// </summary>
     public abstract class ViewData<T> : IViewData
     {
-        public abstract bool CanPaste(IViewData viewData);
+        /// <summary>Data of the same kind can be pasted.</summary>
+        public virtual bool CanPaste(IViewData viewData)
+        {
+            return viewData is T;
+        }
 
         public abstract void Paste(IViewData viewData);
 
