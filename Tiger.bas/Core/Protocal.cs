@@ -283,9 +283,15 @@ namespace Tiger.bas.Core
             for (int i = 0; i < param.Values.Count; i++)
             {
                 if (param.IsMeter(i) == meters)
-                    values.Add(new ParamValue(param.ModuleKey, param.Channel, i, Convert.ToString(param.Values[i].Value, CultureInfo.InvariantCulture)));
+                    values.Add(ValueOf(param, i));
             }
             return values;
+        }
+
+        /// <summary>One value of a parameter as the link carries it.</summary>
+        public static ParamValue ValueOf(BaseParam param, int index)
+        {
+            return new ParamValue(param.ModuleKey, param.Channel, index, Convert.ToString(param.Values[index].Value, CultureInfo.InvariantCulture));
         }
 
         /// <summary>Values into a parameter dictionary, skipping those its layout does not hold.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Net;
 using Tiger.bas.Configuration;
@@ -71,11 +70,17 @@ namespace Tiger.bas.Manager
         /// <summary>Takes values the device sent, without sending them back.</summary>
         internal void Apply(IEnumerable<ParamValue> values)
         {
+            WithoutSending(() => Store(DspParamDic, values));
+        }
+
+        /// <summary>Changes values without sending them to the device.</summary>
+        private void WithoutSending(Action change)
+        {
             bool send = IsSendToDevice;
             IsSendToDevice = false;
             try
             {
-                Store(DspParamDic, values);
+                change();
             }
             finally
             {
@@ -103,11 +108,11 @@ namespace Tiger.bas.Manager
         /// </summary>
         public void LoadDefaultTopo()
         {
-            bool send = IsSendToDevice;
-            IsSendToDevice = false;
-            foreach (BaseParam param in DspParamDic.Values.SelectMany(l => l))
-                param.Reset();
-            IsSendToDevice = send;
+            WithoutSending(() =>
+            {
+                foreach (BaseParam param in DspParamDic.Values.SelectMany(l => l))
+                    param.Reset();
+            });
             BackUpDspParamDic = ParamModules.Copy(DspParamDic);
             LoadDefaultTopoed?.Invoke(this, new NetEventArgs(StrCode.TIGER_OK, _ip));
         }
@@ -130,8 +135,7 @@ namespace Tiger.bas.Manager
         private void Send(BaseParam param, int index)
         {
             ParmControl.ParamModified = true;
-            string text = Convert.ToString(param.Values[index].Value, CultureInfo.InvariantCulture);
-            Protocal.Send(_ip, EInfoType.InfoDSP, (byte)EInfoDSP.SetParam, 0, PackValues(new[] { new ParamValue(param.ModuleKey, param.Channel, index, text) }));
+            Protocal.Send(_ip, EInfoType.InfoDSP, (byte)EInfoDSP.SetParam, 0, PackValues(new[] { ValueOf(param, index) }));
         }
     }
 }

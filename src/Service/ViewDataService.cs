@@ -107,6 +107,12 @@ namespace VelteTor.Service
             return ((OutputChannel)p["Output"][index]).Name;
         }
 
+        /// <summary>The names of count output slots from start.</summary>
+        private static NotifyValue<string>[] OutputNames(Dictionary<string, List<BaseParam>> p, int start, int count)
+        {
+            return Enumerable.Range(start, count).Select(i => OutputName(p, i)).ToArray();
+        }
+
         /// <summary>
         /// The matrix over its outputs, with the names of the local channels and of the Dante
         /// ones (from slot 16 on a double DSP with Dante, else from 8, as the matrix counts them).
@@ -118,8 +124,8 @@ namespace VelteTor.Service
             {
                 InputChanName = InputNames(p, 0, 16),
                 DanteInChanName = InputNames(p, dante, 16),
-                OutputChanName = Enumerable.Range(0, 16).Select(i => OutputName(p, i)).ToArray(),
-                DanteOutChanName = Enumerable.Range(dante, 16).Select(i => OutputName(p, i)).ToArray(),
+                OutputChanName = OutputNames(p, 0, 16),
+                DanteOutChanName = OutputNames(p, dante, 16),
             };
         }
 
