@@ -37,6 +37,7 @@ namespace DeviceStandIn
             {
                 foreach (BaseParam param in Params.Values.SelectMany(l => l))
                     param.Reset();
+                UsbMeters();
                 Reply(from, EInfoType.InfoDSP, (byte)EInfoDSP.RecoverTopo, 0, StrCode.ALL_OK, null);
                 _scenes = null;
                 _currentScene = 1;
@@ -67,6 +68,7 @@ namespace DeviceStandIn
             {
                 case EInfoDSP.LoadPreset:
                     Params = ParamModules.Copy(scene.Values);
+                    UsbMeters();
                     _currentScene = index;
                     Reply(from, EInfoType.InfoDSP, pack.SubCmd, pack.MsgTag, StrCode.ALL_OK, answer);
                     SendParams(from, Params, EInfoDSP.ParamValues, EInfoDSP.ParamValuesEnd);

@@ -122,6 +122,24 @@ namespace VelteTor.Tests
             }
         }
 
+        [Fact]
+        public void TheDriveAndTheRecorderStayReportedAfterASceneLoadAndARestore()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                IPAddress ip = DeviceLink.Login(standIn).Ip;
+                Command(ip, new UsbPlayItem2 { cmd = (uint)UsbPlayCMD.TIGER_USB_REC_CONTROL, file = Fixed(Encoding.UTF8.GetBytes("take 2"), 1000) }, s => s.cmd == (uint)UsbPlayCMD.TIGER_USB_REC_CONTROL);
+                UsbParam usb = (UsbParam)DevManager.CurrentVertex.DspParamDic["USB"][0];
+                Func<bool> asTheyAre = () => usb.RecordEnabled[0].Value && usb.UsbMountstatus[0].Value && usb.RecStatus.Value == 1;
+                Assert.True(DeviceLink.Pump(asTheyAre));
+
+                DeviceLink.Await(h => DevManager.TopoLoaded += h, h => DevManager.TopoLoaded -= h, () => DevManager.CurrentPresetInfo.LoadTopo(3));
+                Assert.False(DeviceLink.Pump(() => !asTheyAre(), 1200));
+                DeviceLink.Await(h => DevManager.TopoRecoveredAll += h, h => DevManager.TopoRecoveredAll -= h, () => DevManager.RecoverAllTopo(ip));
+                Assert.False(DeviceLink.Pump(() => !asTheyAre(), 1200));
+            }
+        }
+
         private static UsbFileItem Playlist()
         {
             return new UsbFileItem { type = 1, path = Fixed(Encoding.Default.GetBytes("/playlist.m3u"), 1023) };
