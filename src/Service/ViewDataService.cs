@@ -151,7 +151,7 @@ namespace VelteTor.Service
 
         /// <summary>
         /// The ducker with its paging input, background inputs and gains over the 32 input slots,
-        /// and the router it shares with the auto mixer.
+        /// and the local outputs and the router it shares with the auto mixer.
         /// </summary>
         private static DuckerViewData DuckerData(Dictionary<string, List<BaseParam>> p)
         {
@@ -162,6 +162,7 @@ namespace VelteTor.Service
                 RouterValue = ducker.PagingInput,
                 MixerValues = ducker.BackgroundInputs.ToArray(),
                 MixerGains = ducker.BackgroundGains.ToArray(),
+                OutputMixerValues = ((Mixer)p["AMMixer"][0]).OutputMixer.Take(16).ToArray(),
                 InputChanName = InputNames(p, 0, 32),
                 AutoMixerDuckerRouter = (Router)p["AMDuckerRouter"][0],
             };

@@ -253,6 +253,7 @@ namespace VelteTor.View
             UnRegisterHandle();
             RegisterHandle();
             UpdataView();
+            chk_outMixerBypass.Value = AutoMixerData.UsbMixerValue2;
             // The text box limits come from the parameter ranges, so typed values stay inside what
             // the knob accepts.
             txt_gain.MaxValue = AutoMixerData.AutoMixerParam.GainOut.max;

@@ -33,6 +33,8 @@ namespace VelteTor.Tests
             ["Agc"] = (() => Channel2(typeof(AgcViewData)), "AGC", 2, d => Settings(((AgcViewData)d).AgcParam)),
             ["AutoMixerChannel"] = (() => ViewDataService.GetViewData(typeof(AutoMixerViewData)), "AutoMixer", 0,
                 d => { var c = ((AutoMixerViewData)d).AutoMixerParam.ChanList[2]; return new INotifyValue[] { c.Gain, c.Priority, c.AutoMix }; }),
+            ["AutoMixerOutputsAndRec"] = (() => ViewDataService.GetViewData(typeof(AutoMixerViewData)), "AMMixer", 0,
+                d => { var a = (AutoMixerViewData)d; return new INotifyValue[] { a.OutputMixerValues[1], a.DanteOutMixerValues[2], a.UsbMixerValue2 }; }),
             ["Ducker"] = (() => ViewDataService.GetViewData(typeof(DuckerViewData)), "Ducker", 0,
                 d => { var k = (DuckerViewData)d; return new INotifyValue[] { k.RouterValue, k.MixerValues[3], k.MixerGains[3], k.DuckerParam.ThresHold, k.DuckerParam.Depth, k.DuckerParam.AttackTime, k.DuckerParam.HoldTime, k.DuckerParam.ReleaseTime }; }),
             ["Afc"] = (() => ViewDataService.GetViewData(typeof(InAfcMixerViewData)), "AFC", 0,
@@ -107,6 +109,29 @@ namespace VelteTor.Tests
                 var reloaded = (CompressViewData)ViewDataService.GetViewData(typeof(CompressViewData), 3, EViewType.In, 0);
                 Assert.NotSame(channel3, reloaded);
                 Assert.Equal(target.Select(v => v.Value), Settings(reloaded.ComParam).Select(v => v.Value));
+            }
+        }
+
+        [Fact]
+        public void ADuckerCopiedAndPastedBackSendsTheCopiedValuesToTheDevice()
+        {
+            using (StandIn standIn = DeviceLink.StartStandIn())
+            {
+                DeviceLink.Login(standIn);
+                var ducker = (DuckerViewData)ViewDataService.GetViewData(typeof(DuckerViewData));
+                INotifyValue[] pasted = Settings(ducker.DuckerParam).Concat(new INotifyValue[] { ducker.MixerValues[3], ducker.MixerGains[3] }).ToArray();
+                object[] copied = pasted.Select(v => v.Value).ToArray();
+
+                // MainView's Ctrl+C keeps a clone; Ctrl+V pastes it into the panel's data.
+                var copy = (DuckerViewData)ducker.Clone();
+                foreach (INotifyValue value in pasted)
+                    ViewDataTests.Change(value);
+                ducker.OutputMixerValues[2].Value = true;
+                Assert.True(ducker.CanPaste(copy));
+                ducker.Paste(copy);
+                Assert.Equal(copied, pasted.Select(v => v.Value));
+                AssertDeviceHolds(standIn, "Ducker", 0, pasted);
+                AssertDeviceHolds(standIn, "AMMixer", 0, new INotifyValue[] { ducker.OutputMixerValues[2] });
             }
         }
 
