@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -82,6 +83,8 @@ namespace VelteTor
             DevManager.DeviceLogining += DevManager_DeviceLogining;
             DevManager.GetDeviceListed += DevManager_DeviceLogining;
             DevManager.DeviceLogined += DevManager_DeviceLogined;
+            if (!string.IsNullOrEmpty(DeviceConfig.SysConfig.SearchAddress))
+                DevManager.SearchAddress = IPAddress.Parse(DeviceConfig.SysConfig.SearchAddress);
             Devmanager2.Start(Dispatcher);
             Loaded += MainWindow_Loaded;
         }

@@ -152,5 +152,10 @@ namespace VelteTor.Configuration
         public bool IsHaveHotStandby { get; set; }
 
         public string SelectedColor { get; set; }
+
+        /// <summary>
+        /// The address the device search is sent to; left out, the search goes to the LAN broadcast.
+        /// </summary>
+        public string SearchAddress { get; set; }
     }
 }

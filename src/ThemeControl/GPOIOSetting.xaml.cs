@@ -516,9 +516,19 @@ namespace VelteTor.ThemeControl
         private void ChangedGpioRunPara()
         {
             UInt32 t = DevManager.GpiOparamList[ActiveGpiOnum].ControlType;
+            // The direction radios go first: checking one fires Rad_Checked, which rebuilds the
+            // type list for that direction and selects index 0, so the stored type is chosen after.
+            radioButtonEx_Disable.IsChecked = !DevManager.GpiOparamList[ActiveGpiOnum].Onoff;
+            if (DevManager.GpiOparamList[ActiveGpiOnum].Onoff)
+            {
+                // Direction radios are only set when the pin is enabled; a disabled pin shows only
+                // the Disable choice.
+                radioButtonEx_In.IsChecked = DevManager.GpiOparamList[ActiveGpiOnum].GpioDirect == 0x00;
+                radioButtonEx_Out.IsChecked = DevManager.GpiOparamList[ActiveGpiOnum].GpioDirect == 0x01;
+            }
             // Types 1..6 map to combo index t - 1. For t = 0 the unsigned t - 1 wraps to
             // 4294967295, the count check succeeds and the method returns before touching any
-            // other control.
+            // control other than the direction radios.
             if (t < 7)
             {
                 // Returns early when the combo does not hold the stored type, e.g. an output type
@@ -538,16 +548,6 @@ namespace VelteTor.ThemeControl
                 }
                 else
                     coboxEx_CtrlType.SelectedIndex = (int)t - 129;
-            }
-            // Checking a direction radio fires Rad_Checked, which rebuilds the type list and
-            // selects index 0.
-            radioButtonEx_Disable.IsChecked = !DevManager.GpiOparamList[ActiveGpiOnum].Onoff;
-            if (DevManager.GpiOparamList[ActiveGpiOnum].Onoff)
-            {
-                // Direction radios are only set when the pin is enabled; a disabled pin shows only
-                // the Disable choice.
-                radioButtonEx_In.IsChecked = DevManager.GpiOparamList[ActiveGpiOnum].GpioDirect == 0x00;
-                radioButtonEx_Out.IsChecked = DevManager.GpiOparamList[ActiveGpiOnum].GpioDirect == 0x01;
             }
 
             switch (t)
