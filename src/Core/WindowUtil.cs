@@ -35,17 +35,14 @@ namespace VelteTor.Core
         /// <returns></returns>
         public static double GetScreenWidth()
         {
-            // dpiY cancels out, so the result equals the screen's Bounds.Width in pixels.
+            // The result is the screen's Bounds.Width converted to device-independent units.
             double screenWidth = 0.0;
             System.Windows.Forms.Screen primaryScreen = System.Windows.Forms.Screen.FromHandle(IntPtr.Zero);//屏幕
             using (Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
             {
                 //每英寸像素x轴 dp
                 double dpiX = g.DpiX / DpiPercent;
-                //每英寸像素y轴 dp
-                double dpiY = g.DpiY / DpiPercent;
-                //屏幕宽度 x dp  = y dp/每英寸 * 宽度
-                screenWidth = dpiY * primaryScreen.Bounds.Width / dpiY;
+                screenWidth = primaryScreen.Bounds.Width / dpiX;
             }
             return screenWidth;
         }
@@ -56,7 +53,7 @@ namespace VelteTor.Core
         /// <returns></returns>
         public static double GetScreenHeigtt()
         {
-            // dpiY cancels out, so the result equals the screen's Bounds.Height in pixels.
+            // The result is the screen's Bounds.Height converted to device-independent units.
             double screenHeight = 0.0;
             System.Windows.Forms.Screen primaryScreen = System.Windows.Forms.Screen.FromHandle(IntPtr.Zero);//屏幕
             using (Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
@@ -66,7 +63,7 @@ namespace VelteTor.Core
                 //每英寸像素y轴 dp
                 double dpiY = g.DpiY / DpiPercent;
                 //屏幕高度 x dp  = y dp/每英寸 * 高度
-                screenHeight = dpiY * primaryScreen.Bounds.Height / dpiY;
+                screenHeight = primaryScreen.Bounds.Height / dpiY;
             }
             return screenHeight;
         }
