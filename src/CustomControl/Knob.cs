@@ -69,7 +69,7 @@ namespace VelteTor.CustomControl
 
         public static readonly DependencyProperty BackImageProperty = DependencyProperty.Register("BackImage", typeof(ImageSource), typeof(Knob), new PropertyMetadata(null));
 
-        public static readonly DependencyProperty BaseImageProperty = DependencyProperty.Register("BaseImage", typeof(BitmapImage), typeof(Knob), new PropertyMetadata(null));
+        public static readonly DependencyProperty BaseImageProperty = DependencyProperty.Register("BaseImage", typeof(ImageSource), typeof(Knob), new PropertyMetadata(null));
 
         public static readonly DependencyProperty DefaultProperty = DependencyProperty.Register("Default", typeof(double), typeof(Knob), new PropertyMetadata(100.0));
 
@@ -279,12 +279,14 @@ namespace VelteTor.CustomControl
         {
             base.OnMaximumChanged(oldMaximum, newMaximum);
             UpdateTickFrequency();
+            UpdateUi();
         }
 
         protected override void OnMinimumChanged(double oldMinimum, double newMinimum)
         {
             base.OnMinimumChanged(oldMinimum, newMinimum);
             UpdateTickFrequency();
+            UpdateUi();
         }
 
         /// <summary>
@@ -336,6 +338,7 @@ namespace VelteTor.CustomControl
             _lastY = (int)e.GetPosition(this).Y;
             _isMouseDown = true;
             // A press hides the typed-number box.
+            InputText = string.Empty;
             InputTextVisibility = Visibility.Collapsed;
             (sender as Knob).CaptureMouse();
             _previousMousePosition = e.GetPosition((Knob)sender);
@@ -402,7 +405,7 @@ namespace VelteTor.CustomControl
         {
             double range = Maximum - Minimum;
             if (range <= 0) return 0;
-            double step = 2 * Width;
+            double step = 2 * ActualWidth;
             double _a = my / step;
             return -(_a * range);
         }
@@ -496,7 +499,7 @@ namespace VelteTor.CustomControl
                 InputText = InputText.Substring(0, InputText.Length - 1);
                 return;
             }
-            else if (e.Text.Length > 0 & !char.IsControl(e.Text[0]))
+            else if (e.Text.Length > 0 && !char.IsControl(e.Text[0]))
             {
                 InputText += e.Text;
                 // The first printable character reveals the box.
