@@ -68,7 +68,7 @@ namespace VelteTor.CustomControl
 
         public LevelTrackBar()
         {
-
+            MaxAstrict = _Maximum;
         }
 
         public event EventHandler ValueChanged;
