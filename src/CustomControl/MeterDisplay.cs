@@ -228,10 +228,10 @@ namespace VelteTor.CustomControl
 
             if (ctrl.MyBitmapImageMode == null)
             {
-                if (ctrl.Orientation == orientation.DownToUp)
-                    ctrl.MyBitmapImageMode = ctrl.GetMyBitmap(ctrl.VaildImageSource.ToString());
-                else
-                    ctrl.MyBitmapImageMode = ctrl.GetMyBitmap(ctrl.UpToDownVaildImageSource.ToString());
+                ImageSource src = ctrl.Orientation == orientation.DownToUp ? ctrl.VaildImageSource : ctrl.UpToDownVaildImageSource;
+                BitmapImage srcBitmap = src as BitmapImage;
+                if (srcBitmap != null && srcBitmap.UriSource != null)
+                    ctrl.MyBitmapImageMode = ctrl.GetMyBitmap(src.ToString());
             }
 
             ctrl.InvalidateVisual();
