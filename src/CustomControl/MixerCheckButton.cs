@@ -25,6 +25,7 @@ namespace VelteTor.CustomControl
         /// the left-to-right order of the colour bands.
         /// </summary>
         private Dictionary<ValueType, bool> ValueDic = new Dictionary<ValueType, bool>();
+        private bool _disabledByFlags = false;
 
         public event EventHandler CheckedChanged;
         /// <summary>
@@ -241,7 +242,9 @@ namespace VelteTor.CustomControl
             if (ValueDic.Count > 0)
             {
                 // While any flag is shown, rendering disables the control, which turns off the
-                // mouse-over colour, and nothing here enables it again when the flags clear.
+                // mouse-over colour; it is enabled again when the flags clear.
+                if (this.IsEnabled)
+                    _disabledByFlags = true;
                 this.IsEnabled = false;
 
                 Point startPoint = new Point(MyRect.Left, MyRect.Top);
@@ -274,6 +277,11 @@ namespace VelteTor.CustomControl
             }
             else
             {
+                if (_disabledByFlags)
+                {
+                    _disabledByFlags = false;
+                    this.IsEnabled = true;
+                }
                 if (IsChecked)
                     drawingContext.DrawRectangle(CheckedColor,
                     new Pen(Brushes.Transparent, 0.0), MyRect);
