@@ -134,12 +134,19 @@ namespace VelteTor.CustomControl
             if (DialogHelper.MsgBoxHelper(LanguageString.Language.StrTip[LanguageString.Language.Code], LanguageString.Language.StrDelSong[LanguageString.Language.Code] + "\r\n\r\n" + play.FileName))
             {
                 this.pnl_list.Children.Remove(play);
+                this.Rows.Remove(play);
+                play.DeleteEvent -= this.Play_DeleteEvent;
+                play.UpwardEvent -= this.Play_UpwardEvent;
+                play.DownwardEvent -= this.Play_DownwardEvent;
+                play.SelectedChanged -= this.Play_SelectedChanged;
+                play.PlayEvent -= this.Play_PlayEvent;
                 // Rows below the deleted one show a number one lower.
                 for (int i = 0; i < this.Rows.Count; i++)
                 {
                     if (this.Rows[i].Index > play.Index)
                     {
                         this.Rows[i].RowIndex -= 1;
+                        this.Rows[i].Index -= 1;
                     }
                 }
 
