@@ -52,7 +52,7 @@ namespace VelteTor.CustomControl
             // Moves less than 10 ms after the last accepted one are swallowed, which caps drag
             // updates at about 100 per second. Masking with int.MaxValue keeps the tick count
             // non-negative after Environment.TickCount turns negative.
-            if ((Environment.TickCount & int.MaxValue) - this._tickCount < 10)
+            if ((((Environment.TickCount & int.MaxValue) - this._tickCount) & int.MaxValue) < 10)
             {
                 e.Handled = true;
                 return;
