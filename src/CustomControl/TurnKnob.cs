@@ -132,6 +132,8 @@ namespace VelteTor.CustomControl
             get { return _value; }
             set
             {
+                if (_value != null)
+                { _value.PropertyChanged -= Value_Changed; }
                 _value = value;
                 if (value != null)
                 {
