@@ -198,9 +198,9 @@ namespace VelteTor.CustomControl
         protected override void OnRender(DrawingContext drawingContext)
         {
             base.OnRender(drawingContext);
-            // Every render re-runs the Checked handler. This applies changed text and colour
-            // properties, and it also rewrites _Value with the current state.
-            CheckedButton_Checked(null,null);
+            // Every render refreshes the look. This applies changed text and colour
+            // properties without writing to _Value.
+            EnableaAndCheckChanged();
         }
     }
 }
