@@ -291,7 +291,7 @@ namespace VelteTor.Diagram
                     // TickCount is masked to non-negative so the difference stays sane when the
                     // counter wraps; moves closer than MinTickNum apart are dropped to throttle
                     // parameter writes.
-                    int diff = (Environment.TickCount & Int32.MaxValue) - _tickCount;
+                    int diff = ((Environment.TickCount & Int32.MaxValue) - _tickCount) & Int32.MaxValue;
                     if (diff < MinTickNum) return;
 
                     _tickCount = Environment.TickCount & Int32.MaxValue;
@@ -306,7 +306,7 @@ namespace VelteTor.Diagram
                     {
                         Rect valueDrawRect = GetValueDrawRect();
                         if (p.X < LinePoints[1].X)
-                            _expParam.ERatio.Value = Convert.ToInt32(((valueDrawRect.Bottom - LinePoints[1].Y) / (float)(LinePoints[1].X - p.X)) * GetMultiple(RatioDecimalOffset));
+                            _expParam.ERatio.Value = Convert.ToInt32(((valueDrawRect.Bottom - LinePoints[1].Y) / (float)(LinePoints[1].X - p.X) * ((float)valueDrawRect.Width / (float)valueDrawRect.Height)) * GetMultiple(RatioDecimalOffset));
                         else
                             _expParam.ERatio.Value = _expParam.ERatio.max;
                     }
