@@ -99,6 +99,10 @@ namespace VelteTor.Diagram
                 // Rebuilds the filters and control points for the new band count before the next
                 // render uses them.
                 InitGeqCircularPointList();
+                if (_gdCurrentEqIndex >= FilterParamList.Count)
+                {
+                    GdCurrentEqIndex = 0;
+                }
                 this.InvalidateVisual();
             }
         }
