@@ -136,10 +136,12 @@ namespace VelteTor.Diagram
 
             IsMouseDown = true;
             Point CurrentPiont = e.GetPosition(this);
-            // If the press misses the knee, pointParam_CurrCtrlPoint keeps its last value. A later
-            // drag can still move the threshold.
+            // If the press misses the knee, pointParam_CurrCtrlPoint is cleared, so a later drag
+            // does not move the threshold.
             if (pointParam_Threshold.Rect.Contains(CurrentPiont))
                 pointParam_CurrCtrlPoint = pointParam_Threshold;
+            else
+                pointParam_CurrCtrlPoint = new PointParam();
 
             // Capture keeps move events arriving when the cursor leaves the control mid-drag.
             this.CaptureMouse();
