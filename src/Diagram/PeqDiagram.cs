@@ -218,6 +218,8 @@ namespace VelteTor.Diagram
                     UnBindToParam();
                     _peqParam = value;
                     InitEqCircularPointList();
+                    if (_gdCurrentEqIndex >= FilterParamList.Count)
+                        GdCurrentEqIndex = 0;
                     BindToParam();
                     this.InvalidateVisual();
                 }
@@ -614,11 +616,10 @@ namespace VelteTor.Diagram
                     {
                         if (FilterParamList[cm].ByPass.Value == false && _peqParam.ByPassAll.Value == false)
                             UpdateBiquad(FilterParamList[cm].Freq.Value, tempData, 1 / tempQValue, freq, ref pha, ref mag);
-                        if (IsDrawGroup && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
+                        if (IsDrawGroup && GroupFilterList != null && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
                         {
-                            // The group Q is read from the band at GdCurrentEqIndex, not from band
-                            // cm.
-                            float tempQValue1 = TransferValueToRealValue(GroupFilterList[GdCurrentEqIndex].QValue.Value, QValueDecimalOffset);
+                            // The group Q is read from band cm.
+                            float tempQValue1 = TransferValueToRealValue(GroupFilterList[cm].QValue.Value, QValueDecimalOffset);
                             float tempGain1 = TransferValueToRealValue(GroupFilterList[cm].Gain.Value, LevelDecimalOffset);
                             UpdateBiquad(GroupFilterList[cm].Freq.Value, tempGain1, 1 / tempQValue1, freq, ref pha, ref mag);
                         }
@@ -637,15 +638,15 @@ namespace VelteTor.Diagram
                                 filterType = 3;//HPF
                                 break;
                             case TBQ_Type.TBQtHighshelf:
-                                filterType = 9;
+                                filterType = 11;
                                 break;
                             case TBQ_Type.TBQtLowshelf:
-                                filterType = 8;
+                                filterType = 10;
                                 break;
                         }
                         if (FilterParamList[cm].ByPass.Value == false && _peqParam.ByPassAll.Value == false)
                             UpdatePoints(FilterParamList[cm].Freq.Value, tempData, filterQ, freq, ref pha, ref mag, filterType);
-                        if (IsDrawGroup && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
+                        if (IsDrawGroup && GroupFilterList != null && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
                         {
                             float tempQValue1 = TransferValueToRealValue(GroupFilterList[GdCurrentEqIndex].QValue.Value, QValueDecimalOffset);
                             float tempGain1 = TransferValueToRealValue(GroupFilterList[cm].Gain.Value, LevelDecimalOffset);
@@ -1086,7 +1087,7 @@ namespace VelteTor.Diagram
                 EqCircularPointList[i * 3].SetMainCtrlPoint((int)CtrlPointRadius, EqColorList[i], i, 0, points[0]);
                 EqCircularPointList[i * 3 + 1].SetSubCtrlPoint(SidePointRadius, System.Windows.Media.Color.FromArgb(255, SubColor.Color.R, SubColor.Color.G, SubColor.Color.B), i, -1, points[1]);
                 EqCircularPointList[i * 3 + 2].SetSubCtrlPoint(SidePointRadius, System.Windows.Media.Color.FromArgb(255, SubColor.Color.R, SubColor.Color.G, SubColor.Color.B), i, 1, points[2]);
-                if (IsDrawGroup && _GroupFilterList.Count > 0)
+                if (IsDrawGroup && _GroupFilterList != null && _GroupFilterList.Count > 0)
                 {
                     Filter fp1 = _GroupFilterList[i];
                     Point[] points1 = GetCtrlPoints(fp1, i);
