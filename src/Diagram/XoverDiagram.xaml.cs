@@ -287,8 +287,8 @@ namespace VelteTor.Diagram
 
             #region 计算传递函数
 
-            float[,] sosh = new float[4, 6];
-            float[,] sosl = new float[4, 6];
+            float[,] sosh = new float[5, 6];
+            float[,] sosl = new float[5, 6];
 
             float[] yh = new float[mFreq.Length];
             float[] yl = new float[mFreq.Length];
