@@ -63,9 +63,9 @@ namespace VelteTor.Dialogs
 
         private void DevManager_DeviceLogoff(object sender, NetEventArgs e)
         {
-            // Closing from here skips the unsubscribe and UnBindEvent calls made by the close
-            // button.
-            Close();
+            // Closing from here goes through the close button's path so the unsubscribe and
+            // UnBindEvent calls are made as well.
+            Btn_close_Click(sender, null);
         }
 
         private void Rad_Checked(object sender, RoutedEventArgs e)
