@@ -56,6 +56,11 @@ namespace VelteTor.Dialogs
         int ColCount = 32;
 
         /// <summary>
+        /// 输出分组混音列数量
+        /// </summary>
+        int OutColCount = 0;
+
+        /// <summary>
         /// 输出按钮的固定宽度(可根据具体实例修改)
         /// </summary>
         double OutBtnWid = 80;
@@ -155,7 +160,7 @@ namespace VelteTor.Dialogs
                 // Type code 3 marks a group as holding output channels. It pairs with Tag 3 on the
                 // output-grid buttons.
                 dca.DcAerParam.ChanType.Value = 3; // 3 == output;
-                for (int j = 0; j < ColCount; j++)
+                for (int j = 0; j < OutColCount; j++)
                 {
                     MixerCheckButton array = listMixerBtns_outpGroup.Find(v => v.InIndex == j && v.OutIndex == index);
                     dca.DcAerParam.ChanValueList[j].Value = array.IsChecked;
@@ -225,8 +230,10 @@ namespace VelteTor.Dialogs
             List<BaseParam> dic = DevManager.CurrentVertex.DspParamDic["DCA"];        
 
             // rad_input starts checked in XAML, so this always takes the input channel count at
-            // construction. Both grids are then built with that same column count.
+            // construction. The output grid is built with OutColCount columns.
             ColCount = (int)((bool)rad_input.IsChecked ? (ModuleConfig.ModuleInfo.InChnnNum + ModuleConfig.ModuleInfo.InDigitChnNum) : (ModuleConfig.ModuleInfo.OutChnnNum + ModuleConfig.ModuleInfo.OutDigitChnNum));
+            OutColCount = (int)(ModuleConfig.ModuleInfo.OutChnnNum + ModuleConfig.ModuleInfo.OutDigitChnNum);
+            int maxColCount = Math.Max(ColCount, OutColCount);
             RowCount = dic.Count;
 
             double dWid = SystemParameters.PrimaryScreenWidth;
@@ -234,30 +241,30 @@ namespace VelteTor.Dialogs
             // On a 1920-wide screen with 32 columns, (1920-80-20)/32-1 = 55.875, which stays above
             // 46, so 46 is kept. With 64 columns, 1820/64-1 = 27.44, and the width truncates to
             // 27.
-            double nWid = (dWid - OutBtnWid - 20) / ColCount - dicSpace;
+            double nWid = (dWid - OutBtnWid - 20) / maxColCount - dicSpace;
             if (nWid < mixWid)
             {
                 mixWid = (int)nWid;
             }
 
             // With 32 columns at width 46, the window is 80 + 32*47 + 20 = 1604 wide.
-            Width = OutBtnWid + ColCount * (mixWid + dicSpace) + 20;
+            Width = OutBtnWid + maxColCount * (mixWid + dicSpace) + 20;
             // With 16 groups, the height is 17*25 + 120 = 545: one header row plus one row per
             // group, plus the title, radio and button rows. Min and Max pin the height, so only
             // the width can be resized.
             Height = (RowCount + 1) * (mixHeight + dicSpace) + 120;
             this.MinHeight = (RowCount + 1) * (mixHeight + dicSpace) + 120;
             this.MaxHeight = (RowCount + 1) * (mixHeight + dicSpace) + 120;
-            this.MaxWidth = OutBtnWid + ColCount * (mixWid + dicSpace) + 20;
+            this.MaxWidth = OutBtnWid + maxColCount * (mixWid + dicSpace) + 20;
 
             startX = OutBtnWid + dicSpace;
             startY = dicSpace;
             //开始创建混音按钮
-            for (int i = 0; i < ColCount; i++)
+            for (int i = 0; i < maxColCount; i++)
             {
                 // Input and output header cells share one position. Each canvas gets its own copy,
                 // because a WPF element can have only one parent.
-                MixerCheckButton array = GetMixBtn(-1, -1, true, true, ((InputViewData)ViewDataService.GetViewData(typeof(InputViewData), i)).ChanName.Value);
+                MixerCheckButton array = GetMixBtn(-1, -1, true, true, i < ColCount ? ((InputViewData)ViewDataService.GetViewData(typeof(InputViewData), i)).ChanName.Value : string.Empty);
                 array.DefaultColor = Brushes.WhiteSmoke;
                 array.CheckedColor = Brushes.WhiteSmoke;
                 array.ToolTip = array.Text;
@@ -265,7 +272,7 @@ namespace VelteTor.Dialogs
                 Canvas.SetTop(array, startY);
                 array.LocationRect = new Rect(startX, startY, mixWid, mixHeight);
 
-                MixerCheckButton out_array = GetMixBtn(-1, -1, true, true, ((OutputViewData)ViewDataService.GetViewData(typeof(OutputViewData), i)).ChanName.Value);
+                MixerCheckButton out_array = GetMixBtn(-1, -1, true, true, i < OutColCount ? ((OutputViewData)ViewDataService.GetViewData(typeof(OutputViewData), i)).ChanName.Value : string.Empty);
                 out_array.DefaultColor = Brushes.WhiteSmoke;
                 out_array.CheckedColor = Brushes.WhiteSmoke;
                 out_array.ToolTip = out_array.Text;
@@ -273,8 +280,10 @@ namespace VelteTor.Dialogs
                 Canvas.SetTop(out_array, startY);
                 out_array.LocationRect = new Rect(startX, startY, mixWid, mixHeight);
 
-                Canvas_InputGroup.Children.Add(array);
-                Canvas_OutputGroup.Children.Add(out_array);
+                if (i < ColCount)
+                    Canvas_InputGroup.Children.Add(array);
+                if (i < OutColCount)
+                    Canvas_OutputGroup.Children.Add(out_array);
 
                 startX = startX + (int)(mixWid + dicSpace);
             }
@@ -315,28 +324,34 @@ namespace VelteTor.Dialogs
             }
 
             startX = OutBtnWid + dicSpace;
-            for (int i = 0; i < ColCount; i++)
+            for (int i = 0; i < maxColCount; i++)
             {
                 startY = mixHeight + dicSpace * 2;
                 for (int j = 0; j < RowCount; j++)
                 {
-                    // Each position gets two buttons, one per canvas, so input and output
-                    // assignments are kept separately.
-                    MixerCheckButton in_mix = GetMixBtn(i, j, true, false, string.Empty);
-                    Canvas.SetLeft(in_mix, startX);
-                    Canvas.SetTop(in_mix, startY);
-                    in_mix.LocationRect = new Rect(startX, startY, mixWid, mixHeight);
-                    this.listMixerBtns_inpGroup.Add(in_mix);
-                    in_mix.Tag = 2; // 2 == input;
-                    Canvas_InputGroup.Children.Add(in_mix);
+                    // Each position gets a button on each canvas whose column count covers it, so
+                    // input and output assignments are kept separately.
+                    if (i < ColCount)
+                    {
+                        MixerCheckButton in_mix = GetMixBtn(i, j, true, false, string.Empty);
+                        Canvas.SetLeft(in_mix, startX);
+                        Canvas.SetTop(in_mix, startY);
+                        in_mix.LocationRect = new Rect(startX, startY, mixWid, mixHeight);
+                        this.listMixerBtns_inpGroup.Add(in_mix);
+                        in_mix.Tag = 2; // 2 == input;
+                        Canvas_InputGroup.Children.Add(in_mix);
+                    }
 
-                    MixerCheckButton out_mix = GetMixBtn(i, j, true, false, string.Empty);
-                    Canvas.SetLeft(out_mix, startX);
-                    Canvas.SetTop(out_mix, startY);
-                    out_mix.LocationRect = new Rect(startX, startY, mixWid, mixHeight);
-                    out_mix.Tag = 3; // 3 == Output;
-                    this.listMixerBtns_outpGroup.Add(out_mix);
-                    Canvas_OutputGroup.Children.Add(out_mix);
+                    if (i < OutColCount)
+                    {
+                        MixerCheckButton out_mix = GetMixBtn(i, j, true, false, string.Empty);
+                        Canvas.SetLeft(out_mix, startX);
+                        Canvas.SetTop(out_mix, startY);
+                        out_mix.LocationRect = new Rect(startX, startY, mixWid, mixHeight);
+                        out_mix.Tag = 3; // 3 == Output;
+                        this.listMixerBtns_outpGroup.Add(out_mix);
+                        Canvas_OutputGroup.Children.Add(out_mix);
+                    }
 
                     startY = startY + mixHeight + dicSpace;
                 }
@@ -347,6 +362,7 @@ namespace VelteTor.Dialogs
             // The grid must exist before UpdateGroup, because it looks buttons up by InIndex and
             // OutIndex to restore the saved state.
             UpdateGroup();
+            UpMixBtns();
         }
 
         /// <summary>
