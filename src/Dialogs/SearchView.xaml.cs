@@ -19,6 +19,7 @@ namespace VelteTor.Dialogs
             timer_Search.Enabled = true;
             timer_Search.Elapsed += new ElapsedEventHandler(Timer_Search_Elapsed);
             timer_Search.Start();
+            this.Closed += (s, e) => timer_Search.Stop();
         }
         private void Timer_Search_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -26,6 +27,7 @@ namespace VelteTor.Dialogs
             // DialogResult must be changed through the dispatcher.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (!timer_Search.Enabled) return;
                 timeCount++;
                 StrDot += dot;
                 // StrDot starts null, and appending to null yields one dot, so the text cycles
