@@ -98,10 +98,11 @@ namespace VelteTor.ThemeControl
 
         /// <summary>
         /// Restores 9600 baud, parity 0 (NONE), 8 data bits and 1 stop bit. It edits the cached
-        /// entry in place before sending, so SerialInfo must already hold a device reply.
+        /// entry in place before sending, so it does nothing until SerialInfo holds a device reply.
         /// </summary>
         private void Btn_reset_Click(object sender, RoutedEventArgs e)
         {
+            if (SerialInfo == null) return;
             SerialInfo[cmbUARTnum.SelectedIndex].Band = 9600;
             SerialInfo[cmbUARTnum.SelectedIndex].Parity = 0;
             SerialInfo[cmbUARTnum.SelectedIndex].Data = 8;
