@@ -239,6 +239,7 @@ namespace VelteTor.View
             // previous data.
             set
             {
+                UnRegisterHandle();
                 AecData = (AecViewData)value;
                 if (AecData != null)
                     UpdataParamer();
