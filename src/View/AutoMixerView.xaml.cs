@@ -196,6 +196,8 @@ namespace VelteTor.View
             get { return AutoMixerData; }
             set
             {
+                if (AutoMixerData != null)
+                    UnRegisterHandle();
                 AutoMixerData = (ViewData.AutoMixerViewData)value;
                 // A null value is stored but skips the refresh, so the controls keep showing the
                 // previous data.
@@ -263,7 +265,7 @@ namespace VelteTor.View
             txt_slope.MaxValue = AutoMixerData.AutoMixerParam.Slope.max;
             txt_slope.MinValue = AutoMixerData.AutoMixerParam.Slope.min;
 
-            uint chnnNum = Tiger.bas.Configuration.BasicConfig.ModuleConfig.ModuleInfo.InChnnNum + Tiger.bas.Configuration.BasicConfig.ModuleConfig.ModuleInfo.InDigitChnNum;
+            uint chnnNum = Tiger.bas.Configuration.BasicConfig.ModuleConfig.ModuleInfo.InChnnNum;
             // One pass fills both halves of the 32-strip list. Index i is the local channel and i
             // + 16 is the networked channel with the same number.
             for (int i = 0; i < 16; i++)
@@ -286,9 +288,8 @@ namespace VelteTor.View
                 // later needs no rebuild.
                 autoChnnMixers[i + 16].SetMeterSource(btmSource);
 
-                // The channel count includes the networked inputs, so a local strip can show
-                // beyond the local input count here until the channel picker handler runs.
-                autoChnnMixers[i].Visibility = (i < chnnNum) ? Visibility.Visible : Visibility.Collapsed;
+                // Local strips show only in local mode and only up to the local input count.
+                autoChnnMixers[i].Visibility = (rad_local.IsChecked.Value && i < chnnNum) ? Visibility.Visible : Visibility.Collapsed;
                 outMixers[i].Value = AutoMixerData.OutputMixerValues[i];
 
                 autoChnnMixers[i + 16].Visibility = (rad_dante.IsChecked.Value && Tiger.bas.Configuration.BasicConfig.ModuleConfig.ModuleInfo.IsDante1616) ? Visibility.Visible : Visibility.Collapsed;
