@@ -160,14 +160,14 @@ namespace VelteTor.View
             }
         }
         /// <summary>
-        /// Any mouse press outside the close box selects the panel. A press inside it hides the
+        /// Any mouse press outside a shown close box selects the panel. A press inside it hides the
         /// panel and deselects it. SelectedChanged is raised in both cases, even when IsSelected
         /// did not change.
         /// </summary>
         protected override void OnMouseDown(System.Windows.Input.MouseButtonEventArgs e)
         {
             base.OnMouseDown(e);
-            if (CloseRec.Contains(e.GetPosition(this)))
+            if (IsShowCloseBtn && CloseRec.Contains(e.GetPosition(this)))
             {
                 this.Visibility = Visibility.Hidden;
                 this.IsSelected = false;
