@@ -233,7 +233,9 @@ namespace VelteTor.View
             set
             {
                 // Assigning null clears the data without refreshing the controls. The handlers
-                // stay attached to the previous data.
+                // are removed from the previous data first.
+                if (DuckerData != null)
+                    this.UnRegisterHandle();
                 DuckerData = (DuckerViewData)value;
                 if (DuckerData != null)
                     UpdataParamer();
@@ -357,11 +359,16 @@ namespace VelteTor.View
 
         private void RouterValue_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Values of 32 or more, including 255 for "none", have no button and leave the buttons
-            // unchanged.
+            // Values of 32 or more, including 255 for "none", have no button and clear all the
+            // paging buttons.
             if (this.DuckerData.RouterValue.Value < 32)
             {
                 this.pagingChks[this.DuckerData.RouterValue.Value].IsChecked = true;
+            }
+            else
+            {
+                foreach (CheckedButton chk in this.pagingChks)
+                    chk.IsChecked = false;
             }
         }
 
@@ -411,13 +418,14 @@ namespace VelteTor.View
             this.pnl_pagingName.Children.Clear();
             this.pnl_BackgroudInput.Children.Clear();
             this.pnl_pagingInput.Children.Clear();
+            var router = this.DuckerData.RouterValue.Value;
             for (int i = 0; i < 32; i++)
             {
                 if (i < this.DuckerData.InputChanName.Length)
                     textBlocksNames[i].Text = this.DuckerData.InputChanName[i].Value;
                 duckerGains[i].Bypass = i < this.DuckerData.MixerValues.Length ? this.DuckerData.MixerValues[i] : null;
                 duckerGains[i].MixGain = i < this.DuckerData.MixerValues.Length ? this.DuckerData.MixerGains[i] : null;
-                pagingChks[i].IsChecked = this.DuckerData.RouterValue.Value == i;
+                pagingChks[i].IsChecked = router == i;
                 duckerGains[i].Visibility = i < ModuleConfig.ModuleInfo.InChnnNum 
                     ? Visibility.Visible
                     : Visibility.Collapsed;
