@@ -716,15 +716,14 @@ namespace VelteTor.View
                 {
                     if (!isD1616)
                     {
-                        // In flexed layout the recording row sits right after the analog outputs.
-                        // This check runs before the network offset, so a network row with that
-                        // same index also maps to the recording slot.
-                        if (index == BasicConfig.ModuleInfo.OutChnnNum) return 16;
+                        // In flexed layout the recording row sits right after the outputs of the
+                        // kind being shown.
+                        if (index == (IsAnalogOutpChnn ? BasicConfig.ModuleInfo.OutChnnNum : BasicConfig.ModuleInfo.OutDigitChnNum)) return 16;
                         return IsAnalogOutpChnn ? index : index + 8;
                     }
                     else
                     {
-                        if (index == BasicConfig.ModuleInfo.OutChnnNum) return 32;
+                        if (index == (IsAnalogOutpChnn ? BasicConfig.ModuleInfo.OutChnnNum : BasicConfig.ModuleInfo.OutDigitChnNum)) return 32;
                         return IsAnalogOutpChnn ? index : index + 16;
                     }
                 }
@@ -891,7 +890,7 @@ namespace VelteTor.View
                         if (((MatrixData.ExtMixer[0][index].Value && MatrixData.MixMatrixValues[afcIndex, tmpColIndex2].Value) ||
                             (MatrixData.ExtMixer[1][index].Value && MatrixData.MixMatrixValues[ansIndex, tmpColIndex2].Value) ||
                             (MatrixData.ExtMixer[2][index].Value && MatrixData.MixMatrixValues[aecIndex, tmpColIndex2].Value)) &&
-                            MatrixData.ExtMixer[3][outColIndex].Value)
+                            MatrixData.ExtMixer[3][outColIndex] != null && MatrixData.ExtMixer[3][outColIndex].Value)
                             AmValue = true;
                         if (MatrixData.ExtMixer[3][outColIndex] != null)
                             if (MatrixData.MixMatrixValues[amIndex, tmpColIndex2].Value && MatrixData.ExtMixer[3][outColIndex].Value)
