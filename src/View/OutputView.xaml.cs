@@ -158,13 +158,12 @@ namespace VelteTor.View
         
         private void OutpDatatAndDcaChanged()
         {
-            // Captured before the dispatch. If MyDcaViewData is cleared before the action runs
-            // while res is true, the lambda reads a null field.
-            bool res = MyDcaViewData != null;
             // Posted to the UI thread, because parameter change events may come from another
             // thread.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
+                // Read when the action runs, so it matches the DCA link at that moment.
+                bool res = MyDcaViewData != null;
                 // Set Maximum and Minimum before Value, so the new value is not clamped to the old
                 // range.
                 slider_gain.Maximum = res ? MyDcaViewData.DcAerParam.Gain.max : OutputData.ChanGain.max;
@@ -375,6 +374,7 @@ namespace VelteTor.View
             this.txt_name.TextValue = OutputData.ChanName.Value;
             // The channel gain is shown first; the MyDcaViewData assignment below switches the
             // view to the DCA values if the channel is grouped.
+            MyDcaViewData = null;
             slider_gain.Maximum = OutputData.ChanGain.max;
             slider_gain.Minimum = OutputData.ChanGain.min;
             slider_gain.Value = OutputData.ChanGain.Value;
