@@ -84,6 +84,14 @@ namespace VelteTor.View
             get { return _usbrViewData; }
             set
             {
+                if (_usbrViewData != null)
+                {
+                    _usbrViewData.RecStatus.PropertyChanged -= RecStatus_changed;
+                    _usbrViewData.RecordTime.PropertyChanged -= RecordTime_PropertyChanged;
+                    _usbrViewData.RecordEnabled[0].PropertyChanged -= IsUsbMount;
+                    _usbrViewData.UsbMountstatus[0].PropertyChanged -= IsUsbMount2;
+                    _usbrViewData.RecordName.PropertyChanged -= RecordName_PropertyChanged;
+                }
                 _usbrViewData = value;
                 // Every assignment rebinds the handlers, so the status images, buttons and time
                 // label come from the new data at once.
