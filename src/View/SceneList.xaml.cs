@@ -98,8 +98,8 @@ namespace VelteTor.View
         public void UpdateUi(NetEventArgs e)
         {        
             // Clears the list before drawing; when Result is not TIGER_GROUP_PRESET the loop uses
-            // the group info kept from an earlier reply, which is null if no such reply came
-            // first.
+            // the group info kept from an earlier reply, and the list stays empty if no such
+            // reply came first.
             this.pnl_scene.Children.Clear();
             if (e.Result == StrCode.TIGER_GROUP_PRESET)
             {
@@ -110,6 +110,8 @@ namespace VelteTor.View
                 _currentScene--;
             }
             _curSecenId = (ushort)(e.MsgTag & 0xff);
+            if (_groupInfo == null)
+                return;
 
             // Entry 0 is skipped, so scene indexes start at 1 and match the 1-based active id.
             for (int i = 1; i < _groupInfo.PresetInfo.Length; i++)
