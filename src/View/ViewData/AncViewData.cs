@@ -75,9 +75,9 @@ namespace VelteTor.View.ViewData
             clone.AutoMixerSplRouter = (Router)this.AutoMixerSplRouter.Clone();
             clone.MixerValues = InitCloneData<bool>(this.MixerValues);
             clone.MixerGains = InitCloneData<short>(this.MixerGains);
-            // The output mixer array is shared rather than copied, so clone and original write the
-            // same entries.
-            clone.OutputMixerValues = this.OutputMixerValues;
+            // The output mixer array is copied like the others, so clone and original write
+            // separate entries.
+            clone.OutputMixerValues = InitCloneData<bool>(this.OutputMixerValues);
 
             clone.Paste(this);
             return clone;
