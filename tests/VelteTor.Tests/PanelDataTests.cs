@@ -121,15 +121,17 @@ namespace VelteTor.Tests
                 var ducker = (DuckerViewData)ViewDataService.GetViewData(typeof(DuckerViewData));
                 INotifyValue[] pasted = Settings(ducker.DuckerParam).Concat(new INotifyValue[] { ducker.MixerValues[3], ducker.MixerGains[3] }).ToArray();
                 object[] copied = pasted.Select(v => v.Value).ToArray();
+                bool copiedOutput = ducker.OutputMixerValues[2].Value;
 
                 // MainView's Ctrl+C keeps a clone; Ctrl+V pastes it into the panel's data.
                 var copy = (DuckerViewData)ducker.Clone();
                 foreach (INotifyValue value in pasted)
                     ViewDataTests.Change(value);
-                ducker.OutputMixerValues[2].Value = true;
+                ducker.OutputMixerValues[2].Value = !copiedOutput;
                 Assert.True(ducker.CanPaste(copy));
                 ducker.Paste(copy);
                 Assert.Equal(copied, pasted.Select(v => v.Value));
+                Assert.Equal(copiedOutput, ducker.OutputMixerValues[2].Value);
                 AssertDeviceHolds(standIn, "Ducker", 0, pasted);
                 AssertDeviceHolds(standIn, "AMMixer", 0, new INotifyValue[] { ducker.OutputMixerValues[2] });
             }

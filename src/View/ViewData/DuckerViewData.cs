@@ -61,8 +61,8 @@ namespace VelteTor.View.ViewData
             // into.
             clone.MixerValues = InitCloneData<bool>(this.MixerValues);
             clone.MixerGains = InitCloneData<short>(this.MixerGains);
-            // This array is shared, not copied, so clone and source change the same values.
-            clone.OutputMixerValues = this.OutputMixerValues;
+            // This array is copied, so clone and source hold separate values.
+            clone.OutputMixerValues = InitCloneData<bool>(this.OutputMixerValues);
             clone.Paste(this);
             return clone;
         }
