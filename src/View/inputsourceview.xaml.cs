@@ -173,14 +173,14 @@ namespace VelteTor.View
             }
             else if (txt.Equals(txt_Sensitivity))
             {
-                // The typed sensitivity is snapped toward a multiple of 3. A remainder of 2 lowers
-                // the value by 1 (14 becomes 13); any other remainder truncates to tempInt * 3 (13
-                // becomes 12, -4 becomes -3).
+                // The typed sensitivity is snapped toward a multiple of 3. A remainder of 2 raises
+                // the value to the next multiple (14 becomes 15); any other remainder truncates to
+                // tempInt * 3 (13 becomes 12, -4 becomes -3).
                 int tempInt = (int)(txt.Value / 3.0);
                 int var = (int)(txt.Value % 3.0);
                 if (var > 1)
                 {
-                    txt.Value = txt.Value - 1;
+                    txt.Value = (tempInt + 1) * 3;
                 }
                 else
                 {
