@@ -122,10 +122,9 @@ namespace VelteTor.View
                     byte[] recbytes = _recbytes.ToArray();
                     _recbytes.Clear();
                     _playlistcontent = Encoding.UTF8.GetString(recbytes);
-                    // Indexing the last character throws if the decoded content is empty. When the
-                    // content ends in '\n', two characters are cut off, the newline and the one
-                    // before it.
-                    if (_playlistcontent[_playlistcontent.Length - 1] == '\n')
+                    // Empty content is left as it is. When the content ends in '\n', two
+                    // characters are cut off, the newline and the one before it.
+                    if (_playlistcontent.Length > 0 && _playlistcontent[_playlistcontent.Length - 1] == '\n')
                         _playlistcontent = _playlistcontent.Substring(0, _playlistcontent.Length - 2);
                     IsPlayListGet = true;
                     // _saveList and _realList keep the full lines as read from the drive.
@@ -737,10 +736,10 @@ namespace VelteTor.View
                 if (tString[i].Contains("/"))
                 {
                     // A line with a path keeps the text between the last '/' and the last '.'. If
-                    // that dot comes before the slash, or there is no dot, Substring gets a
-                    // negative length and throws.
+                    // that dot comes before the slash, or there is no dot, everything after the
+                    // slash is kept.
                     _fileList.Add(tString[i].Substring(tString[i].LastIndexOf("/") + 1,
-                        tString[i].LastIndexOf(".") - tString[i].LastIndexOf("/") - 1));
+                        (tString[i].LastIndexOf(".") > tString[i].LastIndexOf("/") ? tString[i].LastIndexOf(".") : tString[i].Length) - tString[i].LastIndexOf("/") - 1));
                 }
                 else
                 {
@@ -762,7 +761,7 @@ namespace VelteTor.View
             if (tString.Contains("/"))
             {
                 tString = tString.Substring(tString.LastIndexOf("/") + 1,
-                    tString.LastIndexOf(".") - tString.LastIndexOf("/") - 1);
+                    (tString.LastIndexOf(".") > tString.LastIndexOf("/") ? tString.LastIndexOf(".") : tString.Length) - tString.LastIndexOf("/") - 1);
             }
             else
             {
