@@ -310,7 +310,7 @@ namespace VelteTor.CustomControl
             // accepted one is dropped. TickCount is masked to a non-negative value before use.
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                if (((Environment.TickCount & Int32.MaxValue) - _tickCount) < 20) return;
+                if ((((Environment.TickCount & Int32.MaxValue) - _tickCount) & Int32.MaxValue) < 20) return;
                 _tickCount = Environment.TickCount & Int32.MaxValue;
                 Rect displayRect = GetDisplayRect();
                 var ruler = DividedPoints;

@@ -271,7 +271,7 @@ namespace VelteTor.Diagram
                     // TickCount wraps past Int32.MaxValue. Updates closer together than MinTickNum
                     // ms are dropped.
                     int tickCount = (Environment.TickCount & Int32.MaxValue);
-                    if (tickCount - _tickCount < MinTickNum)
+                    if (((tickCount - _tickCount) & Int32.MaxValue) < MinTickNum)
                         return;
                     _tickCount = (Environment.TickCount & Int32.MaxValue);
                     Cursor = Cursors.SizeAll;

@@ -196,7 +196,7 @@ namespace VelteTor.Diagram
                 {
                     // TickCount is masked to non-negative values. Drag updates apply at most once
                     // per MinTickNum milliseconds.
-                    int tickCount = (System.Environment.TickCount & int.MaxValue) - _tickCount;
+                    int tickCount = ((System.Environment.TickCount & int.MaxValue) - _tickCount) & int.MaxValue;
                     if (tickCount < MinTickNum)
                         return;
 

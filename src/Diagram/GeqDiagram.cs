@@ -831,7 +831,7 @@ namespace VelteTor.Diagram
                 {
 
                     //计算是否到时间了  
-                    int num = (System.Environment.TickCount & Int32.MaxValue) - _tickCount;
+                    int num = ((System.Environment.TickCount & Int32.MaxValue) - _tickCount) & Int32.MaxValue;
 
                     if (num < MinTickNum)
                         return;

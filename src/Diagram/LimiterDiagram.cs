@@ -180,7 +180,7 @@ namespace VelteTor.Diagram
                     // Masking with int.MaxValue keeps tick values non-negative when
                     // Environment.TickCount wraps. Moves closer than MinTickNum apart are dropped
                     // to limit how often the parameter updates.
-                    int SpanTickNum = (Environment.TickCount & int.MaxValue) - this._tickCount;
+                    int SpanTickNum = ((Environment.TickCount & int.MaxValue) - this._tickCount) & int.MaxValue;
                     if (SpanTickNum < MinTickNum) return;
                     _tickCount = Environment.TickCount & int.MaxValue;
 

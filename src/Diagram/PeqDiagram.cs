@@ -390,7 +390,7 @@ namespace VelteTor.Diagram
                     // milliseconds of the last applied one are dropped, which limits how often
                     // parameter writes happen during a drag.
                     int mouseTick = Environment.TickCount & Int32.MaxValue;
-                    int ticks = mouseTick - _tickCount;
+                    int ticks = (mouseTick - _tickCount) & Int32.MaxValue;
                     if (ticks < (MinTickNum))
                     {
                         return;
