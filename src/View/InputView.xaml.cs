@@ -115,12 +115,13 @@ namespace VelteTor.View
 
         private void InpDatatAndDcaChanged()
         {
-            bool hasGroup = MyDcaViewData != null;
             // This is queued on the dispatcher because it runs from parameter change events, which
             // may not arrive on the UI thread. Range is set before Value so that the new value is
             // not clamped against the old group's range.
             Dispatcher.BeginInvoke(new System.Action(() =>
             {
+                // Read when the action runs, so it matches the DCA link at that moment.
+                bool hasGroup = MyDcaViewData != null;
                 slider_gain.Maximum = hasGroup ? MyDcaViewData.DcAerParam.Gain.max : InputData.ChanGain.max;
                 slider_gain.Minimum = hasGroup ? MyDcaViewData.DcAerParam.Gain.min : InputData.ChanGain.min;
                 slider_gain.Value = hasGroup ? MyDcaViewData.DcAerParam.Gain.Value : InputData.ChanGain.Value;
