@@ -186,6 +186,8 @@ namespace VelteTor.View
             {
                 // Any other IViewData type makes this cast throw. A null value is stored, but no
                 // refresh happens.
+                if (InAfcMixerData != null)
+                    UnRegisterHandle();
                 InAfcMixerData = (InAfcMixerViewData)value;
                 if (InAfcMixerData != null)
                     UpdataParamer();

@@ -96,6 +96,8 @@ namespace VelteTor.View
                 // This throws InvalidCastException if value is any IViewData other than
                 // AgcViewData. A null value is stored, but the controls are left showing the
                 // previous data.
+                if (AgcData != null)
+                    UnRegisterHandle();
                 AgcData = (AgcViewData)value;
                 if (AgcData != null)
                     UpdataParamer();

@@ -81,8 +81,10 @@ namespace VelteTor.View
             get { return InAnsMixerData; }
             set
             {
-                // A null value clears the data without refreshing. The handlers hooked to the
-                // previous data stay attached.
+                // A null value clears the data without refreshing. The handlers are removed from
+                // the previous data first.
+                if (InAnsMixerData != null)
+                    UnRegisterHandle();
                 InAnsMixerData = (InAnsMixerViewData)value;
                 if (InAnsMixerData != null)
                     UpdataParamer();

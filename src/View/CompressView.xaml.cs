@@ -104,9 +104,11 @@ namespace VelteTor.View
                 return this.CompressData;
             }
             // Setting the data rebinds all handlers and control ranges. Assigning a different data
-            // type throws InvalidCastException, and null leaves the old bindings in place.
+            // type throws InvalidCastException, and null only removes the old bindings.
             set
             {
+                if (CompressData != null)
+                    UnRegisterHandle();
                 CompressData = (CompressViewData)value;
                 if (CompressData != null)
                     UpdataParamer();

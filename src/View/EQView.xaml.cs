@@ -150,6 +150,8 @@ namespace VelteTor.View
             get { return EqData; }
             set
             {
+                if (EqData != null)
+                    UnRegisterHandle();
                 EqData = (EqViewData)value;
                 // With null the controls keep their old values. UnRegisterHandle and
                 // SetValueChanged both need a non-null EqData.

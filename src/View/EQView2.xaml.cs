@@ -147,6 +147,8 @@ namespace VelteTor.View
             set
             {
                 // The setter stores into Eq2Data, which the getter returns.
+                if (Eq2Data != null)
+                    UnRegisterHandle();
                 Eq2Data = (EqView2Data)value;
                 if (Eq2Data != null)
                     UpdataParamer();

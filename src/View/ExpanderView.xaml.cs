@@ -27,6 +27,8 @@ namespace VelteTor.View
             {
                 // Any IViewData other than ExpanderViewData throws here. A null value is stored,
                 // but the controls are left untouched.
+                if (ExpanderData != null)
+                    UnRegisterHandle();
                 ExpanderData = (ExpanderViewData)value;
                 if (ExpanderData != null)
                     UpdataParamer();

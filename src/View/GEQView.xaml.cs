@@ -125,6 +125,8 @@ namespace VelteTor.View
             get { return GeqData; }
             set
             {
+                if (GeqData != null)
+                    UnRegisterHandle();
                 GeqData =(GeqViewData)value;
                 // A null data source is stored but leaves the controls unchanged.
                 if (GeqData != null) UpdataParamer();

@@ -74,6 +74,8 @@ namespace VelteTor.View
             }
             set
             {
+                if (LimiterData != null)
+                    UnRegisterHandle();
                 LimiterData = (LimiterViewData)value;
                 if (LimiterData != null)
                     UpdataParamer();

@@ -805,6 +805,8 @@ namespace VelteTor.View
             set
             {
                 // A non-data value makes this cast throw; null is accepted and skips the update.
+                if (MatrixData != null)
+                    UnRegisterHandle();
                 MatrixData = (MatrixViewData)value;
 
                 if (MatrixData != null)

@@ -35,6 +35,8 @@ namespace VelteTor.View
             {
                 // Any other IViewData type makes this cast throw; null is accepted, and then
                 // nothing is hooked up.
+                if (OutputSensitivityData != null)
+                    UnRegisterHandle();
                 OutputSensitivityData = (OutputSensitivityViewData)value;
                 if (OutputSensitivityData != null)
                     UpdataParamer();

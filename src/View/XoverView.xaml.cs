@@ -49,8 +49,10 @@ namespace VelteTor.View
             }
             set 
             {
-                // Null is accepted here and simply skips the refresh, so the view can be cleared
-                // without touching old handlers.
+                // Null is accepted here and skips the refresh; the handlers on the previous data
+                // are removed either way.
+                if (this.XoverData != null)
+                    this.UnRegisterHandle();
                 this.XoverData = (ViewData.XoverViewData)value;
                 if (this.XoverData != null)
                     this.UpdataParamer();

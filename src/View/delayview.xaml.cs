@@ -68,6 +68,8 @@ namespace VelteTor.View
             {
                 // The cast throws for any IViewData that is not a DelayViewData; a null value is
                 // stored but skips the refresh.
+                if (DelayData != null)
+                    UnRegisterHandle();
                 DelayData = (DelayViewData)value;
                 if (DelayData != null)
                     UpdataParamer();

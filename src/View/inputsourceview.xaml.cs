@@ -244,6 +244,8 @@ namespace VelteTor.View
             get => InputSourceData;
             set
             {
+                if (InputSourceData != null)
+                    UnRegisterHandle();
                 InputSourceData = value as InputSourceViewData;
                 // A null or wrong-typed value leaves the view without data and skips the refresh,
                 // so other members that read InputSourceData need it to be set first.
