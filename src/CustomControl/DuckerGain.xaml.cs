@@ -47,6 +47,8 @@ namespace VelteTor.CustomControl
         {
             set
             {
+                if (_Bypass != null)
+                { _Bypass.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(_Bypass_PropertyChanged); }
                 _Bypass = value;
                 if (_Bypass != null)
                 {
@@ -73,6 +75,8 @@ namespace VelteTor.CustomControl
             set
             {
                 // Assigning null clears the field but leaves the switch showing its last state.
+                if (_gain != null)
+                { _gain.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(_gain_PropertyChanged); }
                 _gain = value;
                 if (_gain != null)
                 {

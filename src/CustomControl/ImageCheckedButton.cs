@@ -99,6 +99,8 @@ namespace VelteTor.CustomControl
         public NotifyValue<bool> Value
         {
             set{
+                if (_Value != null)
+                { _Value.PropertyChanged -= new PropertyChangedEventHandler(_Value_PropertyChanged); }
                 _Value = value;
                 if (_Value != null)
                 {
