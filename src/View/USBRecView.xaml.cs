@@ -81,8 +81,9 @@ namespace VelteTor.View
         }
 
         /// <summary>
-        /// The handler runs on PreviewMouseLeftButtonDown, before the toggle; IsChecked still holds
-        /// the old state. Checked means recording or paused, and unchecked means a click pauses it.
+        /// ImageCheckedButton toggles IsChecked in its own PreviewMouseLeftButtonDown handler, added
+        /// before this one, so IsChecked already holds the new state: checked means the click
+        /// starts or resumes recording, and unchecked means it pauses.
         /// </summary>
         private void CheckedButton2_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
