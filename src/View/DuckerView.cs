@@ -107,12 +107,12 @@ namespace VelteTor.View
         private CheckedButton currPagChk { get; set; }
 
         /// <summary>
-        /// The flag is false only while line 116 is unchecking the previous paging button.
+        /// The flag is false only while CheckedButton_Checked unchecks the previous paging button.
         /// </summary>
         private bool issend = true;
         private void CheckedButton_Checked(object sender, RoutedEventArgs e)
         {
-            // A nonzero flag means this call was raised by line 116 unchecking the earlier button.
+            // A false flag means this call was raised below, where the earlier button is unchecked.
             // It only re-enables that channel's background gain and returns, so the router value
             // just written for the new button is not overwritten with 255.
             if (!this.issend)
@@ -126,7 +126,7 @@ namespace VelteTor.View
             int I = int.Parse(btn.Tag.ToString());
             // 255 means no paging input is selected. Any value from 0 to 31 is the index of the
             // paging channel. This is written before the earlier button is unchecked, so the
-            // re-entrant call at line 116 finds the new value already in place.
+            // re-entrant call below finds the new value already in place.
             this.DuckerData.RouterValue.Value = btn.IsChecked.Value ? I : 255;
             // Only one paging button may be checked at a time. The earlier one is cleared only
             // when it is still checked and belongs to a different channel, so unchecking the same
@@ -249,8 +249,8 @@ namespace VelteTor.View
             this.UnRegisterHandle();
             this.RegisterHandle();
 
-            // The ranges are set before line 240 pushes the values, so a new value is not clamped
-            // to the range of the previous data.
+            // The ranges are set before DuckerData_PropertyChanged pushes the values, so a new value
+            // is not clamped to the range of the previous data.
             this.slider_attack.Maximum = DuckerData.DuckerParam.AttackTime.max;
             this.slider_attack.Minimum = DuckerData.DuckerParam.AttackTime.min;
             this.slider_depth.Maximum = DuckerData.DuckerParam.Depth.max;
@@ -288,8 +288,9 @@ namespace VelteTor.View
                 this.UpDownBtmSource = BaseView.SetMeterSource((int)meter_Reduction.MaxValue, (int)meter_Reduction.MinValue, false);
 
             this.chk_bypass.Value = this.DuckerData.DuckerParam.Bypass;
-            // This runs before line 240. It rebuilds the channel rows and selects the paging
-            // button, and line 240 then loads the slider and text values from the model.
+            // This runs before DuckerData_PropertyChanged. It rebuilds the channel rows and selects
+            // the paging button, and DuckerData_PropertyChanged then loads the slider and text values
+            // from the model.
             InitDuckerGains();
             // A null sender and null args are accepted here, because the handler reads only the
             // model.
