@@ -869,69 +869,68 @@ namespace VelteTor.Diagram
                     }
                 case 7: //allpass系数
                     {
-                        double ddd = Math.Cos(omega_c);
-                        double ddd1 = Math.Sin(omega_c) / (2 * Q);
+                        double cosOmega = Math.Cos(omega_c);
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
                         // Overwriting the gain also changes the gain used later for this call, so
                         // every ay[d] += b from this case adds 0.
                         gain = 0;
-                        double ddddd = Math.Pow(10, gain * 0.05);
-                        b0 = ddddd * ddd1;
+                        double linearGain = Math.Pow(10, gain * 0.05);
+                        b0 = linearGain * alphaQ;
                         b1 = 0;
-                        b2 = -ddddd * ddd1;
-                        a0 = 1 + ddd1;
-                        a1 = -2 * ddd;
-                        a2 = 1 - ddd1;
+                        b2 = -linearGain * alphaQ;
+                        a0 = 1 + alphaQ;
+                        a1 = -2 * cosOmega;
+                        a2 = 1 - alphaQ;
                     }
                     break;
-                case 8: //low shelf系数
+                case 8: //high pass系数
                     {
                         // Q is fixed at 0.71, close to a Butterworth 0.707, so the caller's Q is
                         // ignored for these cases.
                         Q = 0.71;
-                        double ddd2 = Math.Sin(omega_c) / (2 * Q);
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
                         b0 = (1 + Math.Cos(omega_c)) / 2;
                         b1 = -(1 + Math.Cos(omega_c));
                         b2 = (1 + Math.Cos(omega_c)) / 2;
-                        a0 = 1 + ddd2;
+                        a0 = 1 + alphaQ;
                         a1 = -2 * Math.Cos(omega_c);
-                        a2 = 1 - ddd2;
+                        a2 = 1 - alphaQ;
                         break;
                     }
-                case 9: //high shelf系数
+                case 9: //low pass系数
                     {
                         Q = 0.71;
-                        double ddd3 = Math.Sin(omega_c) / (2 * Q);
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
                         b0 = (1 - Math.Cos(omega_c)) / 2;
                         b1 = 1 - Math.Cos(omega_c);
                         b2 = (1 - Math.Cos(omega_c)) / 2;
-                        a0 = 1 + ddd3;
+                        a0 = 1 + alphaQ;
                         a1 = -2 * Math.Cos(omega_c);
-                        a2 = 1 - ddd3;
+                        a2 = 1 - alphaQ;
                         break;
                     }
-                case 10: //high shelf系数
+                case 10: //low shelf系数
                     {
-                        double dd1dd = omega_c;
-                        double dd1dd1 = Math.Sin(dd1dd) / (2 * Q);
-                        double high11 = Math.Sqrt(Math.Pow(10, gain / 20));
-                        b0 = high11 * ((high11 + 1) - ((high11 - 1) * Math.Cos(dd1dd)) + 2 * Math.Sqrt(high11) * dd1dd1);
-                        b1 = 2 * high11 * ((high11 - 1) - ((high11 + 1) * Math.Cos(dd1dd)));
-                        b2 = high11 * ((high11 + 1) - ((high11 - 1) * Math.Cos(dd1dd)) - 2 * Math.Sqrt(high11) * dd1dd1);
-                        a0 = (high11 + 1) + ((high11 - 1) * Math.Cos(dd1dd)) + 2 * Math.Sqrt(high11) * dd1dd1;
-                        a1 = -2 * ((high11 - 1) + (high11 + 1) * Math.Cos(dd1dd));
-                        a2 = (high11 + 1) + ((high11 - 1) * Math.Cos(dd1dd)) - 2 * Math.Sqrt(high11) * dd1dd1;
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
+                        double shelfA = Math.Sqrt(Math.Pow(10, gain / 20));
+                        b0 = shelfA * ((shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ);
+                        b1 = 2 * shelfA * ((shelfA - 1) - ((shelfA + 1) * Math.Cos(omega_c)));
+                        b2 = shelfA * ((shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ);
+                        a0 = (shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ;
+                        a1 = -2 * ((shelfA - 1) + (shelfA + 1) * Math.Cos(omega_c));
+                        a2 = (shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ;
                         break;
                     }
                 case 11: //high shelf系数
                     {
-                        double dd1dd = Math.Sin(omega_c) / (2 * Q);
-                        double high11 = Math.Sqrt(Math.Pow(10, gain / 20));
-                        b0 = high11 * ((high11 + 1) + ((high11 - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(high11) * dd1dd);
-                        b1 = -2 * high11 * ((high11 - 1) + ((high11 + 1) * Math.Cos(omega_c)));
-                        b2 = high11 * ((high11 + 1) + ((high11 - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(high11) * dd1dd);
-                        a0 = (high11 + 1) - ((high11 - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(high11) * dd1dd;
-                        a1 = 2 * ((high11 - 1) - (high11 + 1) * Math.Cos(omega_c));
-                        a2 = (high11 + 1) - ((high11 - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(high11) * dd1dd;
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
+                        double shelfA = Math.Sqrt(Math.Pow(10, gain / 20));
+                        b0 = shelfA * ((shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ);
+                        b1 = -2 * shelfA * ((shelfA - 1) + ((shelfA + 1) * Math.Cos(omega_c)));
+                        b2 = shelfA * ((shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ);
+                        a0 = (shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ;
+                        a1 = 2 * ((shelfA - 1) - (shelfA + 1) * Math.Cos(omega_c));
+                        a2 = (shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ;
                     }
                     break;
                 default:
