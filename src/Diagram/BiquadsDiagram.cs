@@ -62,17 +62,16 @@ namespace VelteTor.Diagram
                 // The format is "freq,gain,q" per band, with bands split by ';'. An entry without
                 // exactly three fields keeps the defaults 1000 Hz, 0 dB, q 2. Slots past the last
                 // entry are not touched, so they can stay null and stop the curve from drawing.
-                string s = value;
-                string[] ss = s.Split(';');
-                for (int i = 0; i < ss.Length && i < m_filterNum; i++)
+                string[] bands = value.Split(';');
+                for (int i = 0; i < bands.Length && i < m_filterNum; i++)
                 {
-                    string[] sss = ss[i].Split(',');
+                    string[] fields = bands[i].Split(',');
                     m_bpFilter[i] = new BiquadParam();
-                    if (sss.Length == 3)
+                    if (fields.Length == 3)
                     {
-                        m_bpFilter[i].freq = Convert.ToDouble(sss[0]);
-                        m_bpFilter[i].gain = Convert.ToDouble(sss[1]);
-                        m_bpFilter[i].q = Convert.ToDouble(sss[2]);
+                        m_bpFilter[i].freq = Convert.ToDouble(fields[0]);
+                        m_bpFilter[i].gain = Convert.ToDouble(fields[1]);
+                        m_bpFilter[i].q = Convert.ToDouble(fields[2]);
                     }
                 }
                 m_sFilter = value;
@@ -92,18 +91,18 @@ namespace VelteTor.Diagram
                 // slot ends non-null.
                 m_filterNum = value;
                 m_bpFilter = new BiquadParam[m_filterNum];
-                string[] ss = m_sFilter.Split(';');
+                string[] bands = m_sFilter.Split(';');
                 for (int i = 0; i < m_filterNum; i++)
                 {
                     m_bpFilter[i] = new BiquadParam();
-                    if (i < ss.Length)
+                    if (i < bands.Length)
                     {
-                        string[] sss = ss[i].Split(',');
-                        if (sss.Length == 3)
+                        string[] fields = bands[i].Split(',');
+                        if (fields.Length == 3)
                         {
-                            m_bpFilter[i].freq = Convert.ToDouble(sss[0]);
-                            m_bpFilter[i].gain = Convert.ToDouble(sss[1]);
-                            m_bpFilter[i].q = Convert.ToDouble(sss[2]);
+                            m_bpFilter[i].freq = Convert.ToDouble(fields[0]);
+                            m_bpFilter[i].gain = Convert.ToDouble(fields[1]);
+                            m_bpFilter[i].q = Convert.ToDouble(fields[2]);
                         }
                     }
                     else
@@ -303,9 +302,9 @@ namespace VelteTor.Diagram
                 // Up to eleven comma-separated values overwrite dbArray. The first and the
                 // eleventh become MinDb and MaxDb, rounded to whole dB. The getter's output ends
                 // with a trailing comma.
-                string[] ss = value.Split(',');
-                for (int i = 0; i < ss.GetLength(0) && i < dbArray.GetLength(0); i++)
-                    dbArray[i] = (float)Convert.ToDouble(ss[i]);
+                string[] values = value.Split(',');
+                for (int i = 0; i < values.GetLength(0) && i < dbArray.GetLength(0); i++)
+                    dbArray[i] = (float)Convert.ToDouble(values[i]);
 
                 MinDb = Convert.ToInt32(dbArray[0]);
                 MaxDb = Convert.ToInt32(dbArray[10]);
