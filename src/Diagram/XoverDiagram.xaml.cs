@@ -57,7 +57,7 @@ namespace VelteTor.Diagram
         public Complex cpxA = new Complex(0, 0);
         public Complex cpxB = new Complex(0, 0);
 
-        private float pi = 3.1415927f;            // pi
+        private float pi = (float)Math.PI;
 
         public int Sample_rate = 48000;
 
