@@ -99,6 +99,10 @@ namespace VelteTor.Diagram
                 // Rebuilds the filters and control points for the new band count before the next
                 // render uses them.
                 InitGeqCircularPointList();
+                if (_gdCurrentEqIndex >= FilterParamList.Count)
+                {
+                    GdCurrentEqIndex = 0;
+                }
                 this.InvalidateVisual();
             }
         }
@@ -827,7 +831,7 @@ namespace VelteTor.Diagram
                 {
 
                     //计算是否到时间了  
-                    int num = (System.Environment.TickCount & Int32.MaxValue) - _tickCount;
+                    int num = ((System.Environment.TickCount & Int32.MaxValue) - _tickCount) & Int32.MaxValue;
 
                     if (num < MinTickNum)
                         return;

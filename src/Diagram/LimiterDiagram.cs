@@ -136,10 +136,12 @@ namespace VelteTor.Diagram
 
             IsMouseDown = true;
             Point CurrentPiont = e.GetPosition(this);
-            // If the press misses the knee, pointParam_CurrCtrlPoint keeps its last value. A later
-            // drag can still move the threshold.
+            // If the press misses the knee, pointParam_CurrCtrlPoint is cleared, so a later drag
+            // does not move the threshold.
             if (pointParam_Threshold.Rect.Contains(CurrentPiont))
                 pointParam_CurrCtrlPoint = pointParam_Threshold;
+            else
+                pointParam_CurrCtrlPoint = new PointParam();
 
             // Capture keeps move events arriving when the cursor leaves the control mid-drag.
             this.CaptureMouse();
@@ -178,7 +180,7 @@ namespace VelteTor.Diagram
                     // Masking with int.MaxValue keeps tick values non-negative when
                     // Environment.TickCount wraps. Moves closer than MinTickNum apart are dropped
                     // to limit how often the parameter updates.
-                    int SpanTickNum = (Environment.TickCount & int.MaxValue) - this._tickCount;
+                    int SpanTickNum = ((Environment.TickCount & int.MaxValue) - this._tickCount) & int.MaxValue;
                     if (SpanTickNum < MinTickNum) return;
                     _tickCount = Environment.TickCount & int.MaxValue;
 

@@ -218,6 +218,8 @@ namespace VelteTor.Diagram
                     UnBindToParam();
                     _peqParam = value;
                     InitEqCircularPointList();
+                    if (_gdCurrentEqIndex >= FilterParamList.Count)
+                        GdCurrentEqIndex = 0;
                     BindToParam();
                     this.InvalidateVisual();
                 }
@@ -388,7 +390,7 @@ namespace VelteTor.Diagram
                     // milliseconds of the last applied one are dropped, which limits how often
                     // parameter writes happen during a drag.
                     int mouseTick = Environment.TickCount & Int32.MaxValue;
-                    int ticks = mouseTick - _tickCount;
+                    int ticks = (mouseTick - _tickCount) & Int32.MaxValue;
                     if (ticks < (MinTickNum))
                     {
                         return;
@@ -614,11 +616,10 @@ namespace VelteTor.Diagram
                     {
                         if (FilterParamList[cm].ByPass.Value == false && _peqParam.ByPassAll.Value == false)
                             UpdateBiquad(FilterParamList[cm].Freq.Value, tempData, 1 / tempQValue, freq, ref pha, ref mag);
-                        if (IsDrawGroup && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
+                        if (IsDrawGroup && GroupFilterList != null && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
                         {
-                            // The group Q is read from the band at GdCurrentEqIndex, not from band
-                            // cm.
-                            float tempQValue1 = TransferValueToRealValue(GroupFilterList[GdCurrentEqIndex].QValue.Value, QValueDecimalOffset);
+                            // The group Q is read from band cm.
+                            float tempQValue1 = TransferValueToRealValue(GroupFilterList[cm].QValue.Value, QValueDecimalOffset);
                             float tempGain1 = TransferValueToRealValue(GroupFilterList[cm].Gain.Value, LevelDecimalOffset);
                             UpdateBiquad(GroupFilterList[cm].Freq.Value, tempGain1, 1 / tempQValue1, freq, ref pha, ref mag);
                         }
@@ -637,15 +638,15 @@ namespace VelteTor.Diagram
                                 filterType = 3;//HPF
                                 break;
                             case TBQ_Type.TBQtHighshelf:
-                                filterType = 9;
+                                filterType = 11;
                                 break;
                             case TBQ_Type.TBQtLowshelf:
-                                filterType = 8;
+                                filterType = 10;
                                 break;
                         }
                         if (FilterParamList[cm].ByPass.Value == false && _peqParam.ByPassAll.Value == false)
                             UpdatePoints(FilterParamList[cm].Freq.Value, tempData, filterQ, freq, ref pha, ref mag, filterType);
-                        if (IsDrawGroup && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
+                        if (IsDrawGroup && GroupFilterList != null && GroupFilterList.Count > 0 && GroupFilterList[cm].ByPass.Value == false && GroupByPassAll.Value == true)
                         {
                             float tempQValue1 = TransferValueToRealValue(GroupFilterList[GdCurrentEqIndex].QValue.Value, QValueDecimalOffset);
                             float tempGain1 = TransferValueToRealValue(GroupFilterList[cm].Gain.Value, LevelDecimalOffset);
@@ -868,69 +869,68 @@ namespace VelteTor.Diagram
                     }
                 case 7: //allpass系数
                     {
-                        double ddd = Math.Cos(omega_c);
-                        double ddd1 = Math.Sin(omega_c) / (2 * Q);
+                        double cosOmega = Math.Cos(omega_c);
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
                         // Overwriting the gain also changes the gain used later for this call, so
                         // every ay[d] += b from this case adds 0.
                         gain = 0;
-                        double ddddd = Math.Pow(10, gain * 0.05);
-                        b0 = ddddd * ddd1;
+                        double linearGain = Math.Pow(10, gain * 0.05);
+                        b0 = linearGain * alphaQ;
                         b1 = 0;
-                        b2 = -ddddd * ddd1;
-                        a0 = 1 + ddd1;
-                        a1 = -2 * ddd;
-                        a2 = 1 - ddd1;
+                        b2 = -linearGain * alphaQ;
+                        a0 = 1 + alphaQ;
+                        a1 = -2 * cosOmega;
+                        a2 = 1 - alphaQ;
                     }
                     break;
-                case 8: //low shelf系数
+                case 8: //high pass系数
                     {
                         // Q is fixed at 0.71, close to a Butterworth 0.707, so the caller's Q is
                         // ignored for these cases.
                         Q = 0.71;
-                        double ddd2 = Math.Sin(omega_c) / (2 * Q);
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
                         b0 = (1 + Math.Cos(omega_c)) / 2;
                         b1 = -(1 + Math.Cos(omega_c));
                         b2 = (1 + Math.Cos(omega_c)) / 2;
-                        a0 = 1 + ddd2;
+                        a0 = 1 + alphaQ;
                         a1 = -2 * Math.Cos(omega_c);
-                        a2 = 1 - ddd2;
+                        a2 = 1 - alphaQ;
                         break;
                     }
-                case 9: //high shelf系数
+                case 9: //low pass系数
                     {
                         Q = 0.71;
-                        double ddd3 = Math.Sin(omega_c) / (2 * Q);
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
                         b0 = (1 - Math.Cos(omega_c)) / 2;
                         b1 = 1 - Math.Cos(omega_c);
                         b2 = (1 - Math.Cos(omega_c)) / 2;
-                        a0 = 1 + ddd3;
+                        a0 = 1 + alphaQ;
                         a1 = -2 * Math.Cos(omega_c);
-                        a2 = 1 - ddd3;
+                        a2 = 1 - alphaQ;
                         break;
                     }
-                case 10: //high shelf系数
+                case 10: //low shelf系数
                     {
-                        double dd1dd = omega_c;
-                        double dd1dd1 = Math.Sin(dd1dd) / (2 * Q);
-                        double high11 = Math.Sqrt(Math.Pow(10, gain / 20));
-                        b0 = high11 * ((high11 + 1) - ((high11 - 1) * Math.Cos(dd1dd)) + 2 * Math.Sqrt(high11) * dd1dd1);
-                        b1 = 2 * high11 * ((high11 - 1) - ((high11 + 1) * Math.Cos(dd1dd)));
-                        b2 = high11 * ((high11 + 1) - ((high11 - 1) * Math.Cos(dd1dd)) - 2 * Math.Sqrt(high11) * dd1dd1);
-                        a0 = (high11 + 1) + ((high11 - 1) * Math.Cos(dd1dd)) + 2 * Math.Sqrt(high11) * dd1dd1;
-                        a1 = -2 * ((high11 - 1) + (high11 + 1) * Math.Cos(dd1dd));
-                        a2 = (high11 + 1) + ((high11 - 1) * Math.Cos(dd1dd)) - 2 * Math.Sqrt(high11) * dd1dd1;
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
+                        double shelfA = Math.Sqrt(Math.Pow(10, gain / 20));
+                        b0 = shelfA * ((shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ);
+                        b1 = 2 * shelfA * ((shelfA - 1) - ((shelfA + 1) * Math.Cos(omega_c)));
+                        b2 = shelfA * ((shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ);
+                        a0 = (shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ;
+                        a1 = -2 * ((shelfA - 1) + (shelfA + 1) * Math.Cos(omega_c));
+                        a2 = (shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ;
                         break;
                     }
                 case 11: //high shelf系数
                     {
-                        double dd1dd = Math.Sin(omega_c) / (2 * Q);
-                        double high11 = Math.Sqrt(Math.Pow(10, gain / 20));
-                        b0 = high11 * ((high11 + 1) + ((high11 - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(high11) * dd1dd);
-                        b1 = -2 * high11 * ((high11 - 1) + ((high11 + 1) * Math.Cos(omega_c)));
-                        b2 = high11 * ((high11 + 1) + ((high11 - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(high11) * dd1dd);
-                        a0 = (high11 + 1) - ((high11 - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(high11) * dd1dd;
-                        a1 = 2 * ((high11 - 1) - (high11 + 1) * Math.Cos(omega_c));
-                        a2 = (high11 + 1) - ((high11 - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(high11) * dd1dd;
+                        double alphaQ = Math.Sin(omega_c) / (2 * Q);
+                        double shelfA = Math.Sqrt(Math.Pow(10, gain / 20));
+                        b0 = shelfA * ((shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ);
+                        b1 = -2 * shelfA * ((shelfA - 1) + ((shelfA + 1) * Math.Cos(omega_c)));
+                        b2 = shelfA * ((shelfA + 1) + ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ);
+                        a0 = (shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) + 2 * Math.Sqrt(shelfA) * alphaQ;
+                        a1 = 2 * ((shelfA - 1) - (shelfA + 1) * Math.Cos(omega_c));
+                        a2 = (shelfA + 1) - ((shelfA - 1) * Math.Cos(omega_c)) - 2 * Math.Sqrt(shelfA) * alphaQ;
                     }
                     break;
                 default:
@@ -1086,7 +1086,7 @@ namespace VelteTor.Diagram
                 EqCircularPointList[i * 3].SetMainCtrlPoint((int)CtrlPointRadius, EqColorList[i], i, 0, points[0]);
                 EqCircularPointList[i * 3 + 1].SetSubCtrlPoint(SidePointRadius, System.Windows.Media.Color.FromArgb(255, SubColor.Color.R, SubColor.Color.G, SubColor.Color.B), i, -1, points[1]);
                 EqCircularPointList[i * 3 + 2].SetSubCtrlPoint(SidePointRadius, System.Windows.Media.Color.FromArgb(255, SubColor.Color.R, SubColor.Color.G, SubColor.Color.B), i, 1, points[2]);
-                if (IsDrawGroup && _GroupFilterList.Count > 0)
+                if (IsDrawGroup && _GroupFilterList != null && _GroupFilterList.Count > 0)
                 {
                     Filter fp1 = _GroupFilterList[i];
                     Point[] points1 = GetCtrlPoints(fp1, i);

@@ -57,7 +57,7 @@ namespace VelteTor.Diagram
         public Complex cpxA = new Complex(0, 0);
         public Complex cpxB = new Complex(0, 0);
 
-        private float pi = 3.1415927f;            // pi
+        private float pi = (float)Math.PI;
 
         public int Sample_rate = 48000;
 
@@ -287,8 +287,8 @@ namespace VelteTor.Diagram
 
             #region 计算传递函数
 
-            float[,] sosh = new float[4, 6];
-            float[,] sosl = new float[4, 6];
+            float[,] sosh = new float[5, 6];
+            float[,] sosl = new float[5, 6];
 
             float[] yh = new float[mFreq.Length];
             float[] yl = new float[mFreq.Length];
