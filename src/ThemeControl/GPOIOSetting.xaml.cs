@@ -422,9 +422,8 @@ namespace VelteTor.ThemeControl
                     else if ((bool)rdoSetCmdF.IsChecked)
                         DevManager.GpiOparamList[ActiveGpiOnum].Trigger = 2;
 
-                    // The command bytes are parsed inside a try so a token that is not a single
-                    // byte leaves the stored command unchanged instead of escaping from the Apply
-                    // handler.
+                    // The command bytes are parsed inside a try: a token that is not a single
+                    // byte shows the same message as text that is not hex, and nothing is sent.
                     try
                     {
                         if (IsHex(this.txtSetCmd.Text))
@@ -440,9 +439,10 @@ namespace VelteTor.ThemeControl
                             DevManager.GpiOparamList[ActiveGpiOnum].SetCmd.Cmd = StrToToByte(this.txtSetCmd.Text);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        Console.WriteLine(ex);
+                        DialogHelper.MsgBoxHelper(LanguageString.Language.StrGPIOSet[LanguageString.Language.Code], LanguageString.Language.StrTxtCmd[LanguageString.Language.Code]);
+                        return;
                     }
                     break;
                 case (uint)EventType.SceneDisplay:
@@ -528,13 +528,15 @@ namespace VelteTor.ThemeControl
             }
             // Types 1..6 map to combo index t - 1. For t = 0 the unsigned t - 1 wraps to
             // 4294967295, the count check succeeds and the method returns before touching any
-            // control other than the direction radios.
+            // control other than the direction radios and the type combo.
             if (t < 7)
             {
                 // Returns early when the combo does not hold the stored type, e.g. an output type
-                // while the input list is loaded.
+                // while the input list is loaded. The combo is cleared first, so the previous
+                // pin's type is not shown, nor written to this pin by Apply.
                 if (coboxEx_CtrlType.Items.Count <= t - 1)
                 {
+                    coboxEx_CtrlType.SelectedIndex = -1;
                     return;
                 }
                 else
@@ -544,6 +546,7 @@ namespace VelteTor.ThemeControl
             {
                 if (coboxEx_CtrlType.Items.Count <= t - 129)
                 {
+                    coboxEx_CtrlType.SelectedIndex = -1;
                     return;
                 }
                 else
