@@ -750,13 +750,15 @@ namespace VelteTor.View
             }
             else
             {
-                // Closing Play re-enables only buttons not on the output side, and closing Rec
-                // only the output-side ones.
+                // While the other of Play and Rec stays open, closing Play re-enables only
+                // buttons not on the output side, and closing Rec only the output-side ones; once
+                // neither is open, every button is enabled again.
+                bool otherOpen = baseViews.Exists(v => v.FlowViewData.ViewText == (key == ViewTextKey.Play ? ViewTextKey.Rec : ViewTextKey.Play) && v.Visibility == Visibility.Visible);
                 if (key == ViewTextKey.Play)
                 {
                     foreach (FlowButton frb in flowButtons)
                     {
-                        if (frb.FlowViewData.InOrOut != 1)
+                        if (frb.FlowViewData.InOrOut != 1 || !otherOpen)
                             frb.IsEnabled = true;
                     }
                 }
@@ -764,7 +766,7 @@ namespace VelteTor.View
                 {
                     foreach (FlowButton frb in flowButtons)
                     {
-                        if (frb.FlowViewData.InOrOut == 1)
+                        if (frb.FlowViewData.InOrOut == 1 || !otherOpen)
                             frb.IsEnabled = true;
                     }
                 }
@@ -1009,9 +1011,8 @@ namespace VelteTor.View
 
         private bool IsHave_AFC_AEC_ANS_AM(BaseView bsv)
         {
-            // AM is treated as absent when either the auto mixer or the ducker is missing, which
-            // is stricter than the button rule, where each has its own check.
-            if (bsv.FlowViewData.ViewText == ViewTextKey.AM && (!BasicConfig.ModuleConfig.ModuleInfo.IsHaveAutoMixer || !BasicConfig.ModuleConfig.ModuleInfo.IsHaveDuck))
+            // The auto mixer and the ducker each follow their own module, as their buttons do.
+            if ((bsv.FlowViewData.ViewText == ViewTextKey.AM && !BasicConfig.ModuleConfig.ModuleInfo.IsHaveAutoMixer) || (bsv.FlowViewData.ViewText == ViewTextKey.Ducker && !BasicConfig.ModuleConfig.ModuleInfo.IsHaveDuck))
                 return false;
             else if (bsv.FlowViewData.ViewText == ViewTextKey.AFCAECANS && !BasicConfig.ModuleConfig.ModuleInfo.IsHaveAFC && !BasicConfig.ModuleConfig.ModuleInfo.IsHaveAEC && !BasicConfig.ModuleConfig.ModuleInfo.IsHaveANS)
                 return false;
